@@ -1,0 +1,73 @@
+using UnityEngine;
+
+/// <summary>
+/// AllJumpを処理する
+/// </summary>
+public class AllJumpAction : BikeAction
+{
+    public AudioClip Sound;
+
+    private bool used;
+
+    /// <summary>
+    /// パラメータを作成する
+    /// </summary>
+    /// <returns>パラメータ</returns>
+    public static ActionParameters CreateParameters()
+    {
+        return new ActionParameters(0f, 0f, 0f, 0f);
+    }
+
+    /// <summary>
+    /// 処理タイプを取得する
+    /// </summary>
+    public override ActionType Type
+    {
+        get { return ActionType.AllJump; }
+    }
+
+    /// <summary>
+    /// 使用できるか？
+    /// </summary>
+    public override bool CanUse
+    {
+        // used is never cleared, since Reset leaves it alone, so this works once per component
+        // life.
+        get { return this.Player.IsRunning && !this.Player.IsDead && !this.used; }
+    }
+
+    /// <summary>
+    /// 使用する
+    /// </summary>
+    /// <param name="parameters">パラメータ</param>
+    public override void UseImmediately(ActionParameters parameters)
+    {
+        if (this.CanUse)
+        {
+            // Every player jumps with bias 1, including the user.
+            foreach (Player player in Game.SharedInstance.Players)
+            {
+                player.Jump(1f);
+            }
+
+            this.Player.ConsumeAbility(AbilityType.AllJump);
+            Game.SharedInstance.NotifyUseItem(this.Player, "ALL JUMP");
+            Game.SharedInstance.PlaySoundAtAllPlayers(this.Sound);
+            Game.SharedInstance.ShowAbility(this.Player.PlayerIndex, AbilityType.AllJump);
+            this.used = true;
+
+            // Only the main player's use starts StartExterminator.
+            if (this.Player.IsMainPlayer)
+            {
+                Game.SharedInstance.StartExterminator();
+            }
+        }
+    }
+
+    /// <summary>
+    /// リセットする
+    /// </summary>
+    public override void Reset()
+    {
+    }
+}

@@ -1,0 +1,4 @@
+/// <summary>
+/// error is true when the purchase failed.
+/// </summary>
+public delegate void PurchaseProductCallback(bool error);
