@@ -1,0 +1,68 @@
+// Engine stand-in: UnityEngine.Input. The example and tests set the touches, the mouse and keys for a frame.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public enum TouchPhase { Began = 0, Moved = 1, Stationary = 2, Ended = 3, Canceled = 4 }
+
+    public enum KeyCode { None = 0, Escape = 27, Space = 32 }
+
+    public struct Touch
+    {
+        public int fingerId { get; set; }
+        public Vector2 position { get; set; }
+        public Vector2 deltaPosition { get; set; }
+        public TouchPhase phase { get; set; }
+        public int tapCount { get; set; }
+    }
+
+    public static class Input
+    {
+        static Touch[] frameTouches = new Touch[0];
+        static readonly bool[] buttons = new bool[3], down = new bool[3], up = new bool[3];
+        static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>();
+        static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
+
+        public static bool multiTouchEnabled { get; set; } = true;
+        public static Vector3 mousePosition { get; set; }
+        public static Touch[] touches { get { return (Touch[])frameTouches.Clone(); } }
+        public static int touchCount { get { return frameTouches.Length; } }
+        public static Touch GetTouch(int index) { return frameTouches[index]; }
+        public static bool GetMouseButton(int button) { return buttons[button]; }
+        public static bool GetMouseButtonDown(int button) { return down[button]; }
+        public static bool GetMouseButtonUp(int button) { return up[button]; }
+        public static bool GetKeyDown(KeyCode key) { return keysDown.Contains(key); }
+        public static float GetAxis(string axisName) { return axes.TryGetValue(axisName, out float v) ? v : 0f; }
+
+        /// <summary>The touches of the next frame (they last one frame).</summary>
+        public static void SetTouches(params Touch[] t) { frameTouches = t; }
+
+        /// <summary>Moves the mouse and presses or releases its first button; the down and up flags last one frame.</summary>
+        public static void SetMouse(Vector3 position, bool pressed)
+        {
+            mousePosition = position;
+            if (pressed != buttons[0]) { if (pressed) down[0] = true; else up[0] = true; }
+            buttons[0] = pressed;
+        }
+
+        /// <summary>A key pressed in the next frame.</summary>
+        public static void PressKey(KeyCode key) { keysDown.Add(key); }
+
+        public static void SetAxis(string axisName, float value) { axes[axisName] = value; }
+
+        internal static void EndFrame()
+        {
+            frameTouches = new Touch[0];
+            down[0] = down[1] = down[2] = up[0] = up[1] = up[2] = false;
+            keysDown.Clear();
+        }
+
+        internal static void Clear()
+        {
+            EndFrame();
+            buttons[0] = buttons[1] = buttons[2] = false;
+            axes.Clear();
+            mousePosition = Vector3.zero;
+        }
+    }
+}
