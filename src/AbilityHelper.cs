@@ -8,7 +8,7 @@ public static class AbilityHelper
     /// </summary>
     /// <param name="type">変換する AbilityType</param>
     /// <returns> AbilityType の値を ActionType に変換した値を返します </returns>
-    public static ActionType ToActionType(AbilityType type)
+    public static ActionType ToActionType(this AbilityType type)
     {
         // Every value not listed, including any added later, falls back to plain Boost rather than
         // failing.
@@ -59,7 +59,7 @@ public static class AbilityHelper
     /// </summary>
     /// <param name="type">変換する AbilityType</param>
     /// <returns> AbilityType の値を ItemType に変換した値を返します </returns>
-    public static ItemType ToItemType(AbilityType type)
+    public static ItemType ToItemType(this AbilityType type)
     {
         // Unlisted abilities, Bishop among them, map to TurboBoost, so the result cannot tell them
         // apart from a real TurboBoost.

@@ -55,7 +55,7 @@ public class BikeAction : MonoBehaviour
     {
         // All three conditions must hold to send; any other player, or an offline or closed
         // session, takes the local path.
-        if (this.player.CurrentControlMode == ControlMode.Primary && Game.SharedInstance.IsHostOrClient && PNetHelper.IsGameSessionOpen)
+        if (this.player.CurrentControlMode == PlayerControlMode.PlayerControl && Game.SharedInstance.IsHostOrClient && PNetHelper.IsGameSessionOpen)
         {
             App.SendActionPacket(new ActionPacket(this.Type, parameters));
         }

@@ -155,4 +155,9 @@ public enum BikeBodyType
 	/// ボディ道化師
 	/// </summary>
 	BodyJester = BikePartType.BodyJester,
+
+	/// <summary>
+	/// No part: the preview bike shows none (SampleBike.ApplyBikeConfig).
+	/// </summary>
+	Hidden = -1,
 }

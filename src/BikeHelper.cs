@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Models.Defs;
-using Telsatix.DevUtils;
 using Telsatix.GameLibrary.Models.Defs;
 using UnityEngine;
 
@@ -88,7 +87,7 @@ public static class BikeHelper
     }
 
     // convert from subtype to bike part type
-    public static BikePartType ToPart(BikeBodyType body)
+    public static BikePartType ToPart(this BikeBodyType body)
     {
         // Valid only because each subtype enum uses the same numeric values as BikePartType.
         return (BikePartType) body;

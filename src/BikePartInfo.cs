@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using Telsatix.GameLibrary.Models.Defs;
+using Models.Defs;
 
 /**
  * バイクのパーツに関する情報.

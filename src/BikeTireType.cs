@@ -42,4 +42,9 @@ public enum BikeTireType
 	/// 装備 タイヤ G
 	/// </summary>
 	TireG = BikePartType.TireG,
+
+	/// <summary>
+	/// No part: the preview bike shows none (SampleBike.ApplyBikeConfig).
+	/// </summary>
+	Hidden = -1,
 }

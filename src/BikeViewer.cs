@@ -149,7 +149,7 @@ public class BikeViewer : MonoBehaviour
 		// set bikes to its lists.
 		foreach( BikeViewerBike bike in GetComponentsInChildren<BikeViewerBike>(true) ) {
 			// bodies
-			if ( bike.bikeType == BikeViewerBikeType.Normal )
+			if ( bike.bikeType == BikeViewerBikeType.Body )
 				bodies.Add( bike );
 
 			// tires

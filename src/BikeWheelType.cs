@@ -53,4 +53,9 @@ public enum BikeWheelType
 	/// 装備 ホイール I
 	/// </summary>
 	WheelI = BikePartType.WheelI,
+
+	/// <summary>
+	/// No part: the preview bike shows none (SampleBike.ApplyBikeConfig).
+	/// </summary>
+	Hidden = -1,
 }

@@ -2,8 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Product;
-using Scene;
 using Models.Defs;
 using Telsatix.GameLibrary.Models.Defs;
 using Models;

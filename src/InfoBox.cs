@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Runtime;
 using System.Collections;
-using QuartzTween;
 
 /// <summary>
 /// Info box for a bike part. Start hides every quad, Open shows them for one part, Close hides them

@@ -1,5 +1,4 @@
 using UnityEngine;
-using QuartzTween;
 
 /// <summary>
 /// 按钮透明度渐显和渐隐控制 
@@ -18,7 +17,7 @@ public class MenuButton : MonoBehaviour
         thisObj = gameObject.GetComponent<GUIQuadObj>();
         GuiHelper.AdjustQuad(thisObj, alignment, GUIOrientation.Landscape, 1f);
         orgPosition = thisObj.Location;
-		if (fadeMode == ButtonFadeMode.NoFade)
+		if (fadeMode == ButtonFadeMode.None)
 		{
 			thisObj.Enabled = true;
 		}

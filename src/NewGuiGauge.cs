@@ -57,8 +57,8 @@ public class NewGuiGauge : MonoBehaviour
 		}
 		Vector2 newLocation = initialLocation;
 		// Shifts by half of the lost width so that one edge stays fixed. With width 100, scale 1
-		// and amount 0.5, x moves by 25, towards -x when the direction is Left.
-		newLocation.x += this.quad.Width * initialScale.x * (1.0f - amount) * 0.5f * ((direction == GaugeDirection.Left) ? -1.0f : 1.0f);
+		// and amount 0.5, x moves by 25, towards -x when the direction is LeftToRight.
+		newLocation.x += this.quad.Width * initialScale.x * (1.0f - amount) * 0.5f * ((direction == GaugeDirection.LeftToRight) ? -1.0f : 1.0f);
 		this.quad.Location = newLocation;
 		Vector2 newScale = initialScale;
 		newScale.x = initialScale.x * amount;

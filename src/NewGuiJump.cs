@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using Ani;
-using SimpleJSON;
 
 /// <summary>
 /// Jump control state machine: CanJump -&gt; Charging (button held) -&gt; Jumping (airborne) -&gt;

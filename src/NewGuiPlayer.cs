@@ -328,7 +328,7 @@ public class NewGuiPlayer : MonoBehaviour, INewGui {
 			for (int j = 0; j < lampCountPerPlayer; j++) {
 				// レース時のみ色々処理する.
 				int winNum = 0;
-				if (Game.SharedInstance.GameMode == GameMode.Race) {
+				if (Game.SharedInstance.GameMode == GameMode.Standard) {
 					winNum = playerInfo.WinCount;
 				}
 				else if (Game.SharedInstance.GameMode == GameMode.DeathMatch) {
@@ -394,7 +394,7 @@ public class NewGuiPlayer : MonoBehaviour, INewGui {
 				bool isDead = true;
 				// レースは「ゴールした・してない」 ( == Player.State.Dying)
 				// デスマッチは「リスポーンから一定時間経過した」(残機が 0 になっている)
-				if (GameMode.Race == Game.SharedInstance.GameMode) {
+				if (GameMode.Standard == Game.SharedInstance.GameMode) {
 					isDead = (player.CurrentState == PlayerState.Dying);
 				}
 				else if (GameMode.DeathMatch == Game.SharedInstance.GameMode) {
@@ -432,7 +432,7 @@ public class NewGuiPlayer : MonoBehaviour, INewGui {
 				bool isLive = false;
 				// レースは「ゴールした・してない」 ( == Player.State.Dying)
 				// デスマッチは「残機あり・なし」(残機が 3 未満になっている)
-				if (GameMode.Race == Game.SharedInstance.GameMode) {
+				if (GameMode.Standard == Game.SharedInstance.GameMode) {
 					isLive = !(player.CurrentState == PlayerState.Dying);
 				}
 				else {

@@ -4,26 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 
-public enum PlayerState {
-    Stopping,
-    Running,
-    Dying,
-    WaitingForNextRound
-}
-
-public enum PlayerControlMode {
-    LocalControl,
-    Sleep,
-    RemoteControl,
-    AIControl
-}
-
-public enum PlayerShowMode {
-    Hidden,
-    Appearing,
-    Showing
-}
-
 public class Player : MonoBehaviour {
 
     public AudioSource audioSourcePrefab;
@@ -92,7 +72,7 @@ public class Player : MonoBehaviour {
     private ActionPacket   lastActionPacket = null;
 
     private PlayerState currentState;
-    private PlayerControlMode currentControlMode = PlayerControlMode.LocalControl;
+    private PlayerControlMode currentControlMode = PlayerControlMode.PlayerControl;
     private PlayerShowMode currentShowMode = PlayerShowMode.Hidden;
 
     private HitSparks      hitSparks;
@@ -184,7 +164,7 @@ public class Player : MonoBehaviour {
     /// </summary>
     public void ConsumeAbility( AbilityType abilityType )
     {
-        if (CurrentControlMode == PlayerControlMode.LocalControl)
+        if (CurrentControlMode == PlayerControlMode.PlayerControl)
         {
             if (Game.SharedInstance.IsHostOrClient)
             {
@@ -596,7 +576,7 @@ public class Player : MonoBehaviour {
         {
             // In a networked session a locally controlled bike does not die directly. It sends a
             // death packet, and Die is expected to run when the packet is handled.
-            if (Game.SharedInstance.IsHostOrClient && PNetHelper.IsGameSessionOpen && currentControlMode == PlayerControlMode.LocalControl)
+            if (Game.SharedInstance.IsHostOrClient && PNetHelper.IsGameSessionOpen && currentControlMode == PlayerControlMode.PlayerControl)
             {
                 PlayerDiePacket packet = new PlayerDiePacket();
                 if (killerWall != null && !killerWall.IsOfMainPlayer) packet.IndexOfKiller = killerWall.OwnerPlayer.playerConfig.PlayerIndex;
@@ -693,7 +673,7 @@ public class Player : MonoBehaviour {
     {
         lastDirection = currentDirection;
 
-        if (!isWinner && Game.SharedInstance.IsHostOrClient && PNetHelper.IsGameSessionOpen && currentControlMode == PlayerControlMode.LocalControl)
+        if (!isWinner && Game.SharedInstance.IsHostOrClient && PNetHelper.IsGameSessionOpen && currentControlMode == PlayerControlMode.PlayerControl)
         {
             Vector3 pos = expectPosition(App.ExpectedLagTime);
             ActionPacket packet = new ActionPacket(ActionType.Turn);
@@ -737,7 +717,7 @@ public class Player : MonoBehaviour {
     private static readonly float turboBoostSpeedScale = 9f;
     private static readonly float rocketJumpSpeedScale = 2.2f;
 
-    public bool CommandToTurnLeft( Touch? touch )
+    public bool CommandToTurnLeft( Touch? touch = null )
     {
         // A repeated touch within 10 pixels and 0.05 s is ignored as a duplicate input.
         if (touch != null && lastTouch != null && (touch.Value.position - lastTouch.Value.position).magnitude <= Player.sparkImpactThreshhold ) {
@@ -764,7 +744,7 @@ public class Player : MonoBehaviour {
         return true;
     }
 
-    public bool CommandToTurnRight( Touch? touch )
+    public bool CommandToTurnRight( Touch? touch = null )
     {
         if (touch != null && lastTouch != null && (touch.Value.position - lastTouch.Value.position).magnitude <= Player.sparkImpactThreshhold) {
             if (Time.time - lastTurnRightTime <= 0.05f) {
@@ -1570,7 +1550,7 @@ public class Player : MonoBehaviour {
         } );
         walls.Add( currentMutableTrail.gameObject );
 
-        if ( currentControlMode == PlayerControlMode.AIControl || ( PlayerPrefs.GetInt( "dummyPlayer", 0 ) > 0 && currentControlMode == PlayerControlMode.LocalControl ) )
+        if ( currentControlMode == PlayerControlMode.AIControl || ( PlayerPrefs.GetInt( "dummyPlayer", 0 ) > 0 && currentControlMode == PlayerControlMode.PlayerControl ) )
         {
             aiController.battle();
         }

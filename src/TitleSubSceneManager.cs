@@ -499,8 +499,8 @@ public class TitleSubSceneManager : MonoBehaviour {
             	App.prepareForSinglePlay();
                 AppConfig.SharedInstance.PlayerConfig.Setup(0);
                 
-                PlayerPrefs.SetInt("gameMode", (int)GameMode.Normal );
-                PlayerPrefs.SetInt("gameType", (int)GameType.Freezing );
+                PlayerPrefs.SetInt("gameMode", (int)GameMode.Standard );
+                PlayerPrefs.SetInt("gameType", (int)PlayerType.Single );
                 PlayerPrefs.SetInt("Stage", 0 );
                 PlayerPrefs.SetInt("IsDualPlay", 0 );
                 loadScene("SimpleBoard");
@@ -512,7 +512,7 @@ public class TitleSubSceneManager : MonoBehaviour {
                 AppConfig.SharedInstance.PlayerConfig.Setup(0);
                 
                 PlayerPrefs.SetInt("gameMode", (int)GameMode.DeathMatch );
-                PlayerPrefs.SetInt("gameType", (int)GameType.Freezing );
+                PlayerPrefs.SetInt("gameType", (int)PlayerType.Single );
                 PlayerPrefs.SetInt("Stage", 0 );
                 PlayerPrefs.SetInt("IsDualPlay", 0 );
                 loadScene("SimpleBoard");
@@ -523,8 +523,8 @@ public class TitleSubSceneManager : MonoBehaviour {
             	App.prepareForSinglePlay();
                 AppConfig.SharedInstance.PlayerConfig.Setup(0);
                 
-                PlayerPrefs.SetInt("gameMode", (int)GameMode.Normal );
-                PlayerPrefs.SetInt("gameType", (int)GameType.Freezing );
+                PlayerPrefs.SetInt("gameMode", (int)GameMode.Standard );
+                PlayerPrefs.SetInt("gameType", (int)PlayerType.Single );
                 PlayerPrefs.SetInt("Stage", 1 );
                 PlayerPrefs.SetInt("IsDualPlay", 0 );
                 loadScene("SimpleBoard");
@@ -536,7 +536,7 @@ public class TitleSubSceneManager : MonoBehaviour {
                 AppConfig.SharedInstance.PlayerConfig.Setup(0);
                 
                 PlayerPrefs.SetInt("gameMode", (int)GameMode.DeathMatch );
-                PlayerPrefs.SetInt("gameType", (int)GameType.Freezing );
+                PlayerPrefs.SetInt("gameType", (int)PlayerType.Single );
                 PlayerPrefs.SetInt("Stage", 1 );
                 PlayerPrefs.SetInt("IsDualPlay", 0 );
                 loadScene("SimpleBoard");
@@ -547,8 +547,8 @@ public class TitleSubSceneManager : MonoBehaviour {
             	App.prepareForSinglePlay();
                 AppConfig.SharedInstance.PlayerConfig.Setup(0);
                 
-                PlayerPrefs.SetInt("gameMode", (int)GameMode.Normal );
-                PlayerPrefs.SetInt("gameType", (int)GameType.Freezing );
+                PlayerPrefs.SetInt("gameMode", (int)GameMode.Standard );
+                PlayerPrefs.SetInt("gameType", (int)PlayerType.Single );
                 PlayerPrefs.SetInt("Stage", 0 );
                 PlayerPrefs.SetInt("IsDualPlay", 1 );
                 loadScene("SimpleBoard");
@@ -560,7 +560,7 @@ public class TitleSubSceneManager : MonoBehaviour {
                 AppConfig.SharedInstance.PlayerConfig.Setup(0);
                 
                 PlayerPrefs.SetInt("gameMode", (int)GameMode.DeathMatch );
-                PlayerPrefs.SetInt("gameType", (int)GameType.Freezing );
+                PlayerPrefs.SetInt("gameType", (int)PlayerType.Single );
                 PlayerPrefs.SetInt("Stage", 0 );
                 PlayerPrefs.SetInt("IsDualPlay", 1 );
                 loadScene("SimpleBoard");
@@ -571,8 +571,8 @@ public class TitleSubSceneManager : MonoBehaviour {
             	App.prepareForSinglePlay();
                 AppConfig.SharedInstance.PlayerConfig.Setup(0);
                 
-                PlayerPrefs.SetInt("gameMode", (int)GameMode.Normal );
-                PlayerPrefs.SetInt("gameType", (int)GameType.Freezing );
+                PlayerPrefs.SetInt("gameMode", (int)GameMode.Standard );
+                PlayerPrefs.SetInt("gameType", (int)PlayerType.Single );
                 PlayerPrefs.SetInt("Stage", 1 );
                 PlayerPrefs.SetInt("IsDualPlay", 1 );
                 loadScene("SimpleBoard");
@@ -584,7 +584,7 @@ public class TitleSubSceneManager : MonoBehaviour {
                 AppConfig.SharedInstance.PlayerConfig.Setup(0);
                 
                 PlayerPrefs.SetInt("gameMode", (int)GameMode.DeathMatch );
-                PlayerPrefs.SetInt("gameType", (int)GameType.Freezing );
+                PlayerPrefs.SetInt("gameType", (int)PlayerType.Single );
                 PlayerPrefs.SetInt("Stage", 1 );
                 PlayerPrefs.SetInt("IsDualPlay", 1 );
                 loadScene("SimpleBoard");

@@ -26,6 +26,11 @@ namespace UnityEngine
         }
     }
 
+    public static class GUIUtility
+    {
+        public static void ScaleAroundPivot(Vector2 scale, Vector2 pivotPoint) { }
+    }
+
     public sealed class GUILayoutOption { }
 
     public static class GUILayout
