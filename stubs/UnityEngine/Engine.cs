@@ -18,12 +18,14 @@ namespace UnityEngine
         static readonly List<KeyValuePair<Object, float>> destroys = new List<KeyValuePair<Object, float>>();
         static readonly List<KeyValuePair<AsyncOperation, Action<AsyncOperation>>> waits = new List<KeyValuePair<AsyncOperation, Action<AsyncOperation>>>();
         static readonly Dictionary<string, MethodInfo[]> methodCache = new Dictionary<string, MethodInfo[]>();
+        static readonly List<string[]> nativeMessages = new List<string[]>();
         internal static string pendingScene;
 
         /// <summary>Runs one frame of dt seconds (unscaled).</summary>
         public static void Update(float dt = 1f / 30f)
         {
             Time.Advance(dt);
+            RunNativeMessages();
             RunStarts();
             ForEachBehaviour("Update");
             RunInvokes();
@@ -54,12 +56,29 @@ namespace UnityEngine
         public static void Reset()
         {
             foreach (GameObject go in objects.ToArray()) if (Object.Alive(go) && go.transform.parent == null) DestroyNow(go);
-            objects.Clear(); coroutines.Clear(); invokes.Clear(); destroys.Clear(); waits.Clear();
+            objects.Clear(); coroutines.Clear(); invokes.Clear(); destroys.Clear(); waits.Clear(); nativeMessages.Clear();
+            Native.NativeActivity.Reset();
             pendingScene = null;
             Time.ResetClock();
             PlayerPrefs.DeleteAll();
             Input.Clear();
             Screen.SetResolution(480, 320, true);
+        }
+
+        /// <summary>The native layer's message to a scene object by name, delivered at the start of the next frame.</summary>
+        public static void UnitySendMessage(string gameObjectName, string methodName, string message)
+        {
+            nativeMessages.Add(new[] { gameObjectName, methodName, message });
+        }
+
+        static void RunNativeMessages()
+        {
+            foreach (string[] m in nativeMessages.ToArray())
+            {
+                nativeMessages.Remove(m);
+                GameObject target = GameObject.Find(m[0]);
+                if (target != null) target.SendMessage(m[1], m[2], SendMessageOptions.DontRequireReceiver);
+            }
         }
 
         /// <summary>Sends OnApplicationPause to every active behaviour, as the device does when the app pauses or resumes.</summary>
