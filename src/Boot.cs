@@ -14,6 +14,12 @@ public class Boot : MonoBehaviour
     }
 
 	IEnumerator Start(){
+		// Kept across the scene load below, so the wait for Ready runs there.
+		DontDestroyOnLoad(gameObject);
+		foreach(var o in objectsToDestroy)
+		{
+			DontDestroyOnLoad(o);
+		}
 		SceneManager.LoadScene("SimpleBoard");
 		yield return new WaitForSeconds(0.5f);
 		tween.Play(true);

@@ -12,7 +12,7 @@ public class BootChecker : MonoBehaviour
         var goBoot = GameObject.Find("Boot");
         // The Boot object may be absent, for example when this scene is started directly.
         boot = !goBoot ? null : goBoot.GetComponent<Boot>();
-        LB2DefManager.sharedInstance.Load(() => { });
+        LB2DefManager.sharedInstance.Load(() => { if (boot) boot.ReadyWithDelay(); });
     }
 
     public bool IsReady()

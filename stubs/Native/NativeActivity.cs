@@ -18,6 +18,12 @@ namespace Native
 
         public static NativeActivity getInstance() { return instance; }
 
+        /// <summary>The engine's current activity: this one.</summary>
+        public static NativeActivity currentActivity { get { return instance; } }
+
+        /// <summary>The installed app's version code.</summary>
+        public int getVersionCode() { return 1; }
+
         /// <summary>A fresh device, as after reinstalling the app.</summary>
         public static void Reset() { instance = new NativeActivity(); }
 

@@ -41,6 +41,11 @@ namespace UnityEngine
     {
         public AndroidJavaClass(string className) : base(null) { }
 
+        public T GetStatic<T>(string fieldName)
+        {
+            return Convert<T>(typeof(Native.NativeActivity).GetProperty(fieldName).GetValue(null));
+        }
+
         public T CallStatic<T>(string methodName, params object[] args)
         {
             return Convert<T>(Invoke(typeof(Native.NativeActivity), methodName, args));

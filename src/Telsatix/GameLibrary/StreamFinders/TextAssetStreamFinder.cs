@@ -48,9 +48,9 @@ namespace Telsatix.GameLibrary.StreamFinders {
 			return null;
 		}
 
-		// アセット用のパスに変更する
+		// アセット用のパスに変更する: Resources.Load takes the path without the file's extension.
 		private string ToAssetPath(string path) {
-			return Path.Combine(Path.GetDirectoryName(path), Path.GetFileName(path));
+			return Path.Combine(Path.GetDirectoryName(path), Path.GetFileNameWithoutExtension(path));
 		}
 	}
 }
