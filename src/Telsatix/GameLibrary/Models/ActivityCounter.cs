@@ -7,6 +7,7 @@ namespace Telsatix.GameLibrary.Models
 		public ActivityCounter()
 			: base()
 		{
+			counters = new ObservableSerializableDictionary<Activity, int>();
 		}
 
 		public static ActivityCounter globalCounter

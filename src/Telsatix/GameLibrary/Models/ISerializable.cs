@@ -31,7 +31,13 @@ namespace Telsatix.GameLibrary.Models {
 			// ToBinary packs ticks and Kind into a long. Deserialize unboxes with (long), so the
 			// JSON value must come back as a long.
 			if (obj is DateTime) { return ((DateTime)obj).ToBinary(); }
-			if (obj is ISerializable) { return (obj as ISerializable).Serialize(this); }
+			if (obj is ISerializable) {
+				var serialized = (obj as ISerializable).Serialize(this);
+				// Names the concrete type, which Deserialize creates from this entry.
+				var dic = serialized as Dictionary<string, object>;
+				if (dic != null) { dic["subclass"] = obj.GetType().FullName; }
+				return serialized;
+			}
 			throw new System.InvalidOperationException("serialization error: " + obj);
 		}
 
@@ -199,9 +205,19 @@ namespace Telsatix.GameLibrary.Models {
 			}
 		}
 
+		/// <summary>
+		/// One wrapper per observer, so that Unobserve removes the wrapper that Observe added.
+		/// </summary>
+		Dictionary<Action<object>, Action<T>> wrappers = new Dictionary<Action<object>, Action<T>>();
+
 		Action<T> CreateObserver(Action<object> observer)
 		{
-			return x => observer(x);
+			Action<T> wrapper;
+			if (!wrappers.TryGetValue(observer, out wrapper)) {
+				wrapper = x => observer(x);
+				wrappers[observer] = wrapper;
+			}
+			return wrapper;
 		}
 
 		public void Observe(object subscriber, Action<object> observer)

@@ -14,6 +14,7 @@ namespace Telsatix.GameLibrary.Models.Achievements
 
 		public AchievementManager()
 		{
+			achievedElements = new SerializableHashSet<DefRoot<AchievementDef>.Ref>();
 		}
 
 		/// <summary>
