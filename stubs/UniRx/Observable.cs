@@ -1,7 +1,8 @@
-// Stand-in for UniRx: Subject, AsyncSubject, BehaviorSubject, Unit and the operators come from System.Reactive;
+// Stand-in for UniRx: Subject, AsyncSubject, BehaviorSubject, Unit, the disposables and the operators come from System.Reactive;
 // this adds what UniRx has beyond it and the game calls, with UniRx's meaning. Timer, Interval, Timeout and Delay
 // run on the engine's frame loop and scaled time (UniRx's main-thread scheduler).
 global using System.Reactive.Subjects;
+global using System.Reactive.Disposables;
 global using Unit = System.Reactive.Unit;
 using System;
 using System.Collections;
@@ -17,6 +18,7 @@ namespace UniRx
         public static IObservable<T> Return<T>(T value) { return Rx.Return(value); }
         public static IObservable<T> Empty<T>() { return Rx.Empty<T>(); }
         public static IObservable<T> Throw<T>(Exception error) { return Rx.Throw<T>(error); }
+        public static IObservable<T> Create<T>(Func<IObserver<T>, IDisposable> subscribe) { return Rx.Create(subscribe); }
         public static IObservable<T> Defer<T>(Func<IObservable<T>> factory) { return Rx.Defer(factory); }
 
         public static IObservable<T> Using<T, TResource>(Func<TResource> resourceFactory, Func<TResource, IObservable<T>> observableFactory)
