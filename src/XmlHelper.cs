@@ -26,7 +26,7 @@ public class XmlHelper
 	}
 
 	/// <summary>
-	/// Returns object, so callers cast the result to type.
+	/// Returns object, so callers cast the result to type; a text that does not parse gives null.
 	/// </summary>
 	public static object ByXml(string s, Type type)
 	{
@@ -39,7 +39,11 @@ public class XmlHelper
 		using (StringReader stringReader = new StringReader(s))
 		using (XmlReader xmlReader = XmlReader.Create(stringReader, new XmlReaderSettings { XmlResolver = null }))
 		{
-			result = serializer.Deserialize(xmlReader);
+			try {
+				result = serializer.Deserialize(xmlReader);
+			} catch (InvalidOperationException) {
+				result = null;
+			}
 		}
 		return result;
 	}

@@ -81,6 +81,10 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>A new prefab asset, as a project's prefab is: out of the scene and getting no messages, it
+        /// and what is added under it; Instantiate makes scene copies of it.</summary>
+        public static GameObject NewPrefab(string name) { return new GameObject(name, true); }
+
         /// <summary>Sends OnApplicationPause to every active behaviour, as the device does when the app pauses or resumes.</summary>
         public static void Pause(bool paused) { ForEachBehaviour("OnApplicationPause", paused); }
 

@@ -53,6 +53,8 @@ namespace UnityEngine
             parentTransform?.children.Remove(this);
             parentTransform = p;
             p?.children.Add(this);
+            if (p != null && p.gameObject.isAsset)
+                foreach (GameObject go in gameObject.SelfAndDescendants()) go.isAsset = true;
         }
 
         public Transform root { get { Transform t = this; while (t.parentTransform != null) t = t.parentTransform; return t; } }
