@@ -18,6 +18,37 @@ static class Scenes
         return (T)target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(target);
     }
 
+    /// <summary>Loads the part definitions, as the boot does before any menu reads them.</summary>
+    public static void Defs()
+    {
+        LB2DefManager.sharedInstance.Load(() => { });
+    }
+
+    /// <summary>A quad GUI's batch and the orthographic camera that sees it: at 480x320, a quad's location
+    /// (x, y) is the screen point (x, 320 - y).</summary>
+    public static GUIQuadMgr QuadGui()
+    {
+        var mgr = new GameObject("GUI").AddComponent<GUIQuadMgr>();
+        mgr.gameObject.layer = 5;
+        var guiCamera = new GameObject("GUI Camera L1").AddComponent<Camera>();
+        guiCamera.orthographic = true;
+        guiCamera.orthographicSize = 160f;
+        guiCamera.cullingMask = 1 << 5;
+        guiCamera.transform.position = new Vector3(240f, -160f, -10f);
+        return mgr;
+    }
+
+    /// <summary>A quad in the batch, centered at the location, with a collider of its size when it takes touches.</summary>
+    public static GUIQuadObj Quad(Component parent, string name, Vector2 location, int width, int height, bool collider = true)
+    {
+        var quad = Child<GUIQuadObj>(parent.gameObject, name);
+        quad.mLocation = location;
+        quad.mWidth = width;
+        quad.mHeight = height;
+        if (collider) quad.gameObject.AddComponent<BoxCollider>().size = new Vector3(width, height, 1f);
+        return quad;
+    }
+
     public static GameObject Inactive(string name)
     {
         var go = new GameObject(name);
