@@ -77,6 +77,82 @@ static class Scenes
         return game;
     }
 
+    /// <summary>A match's Game, with its scripts stopped, the single-play HUD that riders report to, and
+    /// riders at the respawn points: what a rider looks up while it runs.</summary>
+    public static Player[] Riders(int count)
+    {
+        Game game = Game();
+        game.enabled = false;
+        var hud = Inactive("SinglePlayHud").AddComponent<SinglePlayHud>();
+        hud.player = Inactive("PlayerGui").AddComponent<NewGuiPlayer>();
+        hud.jump = Inactive("JumpGui").AddComponent<NewGuiJump>();
+        game.SinglePlayHud = hud;
+        Player prefab = RiderPrefab();
+        GameObject[] respawns = GameObject.FindGameObjectsWithTag("Respawn");
+        var riders = new Player[count];
+        for (int i = 0; i < count; i++)
+        {
+            riders[i] = (Player)Object.Instantiate(prefab, respawns[i].transform.position, Quaternion.identity);
+            var config = new PlayerConfig { PlayerIndex = i, PlayerColorIndex = (PlayerColorIndex)i, PlayerName = "Player" + i };
+            riders[i].PlayerConfig = config;
+            config.Player = riders[i];
+        }
+        Set(game, "players", riders);
+        return riders;
+    }
+
+    /// <summary>The rider prefab: the components and the objects that Player's fields name.</summary>
+    static Player RiderPrefab()
+    {
+        GameObject prefab = Engine.NewPrefab("Player");
+        prefab.layer = LayerMask.NameToLayer("Player");
+        prefab.AddComponent<Rigidbody>();
+        prefab.AddComponent<BoxCollider>();
+        foreach (System.Type action in typeof(BikeAction).Assembly.GetTypes())
+        {
+            if (!action.IsSubclassOf(typeof(BikeAction))) continue;
+            var sound = action.GetField("Sound");
+            Component added = prefab.AddComponent(action);
+            if (sound != null) sound.SetValue(added, Sound("Action"));
+        }
+        Player player = prefab.AddComponent<Player>();
+        player.audioSourcePrefab = Engine.NewPrefab("SoundEffect").AddComponent<AudioSource>();
+        player.JumpTrailReferenceMesh = Engine.NewPrefab("JumpTrailReference").AddComponent<MeshFilter>();
+        player.JumpTrailReferenceMesh.sharedMesh = new Mesh { uv = new Vector2[3] };
+        player.jumpTrailPrefab = Trail<JumpTrail>("JumpTrail");
+        player.FixedTrailPrefab = Trail<Trail>("FixedTrail");
+        player.MutableTrailPrefab = Trail<MutableTrail>("MutableTrail");
+        player.blitzBox = Child<Transform>(prefab, "BlitzBox");
+        Child<MeshRenderer>(player.blitzBox.gameObject, "Box");
+        player.teleportBox = Child<MeshRenderer>(prefab, "TeleportBox").gameObject;
+        player.teleportBox.AddComponent<Animation>();
+        player.barrier = Child<MeshRenderer>(prefab, "Barrier").gameObject.AddComponent<Barrier>();
+        player.UpEffect = Child<ParticleEmitter>(prefab, "UpEffect").gameObject.AddComponent<UpEffect>();
+        player.DownEffect = Child<ParticleEmitter>(prefab, "DownEffect").gameObject.AddComponent<DownEffect>();
+        player.UpEffect.gameObject.AddComponent<ParticleAnimator>();
+        player.DownEffect.gameObject.AddComponent<ParticleAnimator>();
+        player.aiController = prefab.AddComponent<AIController>();
+        player.boostSound = player.turnSound = player.crashSound = player.jumpSound = player.landSound = Sound("Bike");
+        player.TurboBoostSound = player.TurboBoostChargeSound = player.RocketJumpSound = Sound("Bike");
+        player.sparkSounds = new[] { Sound("Spark") };
+        return player;
+    }
+
+    static T Trail<T>(string name) where T : Component
+    {
+        GameObject trail = Engine.NewPrefab(name);
+        trail.tag = "Wall";
+        trail.AddComponent<BoxCollider>().isTrigger = true;
+        trail.AddComponent<MeshFilter>();
+        trail.AddComponent<MeshRenderer>();
+        return trail.AddComponent<T>();
+    }
+
+    static AudioClip Sound(string name)
+    {
+        return Resources.Load<AudioClip>("Sounds/" + name);
+    }
+
     static GameObject Stage()
     {
         GameObject stage = Engine.NewPrefab("Stage");

@@ -1,0 +1,119 @@
+using UnityEngine;
+using Xunit;
+
+public class MatchPartsTests
+{
+    public MatchPartsTests()
+    {
+        Engine.Reset();
+        Scenes.Defs();
+    }
+
+    static Player RunningAIRider()
+    {
+        Player rider = Scenes.Riders(1)[0];
+        Engine.Run(0.1f);
+        rider.CurrentControlMode = PlayerControlMode.AIControl;
+        rider.CurrentState = PlayerState.Running;
+        // The engine's physics part: the rider enters the island's terrain trigger.
+        rider.SendMessage("OnTriggerEnter", GameObject.FindWithTag("Terrain").GetComponent<Collider>());
+        Engine.Update();
+        Assert.True(rider.IsRunning);
+        return rider;
+    }
+
+    static void Wall(Vector3 center, Vector3 size)
+    {
+        var wall = new GameObject("AIWall").AddComponent<BoxCollider>();
+        wall.size = size;
+        wall.transform.position = center;
+    }
+
+    [Fact]
+    public void TheMergedBikeGetsItsRendererDisabled()
+    {
+        Player rider = Scenes.Riders(1)[0];
+        Transform bike = rider.transform.Find("Bike");
+        Assert.Null(bike.GetComponent<Renderer>());
+
+        Engine.Update();
+
+        Renderer merged = bike.GetComponent<Renderer>();
+        Assert.NotNull(merged);
+        Assert.False(merged.enabled);
+    }
+
+    [Fact]
+    public void AnAIRiderFacingAWallTurnsToTheFreeSideAndOnOpenRoadKeepsItsDirection()
+    {
+        Player rider = RunningAIRider();
+        Vector3 start = rider.transform.position;
+        Engine.Run(1f);
+        Assert.Equal(0, rider.CurrentDirection);
+        Assert.True(rider.transform.position.z > start.z + 15f);
+
+        Vector3 at = rider.transform.position;
+        Wall(at + new Vector3(0f, 1f, 12f), new Vector3(40f, 2f, 1f));
+        Wall(at + new Vector3(-3f, 1f, 0f), new Vector3(1f, 2f, 60f));
+        Engine.Run(0.5f);
+
+        Assert.Equal(1, rider.CurrentDirection);
+        Assert.True(rider.IsRunning);
+    }
+}
+
+public class ResultGuiTests
+{
+    public ResultGuiTests()
+    {
+        Engine.Reset();
+        Scenes.Defs();
+    }
+
+    [Fact]
+    public void TheResultCardsShowTheBonusAbilitiesGivenAndHideAgain()
+    {
+        GUIQuadMgr gui = Scenes.QuadGui();
+        var result = Scenes.Inactive("ResultGui").AddComponent<ResultGui>();
+        result.transform.parent = gui.transform;
+        foreach (string name in new[] { "mask", "winnerCard", "perfectWinnerCard", "achievementCard" })
+            Scenes.Set(result, name, Scenes.Quad(result, name, new Vector2(240f, 160f), 200, 100, false));
+        result.bonusIcon1 = Scenes.Quad(result, "Bonus1", new Vector2(200f, 160f), 64, 55, false).gameObject.AddComponent<AbilityIcon>();
+        result.bonusIcon2 = Scenes.Quad(result, "Bonus2", new Vector2(280f, 160f), 64, 55, false).gameObject.AddComponent<AbilityIcon>();
+        result.partName = Scenes.Child<TextMesh>(result.gameObject, "PartName");
+        result.gameObject.SetActive(true);
+        Engine.Update();
+
+        result.ShowMask();
+        result.ShowPerfectWinnerResult(AbilityType.RocketJump, AbilityType.Stealth);
+
+        Assert.True(result.mask.Visible);
+        Assert.True(result.perfectWinnerCard.Visible);
+        Assert.False(result.winnerCard.Visible);
+        Assert.Equal(AbilityType.RocketJump, result.bonusIcon1.AbilityType);
+        Assert.Equal(new Vector2(64f, 55f), result.bonusIcon1.Quad.UV);
+        Assert.Equal(AbilityType.Stealth, result.bonusIcon2.AbilityType);
+        Assert.True(result.bonusIcon2.Quad.Visible);
+
+        result.Hide();
+        Assert.False(result.perfectWinnerCard.Visible);
+        Assert.False(result.bonusIcon1.Quad.Visible);
+        Assert.False(result.bonusIcon2.Quad.Visible);
+        Assert.True(result.mask.Visible);
+
+        result.ShowWinnerResult(AbilityType.AllJump);
+        Assert.True(result.winnerCard.Visible);
+        Assert.True(result.bonusIcon1.Quad.Visible);
+        Assert.False(result.bonusIcon2.Quad.Visible);
+
+        result.ShowAchievementUnlockedResult(BikePartType.BodyJester);
+        Assert.True(result.achievementCard.Visible);
+        Assert.False(result.winnerCard.Visible);
+        Assert.Equal("Body Jester", result.partName.text);
+
+        result.Hide();
+        result.HideMask();
+        Assert.False(result.achievementCard.Visible);
+        Assert.False(result.mask.Visible);
+    }
+}
