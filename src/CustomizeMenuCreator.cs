@@ -68,8 +68,8 @@ public class CustomizeMenuCreator : MonoBehaviour {
 			}
 		).ToArray();
 		foreach (var bikePartType in bikePartTypes) {
-			// Unknown is a placeholder value and gets no button.
-			if (bikePartType == BikeBodyType.Unknown) {
+			// Unknown and Hidden are placeholder values and get no button.
+			if (bikePartType == BikeBodyType.Unknown || bikePartType == BikeBodyType.Hidden) {
 				continue;
 			}
 			var part = BikeHelper.ToPart(bikePartType);
@@ -113,7 +113,7 @@ public class CustomizeMenuCreator : MonoBehaviour {
 		var grid = tireMenu.GetComponentInChildren<UIGrid>();
 		var bikePartTypes = (BikeTireType[])Enum.GetValues(typeof(BikeTireType));
 		foreach (var bikePartType in bikePartTypes) {
-			if (bikePartType == BikeTireType.Unknown) {
+			if (bikePartType == BikeTireType.Unknown || bikePartType == BikeTireType.Hidden) {
 				continue;
 			}
 			var part = BikeHelper.ToPart(bikePartType);
@@ -150,7 +150,7 @@ public class CustomizeMenuCreator : MonoBehaviour {
 		var grid = wheelMenu.GetComponentInChildren<UIGrid>();
 		var bikePartTypes = (BikeWheelType[])Enum.GetValues(typeof(BikeWheelType));
 		foreach (var bikePartType in bikePartTypes) {
-			if (bikePartType == BikeWheelType.Unknown) {
+			if (bikePartType == BikeWheelType.Unknown || bikePartType == BikeWheelType.Hidden) {
 				continue;
 			}
 			var part = BikeHelper.ToPart(bikePartType);

@@ -153,6 +153,51 @@ static class Scenes
         return Resources.Load<AudioClip>("Sounds/" + name);
     }
 
+    /// <summary>Creates the objects of a path of names under the root, or at the scene's root.</summary>
+    public static GameObject Path(GameObject root, string path)
+    {
+        GameObject at = root;
+        foreach (string name in path.Split('/'))
+        {
+            Transform found = at != null ? at.transform.Find(name) : null;
+            GameObject next = found != null ? found.gameObject : (at == null ? GameObject.Find(name) : null) ?? new GameObject(name);
+            if (at != null) next.transform.parent = at.transform;
+            at = next;
+        }
+        return at;
+    }
+
+    /// <summary>The live title's manager and what it looks up: its tweens and buttons, the back buttons that
+    /// it finds by scene path, and a BootChecker.</summary>
+    public static NewTitleSceneManager Title()
+    {
+        foreach (string select in new[] { "4. Stage Select", "5. Mode Select" })
+        {
+            Path(null, select + "/1");
+            Path(null, select + "/2");
+            Path(null, select + "/3/3. Back/Tween/Button");
+        }
+        Path(null, "6. Customize/Back Button/Anchor/Tween/Button");
+        foreach (string menu in new[] { "1. Body", "2. Tire", "3. Wheel", "4. Color", "5. Abilities", "6. Auras" })
+            Path(null, "6. Customize/Menues/Anchor/Second Menues/" + menu + "/Offset/Tween/Panel/Offset/Button");
+        var go = Inactive("New Title Scene Manager");
+        var title = go.AddComponent<NewTitleSceneManager>();
+        title.configButton = new GameObject("Config Button");
+        title.configButton.AddComponent<Animator>();
+        title.mainCamera = new GameObject("Main Camera").AddComponent<Camera>();
+        title.loadingSplash = new GameObject("Loading Splash").AddComponent<TweenPosition>();
+        title.standardTween = new GameObject("Standard").AddComponent<TweenPosition>();
+        title.deathMatchTween = new GameObject("Death Match").AddComponent<TweenPosition>();
+        title.tweens = new UITweener[0];
+        title.bootChecker = new GameObject("BootChecker").AddComponent<BootChecker>();
+        var matchType = new GameObject("Match Type");
+        matchType.AddComponent<TweenPosition>();
+        matchType.SetActive(false);
+        Set(title, "matchType", matchType);
+        go.SetActive(true);
+        return title;
+    }
+
     static GameObject Stage()
     {
         GameObject stage = Engine.NewPrefab("Stage");

@@ -8,7 +8,7 @@ namespace Native
 {
     public class NativeActivity
     {
-        static NativeActivity instance = new NativeActivity();
+        static readonly NativeActivity instance = new NativeActivity();
 
         readonly Dictionary<int, long> items = new Dictionary<int, long>();
         readonly HashSet<int> achievements = new HashSet<int>();
@@ -25,7 +25,14 @@ namespace Native
         public int getVersionCode() { return 1; }
 
         /// <summary>A fresh device, as after reinstalling the app.</summary>
-        public static void Reset() { instance = new NativeActivity(); }
+        public static void Reset()
+        {
+            instance.items.Clear();
+            instance.achievements.Clear();
+            instance.scores.Clear();
+            instance.bgmStopped = true;
+            instance.bgmVolume = 1f;
+        }
 
         // ---- sign-in ----
 

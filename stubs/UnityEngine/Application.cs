@@ -19,6 +19,11 @@ namespace UnityEngine
         public static void OpenURL(string url) { lastOpenedURL = url; }
 
         public static void Quit() { Engine.Quit(); }
+
+        /// <summary>Every message that Debug logs.</summary>
+        public static event LogCallback logMessageReceived;
+
+        internal static void Logged(string message, LogType type) { logMessageReceived?.Invoke(message, "", type); }
     }
 
     public static class Screen

@@ -5,14 +5,11 @@ namespace UnityEngine
 {
     public static class Debug
     {
-        /// <summary>Every line logged, so that a test or the example can read the log back.</summary>
-        public static event Action<string, LogType> logged;
-
         static void Write(LogType type, object message)
         {
             string line = (type == LogType.Log ? "" : type + ": ") + message;
             Console.WriteLine(line);
-            logged?.Invoke(message?.ToString(), type);
+            Application.Logged(message?.ToString(), type);
         }
 
         public static void Log(object message) { Write(LogType.Log, message); }
@@ -24,6 +21,8 @@ namespace UnityEngine
         public static void LogError(object message, Object context) { Write(LogType.Error, message); }
         public static void LogException(Exception exception) { Write(LogType.Exception, exception); }
     }
+
+    public delegate void LogCallback(string condition, string stackTrace, LogType type);
 
     public enum LogType { Error = 0, Assert = 1, Warning = 2, Log = 3, Exception = 4 }
 }

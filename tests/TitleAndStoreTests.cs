@@ -1,0 +1,238 @@
+using System;
+using System.Collections.Generic;
+using System.Net;
+using System.Net.Http;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+using Native;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+public class TitleAndStoreTests
+{
+    public TitleAndStoreTests()
+    {
+        Engine.Reset();
+        Scenes.Defs();
+    }
+
+    static NativeActivity Device { get { return NativeActivity.getInstance(); } }
+
+    [Fact]
+    public void APartIsUsableWhenFreeBoughtOrUnlockedByItsAchievement()
+    {
+        Assert.True(BikePartInfo.CanUseBikePart(BikePartType.BodyB));
+        Assert.True(BikePartInfo.CanUseBikePart(BikePartType.AuraNone));
+
+        Assert.False(BikePartInfo.CanUseBikePart(BikePartType.TireE));
+        Device.acquireItem((int)ItemType.TireE, 1);
+        Assert.True(BikePartInfo.CanUseBikePart(BikePartType.TireE));
+
+        Assert.False(BikePartInfo.CanUseBikePart(BikePartType.BodyTRex));
+        PNetHelper.UnlockAchievement(AchievementType.Exterminator);
+        Assert.True(BikePartInfo.CanUseBikePart(BikePartType.BodyTRex));
+    }
+
+    static UILabel Label(string name) { return new GameObject(name).AddComponent<UILabel>(); }
+
+    /// <summary>The customize screen's item info and what it looks up: its labels, checkboxes, menus, the
+    /// Customize object, the coin counter and the dialog.</summary>
+    static CustomizeItemInfo ItemInfo()
+    {
+        var go = Scenes.Inactive("Item Info");
+        var info = go.AddComponent<CustomizeItemInfo>();
+        foreach (var field in typeof(CustomizeItemInfo).GetFields())
+        {
+            if (field.FieldType == typeof(UILabel)) field.SetValue(info, Label(field.Name));
+            else if (field.FieldType == typeof(UICheckbox)) field.SetValue(info, new GameObject(field.Name).AddComponent<UICheckbox>());
+            else if (field.FieldType == typeof(GameObject)) field.SetValue(info, new GameObject(field.Name));
+        }
+        info.screenshotView = new GameObject("Screenshot View").AddComponent<UIPanel>();
+        info.screenshot = new GameObject("Screenshot").AddComponent<UITexture>();
+        info.screenShotLockedLabel = new GameObject("Locked").AddComponent<UISprite>();
+        info.screenshotBlocker = new GameObject("Blocker").AddComponent<BoxCollider>();
+        info.customizeSecondMenuUpdater = new GameObject("Second Menu").AddComponent<CustomizeSecondMenuUpdater>();
+        foreach (string menu in new[] { "bodyMenu", "tireMenu", "wheelMenu", "auraMenu" })
+            Scenes.Set(info.customizeSecondMenuUpdater, menu, new GameObject(menu));
+        info.abilityItemMenuUpdater = new GameObject("Ability Menu").AddComponent<AbilityItemMenuUpdater>();
+        info.abilityItemMenuUpdater.abilityMenu = new GameObject("Abilities").AddComponent<UIGrid>();
+        var customize = new GameObject("Customize").AddComponent<Customize>();
+        customize.customizeItemInfo = info;
+        customize.customizeSecondMenuUpdater = info.customizeSecondMenuUpdater;
+        customize.lbCoinShop = Scenes.Inactive("LB Coin Shop");
+        var coins = new GameObject("LB Coin").AddComponent<LBCoinManager>();
+        coins.coinLabel = Label("Coins");
+        coins.productIdentifiers = new string[0];
+        coins.priceLabels = new UILabel[0];
+        var dialogs = new GameObject("Dialogs").AddComponent<DialogManager>();
+        dialogs.dialog = Scenes.Inactive("Dialog");
+        dialogs.titleLabel = Label("Title");
+        dialogs.messageLabel = Label("Message");
+        go.SetActive(true);
+        return info;
+    }
+
+    [Fact]
+    public void BuyingAPartWithTooFewCoinsOpensTheCoinShopAndWithEnoughAcquiresIt()
+    {
+        CustomizeItemInfo info = ItemInfo();
+        info.ShowItemInfo("wheel-h", true, false, false);
+        Assert.Equal("50 coin", info.bikePartPriceLabel.text);
+
+        info.SendMessage("BuyBikePart");
+
+        Assert.True(GameObject.Find("LB Coin Shop").activeSelf);
+        Assert.Equal(0, PNetHelper.GetQuantityOfItem(ItemType.WheelH));
+        Assert.False(DialogManager.Instance.dialog.activeSelf);
+
+        Device.acquireItem((int)ItemType.LBCOIN, 80);
+        info.SendMessage("BuyBikePart");
+
+        Assert.Equal(1, PNetHelper.GetQuantityOfItem(ItemType.WheelH));
+        Assert.Equal(30, PNetHelper.GetQuantityOfItem(ItemType.LBCOIN));
+        Assert.Equal("30", LBCoinManager.Current.coinLabel.text);
+        Assert.True(DialogManager.Instance.dialog.activeSelf);
+        Assert.Equal("Thank You", DialogManager.Instance.titleLabel.text);
+        Assert.True(BikePartInfo.CanUseBikePart(BikePartType.WheelH));
+
+        bool closed = false;
+        DialogManager.Instance.ShowSubmitDialog("Thank you", "You got 5 LB coins.", ok => closed = ok);
+        DialogManager.Instance.SendMessage("OnSubmit");
+        Assert.True(closed);
+        Assert.False(DialogManager.Instance.dialog.activeSelf);
+    }
+
+    [Fact]
+    public void TheSettingsWindowSavesGraphicsAndVolumeAndTheVolumeReachesTheDevice()
+    {
+        PlayerPrefs.SetInt("graphicsSettings", 1);
+        PlayerPrefs.SetFloat("bgmVolSettings", 0.8f);
+        var go = Scenes.Inactive("Config Window");
+        var window = go.AddComponent<ConfigWindow>();
+        window.graphicsHigh = new GameObject("High").AddComponent<Toggle>();
+        window.graphicsMid = new GameObject("Mid").AddComponent<Toggle>();
+        window.graphicsLow = new GameObject("Low").AddComponent<Toggle>();
+        window.bgmVolSlider = new GameObject("Volume").AddComponent<Slider>();
+        window.blur = go.AddComponent<UnityStandardAssets.ImageEffects.BlurOptimized>();
+        go.SetActive(true);
+        Assert.True(window.graphicsMid.isOn);
+        Assert.Equal(0.8f, window.bgmVolSlider.value);
+
+        window.OnGraphicsToggleChanged(0);
+        window.bgmVolSlider.value = 0.3f;
+        window.OnVolumeChanged();
+        Assert.Equal(0.3f, PNetHelper.GetBgmVolume());
+        Assert.Equal(1, PlayerPrefs.GetInt("graphicsSettings"));
+
+        window.OnSaveButtonClicked();
+        Engine.Update();
+
+        Assert.Equal(0, PlayerPrefs.GetInt("graphicsSettings"));
+        Assert.Equal(0.3f, PlayerPrefs.GetFloat("bgmVolSettings"));
+        Assert.Equal("New Title", SceneManager.GetActiveScene().name);
+    }
+
+    [Fact]
+    public void AShortSinglePlayMatchOnAChosenStageIsSetUpAndTheBoardLoads()
+    {
+        NewTitleSceneManager title = Scenes.Title();
+        Engine.Update();
+
+        title.SendMessage("OnOnePlayer");
+        title.SendMessage("OnStage3");
+        title.SendMessage("OnStandard");
+        Assert.Equal(NewTitleSceneManager.State.MatchTypeSelect, title.CurrentState.Value);
+        title.StartShortMatch();
+        Engine.Run(1.2f);
+
+        Assert.Equal("SimpleBoard", SceneManager.GetActiveScene().name);
+        Assert.Equal((int)PlayerType.Single, PlayerPrefs.GetInt("gameType", -1));
+        Assert.Equal((int)GameMode.Standard, PlayerPrefs.GetInt("gameMode", -1));
+        Assert.Equal(2, PlayerPrefs.GetInt("Stage", -1));
+        Assert.Equal(1, PlayerPrefs.GetInt("matchType", -1));
+        Assert.Equal(0, PlayerPrefs.GetInt("IsDualPlay", -1));
+        Assert.Equal(4, App.PlayerConfigs.Length);
+        Assert.Same(AppConfig.SharedInstance.PlayerConfig, App.PlayerConfigs[0]);
+        Assert.True(PNetHelper.IsBgmStopped);
+    }
+
+    /// <summary>Answers every request it gets, as a proxy would, with the cloud data; records the request lines.</summary>
+    sealed class DataServer : IDisposable
+    {
+        readonly TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+        public readonly List<string> requests = new List<string>();
+
+        public DataServer(string json)
+        {
+            listener.Start();
+            new Thread(() =>
+            {
+                try
+                {
+                    while (true)
+                        using (TcpClient client = listener.AcceptTcpClient())
+                        using (NetworkStream stream = client.GetStream())
+                        {
+                            var buffer = new byte[4096];
+                            int read = stream.Read(buffer, 0, buffer.Length);
+                            lock (requests) requests.Add(Encoding.ASCII.GetString(buffer, 0, read).Split('\r')[0]);
+                            byte[] body = Encoding.UTF8.GetBytes(json);
+                            byte[] head = Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Type: application/json\r\nContent-Length: " + body.Length + "\r\nConnection: close\r\n\r\n");
+                            stream.Write(head, 0, head.Length);
+                            stream.Write(body, 0, body.Length);
+                        }
+                }
+                catch (SocketException) { }
+                catch (ObjectDisposedException) { }
+            }) { IsBackground = true }.Start();
+        }
+
+        public string Address { get { return "http://127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port; } }
+
+        public void Dispose() { listener.Stop(); }
+    }
+
+    [Fact]
+    public void LeavingCustomizeShowsTheInterstitialOfTheWeightedNetworkFirstAndFallsThroughBoth()
+    {
+        var log = new List<string>();
+        LogCallback record = (message, stack, type) => { lock (log) log.Add(message); };
+        IWebProxy proxy = HttpClient.DefaultProxy;
+        using (var server = new DataServer("{\"ad_inter_admob\":\"0\",\"ad_inter_fb\":\"100\",\"splash_type\":\"fb\"}"))
+        {
+            HttpClient.DefaultProxy = new WebProxy(server.Address);
+            Application.logMessageReceived += record;
+            try
+            {
+                NewTitleSceneManager title = Scenes.Title();
+                var adManager = new GameObject("AdManager").AddComponent<AdManager>();
+                adManager.adDialog = Scenes.Inactive("Ad Dialog");
+                new GameObject("Interstitial").AddComponent<InterstitialAdPresenter>().adManager = adManager;
+                Engine.Update();
+
+                title.SendMessage("OnCustomize");
+                title.SendMessage("OnBackToMainMenu");
+                for (int i = 0; i < 1000 && !log.Exists(m => m.Contains("No fallback")); i++)
+                {
+                    Engine.Update();
+                    Thread.Sleep(5);
+                }
+
+                Assert.Contains(server.requests, r => r.StartsWith("GET http://data.example/data?"));
+                int facebook = log.FindIndex(m => m == "FBInterstitialAd showing...");
+                int adMob = log.FindIndex(m => m == "AdMobInterstitialAd showing...");
+                Assert.True(0 <= facebook && facebook < adMob);
+                Assert.Contains(log, m => m.StartsWith("AdMobInterstitialAd failed: ") && m.Contains("No fill"));
+                Assert.Contains(log, m => m.StartsWith("interstitial failed: ") && m.Contains("No fallback"));
+            }
+            finally
+            {
+                Application.logMessageReceived -= record;
+                HttpClient.DefaultProxy = proxy;
+            }
+        }
+    }
+}
