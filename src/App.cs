@@ -80,7 +80,8 @@ public static class App {
 		// 패킷 처리
 		packetsShouldRemove.Clear();
 		
-		delayedPackets.ForEach(
+		// A copy is walked, because a deferred follow packet may defer the actions it carries.
+		new List<GamePacket>(delayedPackets).ForEach(
 			delegate (GamePacket p) {
                 // Handshake and disconnect packets are processed as soon as they are seen. Action
                 // packets wait until the game accepts actions and their reserved time has passed,
@@ -88,7 +89,9 @@ public static class App {
                 if (p is EntryToHostPacket || p is NotifyGameStartPacket || p is NotifyDisconnect || 
 					p is NotifyReady || p is NotifyLoadingCompleted || p is ReadyExit || (Game.EnableToProceedActionPackets && p.ReservedTime < sessionTime)) 
 				{
-					ProcessPacket(p);
+					// A follow packet deferred until actions were allowed is handled as
+					// StackPacket handles one now.
+					if (p is FollowPacket) StackPacket(p); else ProcessPacket(p);
 					packetsShouldRemove.Add(p);
 				}
 			}
@@ -141,14 +144,14 @@ public static class App {
 					
 					// Index 오류 보정
 					if (playerConfig.LatestActionIndex + 4 < actionPacket.ActionIndex) {
-						// Going by the code, the other branches drop indexes below latest as
-						// duplicates and otherwise advance latest by exactly one.
+						// Latest is the next index expected: the other branches drop indexes below
+						// it as duplicates and otherwise move it past the applied one.
 						playerConfig.LatestActionIndex = actionPacket.ActionIndex + 1;
 					} else if (actionPacket.ActionIndex < playerConfig.LatestActionIndex) {
 						// 기 처리, 중복 액션 패킷 드랍
 						return;
 					} else {
-						playerConfig.LatestActionIndex += 1;
+						playerConfig.LatestActionIndex = actionPacket.ActionIndex + 1;
 					}
 				}
 				

@@ -73,10 +73,8 @@ public static class GamePacketSerializer
                 // Deserialize reads the tag back with ReadByte.
                 writer.Write((byte)packetType);
                 packet.Write(writer);
-                // GetBuffer returns the stream's whole internal array, which can be longer than
-                // the bytes written, with zero padding at the end. Deserialize reads only the
-                // fields it needs, so trailing bytes are ignored.
-                return memStream.GetBuffer();
+                // Only the bytes written are sent.
+                return memStream.ToArray();
             }
         }
     }

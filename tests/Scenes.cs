@@ -81,6 +81,16 @@ static class Scenes
     /// riders at the respawn points: what a rider looks up while it runs.</summary>
     public static Player[] Riders(int count)
     {
+        var configs = new PlayerConfig[count];
+        for (int i = 0; i < count; i++)
+            configs[i] = new PlayerConfig { PlayerIndex = i, PlayerColorIndex = (PlayerColorIndex)i, PlayerName = "Player" + i };
+        return Riders(configs);
+    }
+
+    /// <summary>Riders for the given players' configs, as Game.SetupPlayers makes them.</summary>
+    public static Player[] Riders(PlayerConfig[] configs)
+    {
+        int count = configs.Length;
         Game game = Game();
         game.enabled = false;
         var hud = Inactive("SinglePlayHud").AddComponent<SinglePlayHud>();
@@ -93,9 +103,8 @@ static class Scenes
         for (int i = 0; i < count; i++)
         {
             riders[i] = (Player)Object.Instantiate(prefab, respawns[i].transform.position, Quaternion.identity);
-            var config = new PlayerConfig { PlayerIndex = i, PlayerColorIndex = (PlayerColorIndex)i, PlayerName = "Player" + i };
-            riders[i].PlayerConfig = config;
-            config.Player = riders[i];
+            riders[i].PlayerConfig = configs[i];
+            configs[i].Player = riders[i];
         }
         Set(game, "players", riders);
         return riders;

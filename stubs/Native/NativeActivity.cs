@@ -32,6 +32,12 @@ namespace Native
             instance.scores.Clear();
             instance.bgmStopped = true;
             instance.bgmVolume = 1f;
+            instance.sessionOpen = instance.internetMatch = false;
+            instance.owner = true;
+            instance.peerIndex = 0;
+            instance.memberCount = 2;
+            instance.incoming.Clear();
+            instance.sent.Clear();
         }
 
         // ---- sign-in ----
@@ -76,19 +82,42 @@ namespace Native
         public void setBgmVolume(float volume) { bgmVolume = volume; }
         public float getBgmVolume() { return bgmVolume; }
 
-        // ---- network session: none ----
+        // ---- network session: none, unless a test's own call opens one ----
 
-        public bool isGameSessionOpened() { return false; }
-        public bool isInternetMatch() { return false; }
-        public bool isGameStarted() { return false; }
-        public bool isOwner() { return true; }
-        public int getPeerIndex() { return 0; }
-        public int getMemberCount() { return 2; }
+        bool sessionOpen;
+        bool internetMatch;
+        bool owner = true;
+        int peerIndex;
+        int memberCount = 2;
+        readonly Queue<byte[]> incoming = new Queue<byte[]>();
+
+        /// <summary>What the game sent in the open session, each with whether it went reliably.</summary>
+        public readonly List<KeyValuePair<byte[], bool>> sent = new List<KeyValuePair<byte[], bool>>();
+
+        /// <summary>A test's own call: a game session opens with this device as the given peer.</summary>
+        public void OpenSession(int peer, int members, bool isOwner, bool internet)
+        {
+            sessionOpen = true;
+            peerIndex = peer;
+            memberCount = members;
+            owner = isOwner;
+            internetMatch = internet;
+        }
+
+        /// <summary>A test's own call: a packet that another peer sent, for the next receiveData.</summary>
+        public void Deliver(byte[] data) { incoming.Enqueue(data); }
+
+        public bool isGameSessionOpened() { return sessionOpen; }
+        public bool isInternetMatch() { return sessionOpen && internetMatch; }
+        public bool isGameStarted() { return sessionOpen; }
+        public bool isOwner() { return owner; }
+        public int getPeerIndex() { return peerIndex; }
+        public int getMemberCount() { return memberCount; }
         public int getLobbyId() { return 1; }
         public float getSessionTime() { return Time.realtimeSinceStartup; }
-        public byte[] receiveData() { return null; }
-        public void sendData(byte[] data) { }
-        public void sendDataReliably(byte[] data) { }
+        public byte[] receiveData() { return incoming.Count > 0 ? incoming.Dequeue() : null; }
+        public void sendData(byte[] data) { if (sessionOpen) sent.Add(new KeyValuePair<byte[], bool>(data, false)); }
+        public void sendDataReliably(byte[] data) { if (sessionOpen) sent.Add(new KeyValuePair<byte[], bool>(data, true)); }
         public void finishGame(int p0, int p1, int p2, int p3) { }
         public void endGame() { }
     }
