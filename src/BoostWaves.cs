@@ -38,26 +38,26 @@ public class BoostWaves : MonoBehaviour
         }
 
         this.timer = (Timer)this.gameObject.AddComponent(typeof(Timer));
-        // Each timer start pulls one wave from the pool.
+        // Each timer start counts one wave down and pulls it from the pool.
         this.timer.TimerStart += (sender, e) =>
         {
+            --this.count;
             var wave = (BoostWave)this.pool.Activate();
             if (wave != null)
             {
                 wave.MaxScale = this.maxScale;
-                // Color runs from beginColor when count equals maxCount to endColor when it
-                // reaches 0. maxCount 0 divides by zero.
-                wave.Color = Color.Lerp(this.endColor, this.beginColor, (float)this.count / (float)this.maxCount);
+                // Color runs from beginColor on the first wave, when count is maxCount - 1, to
+                // endColor on the last, when it reaches 0.
+                wave.Color = Color.Lerp(this.endColor, this.beginColor, (float)this.count / (float)Mathf.Max(1, this.maxCount - 1));
             }
         };
         this.timer.TimerStop += (sender, e) =>
         {
-            // Each stop restarts the timer until count is 0, so count waves follow the first, one
+            // Each stop restarts the timer until count is 0, so count waves are sent in all, one
             // per interval.
             if (0 < this.count)
             {
                 this.timer.StartTimer(interval);
-                --this.count;
             }
         };
     }

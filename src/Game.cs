@@ -747,7 +747,7 @@ public class Game : MonoBehaviour
 				Bounds bounds = island.Aabb.bounds;
 				// Mesh-collider islands are stretched 30 units downward before being merged into
 				// the map bounds.
-				bounds.Expand(Vector3.down * 30.0f);
+				bounds.Encapsulate(bounds.min + Vector3.down * 30.0f);
 				mapBounds.Encapsulate(bounds);
 			}
 			else
@@ -1828,7 +1828,7 @@ public class Game : MonoBehaviour
 			draw = true;
 		}
 
-		if (!draw && (winnerPlayer == mainPlayer || winnerPlayer == subPlayer))
+		if (!draw && winnerPlayer != null && (winnerPlayer == mainPlayer || winnerPlayer == subPlayer))
 		{
 			if (lastRivalPlayer)
 			{
@@ -2326,10 +2326,10 @@ public class Game : MonoBehaviour
 				continue;
 
 			float sqrDistance = Vector3.SqrMagnitude((mainPlayer.transform.position - player.transform.position));
-			Vector3 localPos = mainInverseRotation * player.transform.position;
-			// Rotating the world position by the inverse of the main rider's rotation tests
-			// forward in front of it; such riders count at half squared distance, so targets ahead
-			// are preferred.
+			Vector3 localPos = mainInverseRotation * (player.transform.position - mainPlayer.transform.position);
+			// Rotating the rival's position relative to the main rider by the inverse of its
+			// rotation tests forward in front of it; such riders count at half squared distance, so
+			// targets ahead are preferred.
 			if (0.0f < localPos.z)
 				sqrDistance *= 0.5f;
 			if(sqrDistance < minSqrDistance)
@@ -2422,10 +2422,13 @@ public class Game : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Any pause, including going to the background, ends the match.
+	/// A pause, including going to the background, ends the match. The engine's call with false,
+	/// at start and on resume, does not.
 	/// </summary>
 	void OnApplicationPause(bool pause)
 	{
+		if (!pause)
+			return;
 		PNetHelper.StopBgm();
 		ExitGame();
 		PNetHelper.EndGame();

@@ -32,7 +32,7 @@ public class Island : MonoBehaviour
     
     public static GameObject Create(string name)
     {
-        GameObject island = new GameObject("new island");
+        GameObject island = new GameObject(name);
         
         island.AddComponent<Island>();
 

@@ -167,8 +167,9 @@ public class NewGuiAbility : MonoBehaviour
 
 
 	private void NewGuiButtonDown(NewGuiButton button) {
-		// Presses are ignored once the player has won or died.
-		if (!Game.SharedInstance || Game.SharedInstance.MainPlayer.IsWinner || Game.SharedInstance.MainPlayer.IsDead) {
+		// Presses are ignored once the picker's player has won or died.
+		Player owner = Game.SharedInstance ? ((singleDualGui.GuiType == PlayerGuiType.DualPlayUpsideDown) ? Game.SharedInstance.SubPlayer : Game.SharedInstance.MainPlayer) : null;
+		if (!owner || owner.IsWinner || owner.IsDead) {
 			return;
 		}
 

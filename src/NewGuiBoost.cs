@@ -227,7 +227,7 @@ public class NewGuiBoost : MonoBehaviour, INewGui
 		{
 			//fastCharge使用時の時間分、回復までにかかる時間を短くする
 			float waitTime = waitingSec;
-			if (Game.SharedInstance.MainPlayer.IsFastChargeUsing) {
+			if (((guiType != PlayerGuiType.DualPlayUpsideDown) ? Game.SharedInstance.MainPlayer : Game.SharedInstance.SubPlayer).IsFastChargeUsing) {
 				waitTime = okToBoostSec;
 			}
 			

@@ -288,9 +288,9 @@ public class NewGuiJump : MonoBehaviour, INewGui {
 				timer = 0.0f;
 			}
 		} else if (state == JumpState.Waiting) {
-			// The cooldown is 5 s, or 0.5 s with fast charge. It is read from MainPlayer even when
-			// this control belongs to SubPlayer.
-			if (timer < ((!Game.SharedInstance.MainPlayer.IsFastChargeUsing) ? waitingSec : okToJumpSec)) {
+			// The cooldown is 5 s, or 0.5 s with fast charge, of the player this control belongs
+			// to.
+			if (timer < ((!player.IsFastChargeUsing) ? waitingSec : okToJumpSec)) {
 				if (jumpGaugeQuad.Tint.a <= 0.0f) {
 					jumpGaugeQuad.Visible = false;
 				}

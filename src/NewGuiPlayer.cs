@@ -907,7 +907,7 @@ public class NewGuiPlayer : MonoBehaviour, INewGui {
 					// 自分以外かつ死んでいないとき
 					if( !this.playerDeathFlags[i] && (selfIndex != i) ) {
 						selectHex.Visible = true;
-						Game.SharedInstance.MainCamera.MissileViewCamera( Game.SharedInstance.Players[i] );
+						Game.SharedInstance.MainCamera.MissileViewCamera( this.players[i] );
 						heldPlayerIndex = i;
 						break;
 					}

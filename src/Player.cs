@@ -452,6 +452,10 @@ public class Player : MonoBehaviour {
 
         lastBoostType = boostType;
 
+        // The running boost is stopped first, because its stop handler (EndBoost) resets the
+        // state that the new boost sets below.
+        boostTimer.StopTimer();
+
         if ( IsMainPlayer && boostType != BoostType.RocketJump )
         {
             killCountWhenBoostStart = AppConfig.SharedInstance.numOfKill;
@@ -462,8 +466,6 @@ public class Player : MonoBehaviour {
         }
 
         if (dedicatedCamera) dedicatedCamera.instantClosing = 0.6f;
-
-        boostTimer.StopTimer();
 
         if (boostType == BoostType.Boost)
         {
@@ -1696,7 +1698,7 @@ public class Player : MonoBehaviour {
                 // Dying or stopping during this frame, for example through NotifyHitWall, skips
                 // the move and the trail update.
                 if (IsRunning) {
-                    if (!isWinner) AppConfig.SharedInstance.AddTotalDistance(moveDist);
+                    if (!isWinner && playerConfig.IsMainPlayer) AppConfig.SharedInstance.AddTotalDistance(moveDist);
                     lastPosition = transform.position;
                     transform.position = pos;
 
@@ -1956,7 +1958,13 @@ public class Player : MonoBehaviour {
             else {
                 doubleJumpCounter = 0;
                 tricky = 0;
-                Game.SharedInstance.SinglePlayHud.Jump.Land();
+                if (Game.SharedInstance.IsDualPlay == false) {
+                    if (IsMainPlayer) Game.SharedInstance.SinglePlayHud.Jump.Land();
+                }
+                else {
+                    if (IsMainPlayer) Game.SharedInstance.DualPlayHud.Jump1.Land();
+                    else if (IsSubPlayer) Game.SharedInstance.DualPlayHud.Jump2.Land();
+                }
                 // A rocket jump lasts until landing. Its 99 s timer is only a ceiling.
                 if ( lastBoostType == BoostType.RocketJump )
                 {

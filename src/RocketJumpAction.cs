@@ -45,11 +45,16 @@ public class RocketJumpAction : BikeAction
     {
         if (this.Player.Jump(1.75f))
         {
-            if (this.Player.IsMainPlayer)
+            // The rider's own HUD gauge is cancelled before the rocket boost replaces the
+            // ordinary one.
+            if (Game.SharedInstance.IsDualPlay == false)
             {
-                // The HUD gauge of the main player is cancelled before the rocket boost replaces
-                // the ordinary one.
-                Game.SharedInstance.SinglePlayHud.Boost.CancelBoost();
+                if (this.Player.IsMainPlayer) Game.SharedInstance.SinglePlayHud.Boost.CancelBoost();
+            }
+            else
+            {
+                if (this.Player.IsMainPlayer) Game.SharedInstance.DualPlayHud.Boost1.CancelBoost();
+                else if (this.Player.IsSubPlayer) Game.SharedInstance.DualPlayHud.Boost2.CancelBoost();
             }
 
             this.Player.BeginBoost(BoostType.RocketJump);

@@ -644,8 +644,9 @@ public class TitleSubSceneManager : MonoBehaviour {
 		// The camera stays on so the fade-out of menu items is visible while the stage is shown.
 		EnableCamera(); // because fadeout character while stage is displayed
 
-        // Only fades the menu; no scene load starts here.
+        // Fades the menu while the music fades and the scene loads.
         fadeoutButtons();
+        StartCoroutine(_loadScene(sceneName));
     }
 
 	public static void LogIn(){

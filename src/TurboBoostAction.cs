@@ -42,10 +42,15 @@ public class TurboBoostAction : BikeAction
     /// <param name="parameters">パラメータ</param>
     public override void UseImmediately(ActionParameters parameters)
     {
-        if (this.Player.IsMainPlayer)
+        // The rider's own HUD boost is cancelled before the turbo boost starts.
+        if (Game.SharedInstance.IsDualPlay == false)
         {
-            // The main player's HUD boost is cancelled before the turbo boost starts.
-            Game.SharedInstance.SinglePlayHud.Boost.CancelBoost();
+            if (this.Player.IsMainPlayer) Game.SharedInstance.SinglePlayHud.Boost.CancelBoost();
+        }
+        else
+        {
+            if (this.Player.IsMainPlayer) Game.SharedInstance.DualPlayHud.Boost1.CancelBoost();
+            else if (this.Player.IsSubPlayer) Game.SharedInstance.DualPlayHud.Boost2.CancelBoost();
         }
 
         this.Player.BeginBoost(BoostType.TurboBoost);

@@ -47,10 +47,12 @@ public class MatchPartsTests
     public void AnAIRiderFacingAWallTurnsToTheFreeSideAndOnOpenRoadKeepsItsDirection()
     {
         Player rider = RunningAIRider();
+        float mileage = AppConfig.SharedInstance.totalDistance;
         Vector3 start = rider.transform.position;
         Engine.Run(1f);
         Assert.Equal(0, rider.CurrentDirection);
         Assert.True(rider.transform.position.z > start.z + 15f);
+        Assert.Equal(mileage, AppConfig.SharedInstance.totalDistance);
 
         Vector3 at = rider.transform.position;
         Wall(at + new Vector3(0f, 1f, 12f), new Vector3(40f, 2f, 1f));
@@ -115,5 +117,52 @@ public class ResultGuiTests
         result.HideMask();
         Assert.False(result.achievementCard.Visible);
         Assert.False(result.mask.Visible);
+    }
+}
+
+public class MatchSlipsTests
+{
+    public MatchSlipsTests()
+    {
+        Engine.Reset();
+        Scenes.Defs();
+    }
+
+    [Fact]
+    public void BoostWavesSendTheAskedNumberFromTheBeginColorToTheEndColor()
+    {
+        Player rider = Scenes.Riders(1)[0];
+        Engine.Update();
+        var red = new Color(1f, 0f, 0f);
+        var blue = new Color(0f, 0f, 1f);
+
+        rider.GetComponent<BoostWaves>().Emit(0.1f, 3, 8f, red, blue);
+        Engine.Run(0.5f);
+
+        var colors = new System.Collections.Generic.List<Color>();
+        foreach (BoostWave wave in Object.FindObjectsOfType<BoostWave>()) colors.Add(wave.Color);
+        Assert.Equal(3, colors.Count);
+        Assert.Contains(red, colors);
+        Assert.Contains(Color.Lerp(blue, red, 0.5f), colors);
+        Assert.Contains(blue, colors);
+    }
+
+    [Fact]
+    public void TheMatchEndsWhenTheAppPausesButNotWhenItStartsOrResumes()
+    {
+        Game game = Scenes.Game();
+        game.enabled = false;
+        Engine.Update();
+
+        game.SendMessage("OnApplicationPause", false);
+        Engine.Update();
+        Assert.Same(game, Game.SharedInstance);
+        Assert.NotEqual("New Title", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+
+        game.SendMessage("OnApplicationPause", true);
+        Engine.Update();
+        Assert.Null(Game.SharedInstance);
+        Assert.Equal("New Title", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+        Assert.Equal(1, PlayerPrefs.GetInt("ad_key"));
     }
 }
