@@ -166,3 +166,57 @@ public class MatchSlipsTests
         Assert.Equal(1, PlayerPrefs.GetInt("ad_key"));
     }
 }
+
+public class AbilityStockTests
+{
+    public AbilityStockTests()
+    {
+        Engine.Reset();
+        Scenes.Defs();
+    }
+
+    static Player MainRider()
+    {
+        Player[] riders = Scenes.Riders(2);
+        Scenes.Set(Game.SharedInstance, "mainPlayer", riders[0]);
+        riders[0].CurrentControlMode = PlayerControlMode.PlayerControl;
+        Engine.Update();
+        return riders[0];
+    }
+
+    [Fact]
+    public void OfflineAnAbilityInStockIsUsedOncePerMatchWithoutSpendingIt()
+    {
+        Native.NativeActivity.getInstance().acquireItem((int)ItemType.Protector, 2);
+        Player rider = MainRider();
+        Player rival = Game.SharedInstance.Players[1];
+
+        Assert.Equal(2, rider.GetAbilityCount(AbilityType.Protector));
+        Assert.True(rider.HasAvailableAbility(AbilityType.Protector));
+        Assert.False(rider.HasAvailableAbility(AbilityType.Stealth));
+        Assert.False(rival.HasAvailableAbility(AbilityType.Protector));
+
+        rider.ConsumeAbility(AbilityType.Protector);
+
+        Assert.False(rider.HasAvailableAbility(AbilityType.Protector));
+        Assert.Equal(2, PNetHelper.GetQuantityOfItem(ItemType.Protector));
+        Assert.True(PNetHelper.IsAchievementUnlocked(AchievementType.FirstAbility));
+    }
+
+    [Fact]
+    public void InAnInternetMatchEachUseSpendsOneFromTheStore()
+    {
+        PlayerPrefs.SetInt("gameType", (int)PlayerType.Host);
+        Native.NativeActivity.getInstance().OpenSession(0, 2, true, true);
+        Native.NativeActivity.getInstance().acquireItem((int)ItemType.AllJump, 2);
+        Player rider = MainRider();
+
+        rider.ConsumeAbility(AbilityType.AllJump);
+        Assert.True(rider.HasAvailableAbility(AbilityType.AllJump));
+        rider.ConsumeAbility(AbilityType.AllJump);
+
+        Assert.False(rider.HasAvailableAbility(AbilityType.AllJump));
+        Assert.Equal(0, rider.GetAbilityCount(AbilityType.AllJump));
+        Assert.Equal(0, PNetHelper.GetQuantityOfItem(ItemType.AllJump));
+    }
+}

@@ -59,6 +59,7 @@ namespace UnityEngine
             objects.Clear(); coroutines.Clear(); invokes.Clear(); destroys.Clear(); waits.Clear(); nativeMessages.Clear();
             Native.NativeActivity.Reset();
             pendingScene = null;
+            SceneManagement.SceneManager.Reset();
             Time.ResetClock();
             PlayerPrefs.DeleteAll();
             Input.Clear();

@@ -80,6 +80,8 @@ namespace UnityEngine.SceneManagement
 
         public static Scene GetActiveScene() { return new Scene { name = active }; }
 
+        internal static void Reset() { active = ""; }
+
         /// <summary>Loads at the end of the frame, as the engine does.</summary>
         public static void LoadScene(string sceneName) { Engine.pendingScene = sceneName; }
 
