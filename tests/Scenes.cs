@@ -207,6 +207,83 @@ static class Scenes
         return title;
     }
 
+    public static UILabel Label(string name) { return new GameObject(name).AddComponent<UILabel>(); }
+
+    /// <summary>The customize screen's item info and what it looks up: its labels, checkboxes, menus, the
+    /// Customize object, the coin counter and the dialog.</summary>
+    public static CustomizeItemInfo ItemInfo()
+    {
+        var go = Scenes.Inactive("Item Info");
+        var info = go.AddComponent<CustomizeItemInfo>();
+        foreach (var field in typeof(CustomizeItemInfo).GetFields())
+        {
+            if (field.FieldType == typeof(UILabel)) field.SetValue(info, Label(field.Name));
+            else if (field.FieldType == typeof(UICheckbox)) field.SetValue(info, new GameObject(field.Name).AddComponent<UICheckbox>());
+            else if (field.FieldType == typeof(GameObject)) field.SetValue(info, new GameObject(field.Name));
+        }
+        info.screenshotView = new GameObject("Screenshot View").AddComponent<UIPanel>();
+        info.screenshot = new GameObject("Screenshot").AddComponent<UITexture>();
+        info.screenShotLockedLabel = new GameObject("Locked").AddComponent<UISprite>();
+        info.screenshotBlocker = new GameObject("Blocker").AddComponent<BoxCollider>();
+        info.customizeSecondMenuUpdater = new GameObject("Second Menu").AddComponent<CustomizeSecondMenuUpdater>();
+        foreach (string menu in new[] { "bodyMenu", "tireMenu", "wheelMenu", "auraMenu" })
+            Scenes.Set(info.customizeSecondMenuUpdater, menu, new GameObject(menu));
+        info.abilityItemMenuUpdater = new GameObject("Ability Menu").AddComponent<AbilityItemMenuUpdater>();
+        info.abilityItemMenuUpdater.abilityMenu = new GameObject("Abilities").AddComponent<UIGrid>();
+        var customize = new GameObject("Customize").AddComponent<Customize>();
+        customize.customizeItemInfo = info;
+        customize.customizeSecondMenuUpdater = info.customizeSecondMenuUpdater;
+        customize.lbCoinShop = Scenes.Inactive("LB Coin Shop");
+        var coins = new GameObject("LB Coin").AddComponent<LBCoinManager>();
+        coins.coinLabel = Label("Coins");
+        coins.productIdentifiers = new string[0];
+        coins.priceLabels = new UILabel[0];
+        var dialogs = new GameObject("Dialogs").AddComponent<DialogManager>();
+        dialogs.dialog = Scenes.Inactive("Dialog");
+        dialogs.titleLabel = Label("Title");
+        dialogs.messageLabel = Label("Message");
+        go.SetActive(true);
+        return info;
+    }
+
+    /// <summary>The customize screen's menu builder and what it looks up: six menus with a grid each, the
+    /// preview bike, the item info, and the button prefabs.</summary>
+    public static CustomizeMenuCreator MenuCreator()
+    {
+        var go = Inactive("Menu Creator");
+        var creator = go.AddComponent<CustomizeMenuCreator>();
+        foreach (string menu in new[] { "bodyMenu", "tireMenu", "wheelMenu", "colorMenu", "abilityMenu", "auraMenu" })
+        {
+            var root = new GameObject(menu);
+            var grid = Child<UIGrid>(root, "Grid");
+            grid.arrangement = UIGrid.Arrangement.Vertical;
+            grid.gameObject.AddComponent<GridColliderResizer>();
+            Child<UIDraggableCamera>(root, "Camera");
+            Set(creator, menu, root);
+        }
+        creator.sampleBike = new GameObject("SampleBike").AddComponent<SampleBike>();
+        creator.customizeItemInfo = ItemInfo();
+        creator.customizeFirstMenuUpdater = new GameObject("First Menu").AddComponent<CustomizeFirstMenuUpdater>();
+        creator.customizeFirstMenuUpdater.tireMenu = creator.tireMenu;
+        creator.customizeFirstMenuUpdater.wheelMenu = creator.wheelMenu;
+        GameObject partButton = Engine.NewPrefab("Part Button");
+        creator.customizeItemButtonPrefab = partButton.AddComponent<CustomizeItemButton>();
+        creator.customizeItemButtonPrefab.icon = Child<UISprite>(partButton, "Icon");
+        creator.customizeItemButtonPrefab.allIcon = Child<UISprite>(partButton, "All");
+        creator.customizeItemButtonPrefab.saleLabel = Child<UISprite>(partButton, "Sale");
+        creator.customizeItemButtonPrefab.label = Child<UILabel>(partButton, "Label");
+        creator.customizeItemButtonPrefab.unlockCheckbox = Child<UICheckbox>(partButton, "Unlock Checkbox");
+        creator.customizeItemButtonPrefab.selectCheckbox = Child<UICheckbox>(partButton, "Select Checkbox");
+        GameObject abilityButton = Engine.NewPrefab("Ability Button");
+        creator.abilityItemButtonPrefab = abilityButton.AddComponent<AbilityItemButton>();
+        creator.abilityItemButtonPrefab.icon = Child<UISprite>(abilityButton, "Icon");
+        creator.abilityItemButtonPrefab.nameLabel = Child<UILabel>(abilityButton, "Name");
+        creator.abilityItemButtonPrefab.countLabel = Child<UILabel>(abilityButton, "Count");
+        creator.abilityItemButtonPrefab.selectCheckbox = Child<UICheckbox>(abilityButton, "Select Checkbox");
+        go.SetActive(true);
+        return creator;
+    }
+
     static GameObject Stage()
     {
         GameObject stage = Engine.NewPrefab("Stage");

@@ -36,49 +36,10 @@ public class TitleAndStoreTests
         Assert.True(BikePartInfo.CanUseBikePart(BikePartType.BodyTRex));
     }
 
-    static UILabel Label(string name) { return new GameObject(name).AddComponent<UILabel>(); }
-
-    /// <summary>The customize screen's item info and what it looks up: its labels, checkboxes, menus, the
-    /// Customize object, the coin counter and the dialog.</summary>
-    static CustomizeItemInfo ItemInfo()
-    {
-        var go = Scenes.Inactive("Item Info");
-        var info = go.AddComponent<CustomizeItemInfo>();
-        foreach (var field in typeof(CustomizeItemInfo).GetFields())
-        {
-            if (field.FieldType == typeof(UILabel)) field.SetValue(info, Label(field.Name));
-            else if (field.FieldType == typeof(UICheckbox)) field.SetValue(info, new GameObject(field.Name).AddComponent<UICheckbox>());
-            else if (field.FieldType == typeof(GameObject)) field.SetValue(info, new GameObject(field.Name));
-        }
-        info.screenshotView = new GameObject("Screenshot View").AddComponent<UIPanel>();
-        info.screenshot = new GameObject("Screenshot").AddComponent<UITexture>();
-        info.screenShotLockedLabel = new GameObject("Locked").AddComponent<UISprite>();
-        info.screenshotBlocker = new GameObject("Blocker").AddComponent<BoxCollider>();
-        info.customizeSecondMenuUpdater = new GameObject("Second Menu").AddComponent<CustomizeSecondMenuUpdater>();
-        foreach (string menu in new[] { "bodyMenu", "tireMenu", "wheelMenu", "auraMenu" })
-            Scenes.Set(info.customizeSecondMenuUpdater, menu, new GameObject(menu));
-        info.abilityItemMenuUpdater = new GameObject("Ability Menu").AddComponent<AbilityItemMenuUpdater>();
-        info.abilityItemMenuUpdater.abilityMenu = new GameObject("Abilities").AddComponent<UIGrid>();
-        var customize = new GameObject("Customize").AddComponent<Customize>();
-        customize.customizeItemInfo = info;
-        customize.customizeSecondMenuUpdater = info.customizeSecondMenuUpdater;
-        customize.lbCoinShop = Scenes.Inactive("LB Coin Shop");
-        var coins = new GameObject("LB Coin").AddComponent<LBCoinManager>();
-        coins.coinLabel = Label("Coins");
-        coins.productIdentifiers = new string[0];
-        coins.priceLabels = new UILabel[0];
-        var dialogs = new GameObject("Dialogs").AddComponent<DialogManager>();
-        dialogs.dialog = Scenes.Inactive("Dialog");
-        dialogs.titleLabel = Label("Title");
-        dialogs.messageLabel = Label("Message");
-        go.SetActive(true);
-        return info;
-    }
-
     [Fact]
     public void BuyingAPartWithTooFewCoinsOpensTheCoinShopAndWithEnoughAcquiresIt()
     {
-        CustomizeItemInfo info = ItemInfo();
+        CustomizeItemInfo info = Scenes.ItemInfo();
         info.ShowItemInfo("wheel-h", true, false, false);
         Assert.Equal("50 coin", info.bikePartPriceLabel.text);
 
@@ -234,5 +195,47 @@ public class TitleAndStoreTests
                 HttpClient.DefaultProxy = proxy;
             }
         }
+    }
+}
+
+public class CustomizeMenuTests
+{
+    public CustomizeMenuTests()
+    {
+        Engine.Reset();
+        Scenes.Defs();
+        AppConfig.ClearSavedData();
+    }
+
+    static CustomizeItemButton Button(GameObject menu, BikePartType part)
+    {
+        return System.Array.Find(menu.GetComponentsInChildren<CustomizeItemButton>(), b => b.bikePartType == part);
+    }
+
+    [Fact]
+    public void ThePartMenusListEveryPartAndAUsablePickIsAppliedSavedAndShownOnThePreviewBike()
+    {
+        CustomizeMenuCreator creator = Scenes.MenuCreator();
+        Engine.Update();
+
+        Assert.Equal(29, creator.bodyMenu.GetComponentsInChildren<CustomizeItemButton>().Length);
+        Assert.Equal(10, creator.abilityMenu.GetComponentsInChildren<AbilityItemButton>().Length);
+        Assert.True(Button(creator.bodyMenu, BikePartType.BodyA).selectCheckbox.isChecked);
+        Assert.True(Button(creator.bodyMenu, BikePartType.BodyC).unlockCheckbox.isChecked);
+        Assert.False(Button(creator.bodyMenu, BikePartType.BodyD).unlockCheckbox.isChecked);
+
+        Button(creator.bodyMenu, BikePartType.BodyC).selectCheckbox.isChecked = true;
+
+        Assert.False(Button(creator.bodyMenu, BikePartType.BodyA).selectCheckbox.isChecked);
+        Assert.Equal(BikeBodyType.BodyC, AppConfig.SharedInstance.PlayerConfig.BikeConfig.BodyType);
+        Assert.Contains("<BodyType>BodyC</BodyType>", PlayerPrefs.GetString("appConfig"));
+        Assert.Equal(BikeBodyType.BodyC, creator.sampleBike.CurrentBodyType);
+        Assert.Equal("Body C", creator.customizeItemInfo.nameLabel.text);
+
+        Button(creator.wheelMenu, BikePartType.WheelG).selectCheckbox.isChecked = true;
+
+        Assert.Equal(BikeWheelType.WheelA, AppConfig.SharedInstance.PlayerConfig.BikeConfig.WheelType);
+        Assert.Equal("Wheel G", creator.customizeItemInfo.nameLabel.text);
+        Assert.Equal("50 coin", creator.customizeItemInfo.bikePartPriceLabel.text);
     }
 }
