@@ -15,8 +15,6 @@ public abstract class UITweener : MonoBehaviour
     float factor;
     float direction = 1f;
 
-    public float tweenFactor { get { return factor; } }
-
     public void Play(bool forward)
     {
         direction = forward ? 1f : -1f;

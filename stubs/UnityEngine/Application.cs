@@ -13,10 +13,7 @@ namespace UnityEngine
         public static bool isEditor { get { return false; } }
         public static int targetFrameRate { get; set; } = -1;
 
-        /// <summary>The last address that the game asked the device to open.</summary>
-        public static string lastOpenedURL { get; private set; }
-
-        public static void OpenURL(string url) { lastOpenedURL = url; }
+        public static void OpenURL(string url) { }
 
         public static void Quit() { Engine.Quit(); }
 

@@ -70,7 +70,6 @@ namespace UnityEngine
             }
         }
 
-        public bool isActiveAndEnabled { get { return isEnabled && gameObject.activeInHierarchy; } }
     }
 
     [AttributeUsage(AttributeTargets.Field)]

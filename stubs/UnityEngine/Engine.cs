@@ -10,7 +10,7 @@ namespace UnityEngine
 {
     public static class Engine
     {
-        class InvokeEntry { public MonoBehaviour owner; public string method; public float time; public float repeat; }
+        class InvokeEntry { public MonoBehaviour owner; public string method; public float time; }
 
         static readonly List<GameObject> objects = new List<GameObject>();
         static readonly List<Coroutine> coroutines = new List<Coroutine>();
@@ -43,13 +43,6 @@ namespace UnityEngine
         public static void Run(float seconds, float dt = 1f / 30f)
         {
             for (float t = 0f; t < seconds - 1e-5f; t += dt) Update(dt);
-        }
-
-        /// <summary>Runs frames until the condition holds, at most maxFrames; answers whether it held.</summary>
-        public static bool RunUntil(Func<bool> condition, int maxFrames = 3000, float dt = 1f / 30f)
-        {
-            for (int i = 0; i < maxFrames && !condition(); i++) Update(dt);
-            return condition();
         }
 
         /// <summary>Destroys every object and clears the clock, the prefs and the input: a fresh start.</summary>
@@ -85,9 +78,6 @@ namespace UnityEngine
         /// <summary>A new prefab asset, as a project's prefab is: out of the scene and getting no messages, it
         /// and what is added under it; Instantiate makes scene copies of it.</summary>
         public static GameObject NewPrefab(string name) { return new GameObject(name, true); }
-
-        /// <summary>Sends OnApplicationPause to every active behaviour, as the device does when the app pauses or resumes.</summary>
-        public static void Pause(bool paused) { ForEachBehaviour("OnApplicationPause", paused); }
 
         internal static void Quit() { ForEachBehaviour("OnApplicationQuit"); }
 
@@ -375,9 +365,9 @@ namespace UnityEngine
 
         // ---- Invoke ----
 
-        internal static void AddInvoke(MonoBehaviour owner, string method, float time, float repeat)
+        internal static void AddInvoke(MonoBehaviour owner, string method, float time)
         {
-            invokes.Add(new InvokeEntry { owner = owner, method = method, time = Time.time + time, repeat = repeat });
+            invokes.Add(new InvokeEntry { owner = owner, method = method, time = Time.time + time });
         }
 
         internal static void CancelInvokes(MonoBehaviour owner, string method)
@@ -396,8 +386,7 @@ namespace UnityEngine
             {
                 if (!invokes.Contains(e) || e.time > Time.time) continue;
                 if (!Object.Alive(e.owner)) { invokes.Remove(e); continue; }
-                if (e.repeat > 0f) e.time += e.repeat;
-                else invokes.Remove(e);
+                invokes.Remove(e);
                 CallMethod(e.owner, e.method, null);
             }
         }

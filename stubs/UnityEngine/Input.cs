@@ -1,5 +1,4 @@
-// Engine stand-in: UnityEngine.Input. The example and tests set the touches, the mouse and keys for a frame.
-using System.Collections.Generic;
+// Engine stand-in: UnityEngine.Input. The example and tests set the touches and the mouse; no key is pressed.
 
 namespace UnityEngine
 {
@@ -13,15 +12,12 @@ namespace UnityEngine
         public Vector2 position { get; set; }
         public Vector2 deltaPosition { get; set; }
         public TouchPhase phase { get; set; }
-        public int tapCount { get; set; }
     }
 
     public static class Input
     {
         static Touch[] frameTouches = new Touch[0];
         static readonly bool[] buttons = new bool[3], down = new bool[3], up = new bool[3];
-        static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>();
-        static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
 
         public static bool multiTouchEnabled { get; set; } = true;
         public static Vector3 mousePosition { get; set; }
@@ -31,8 +27,8 @@ namespace UnityEngine
         public static bool GetMouseButton(int button) { return buttons[button]; }
         public static bool GetMouseButtonDown(int button) { return down[button]; }
         public static bool GetMouseButtonUp(int button) { return up[button]; }
-        public static bool GetKeyDown(KeyCode key) { return keysDown.Contains(key); }
-        public static float GetAxis(string axisName) { return axes.TryGetValue(axisName, out float v) ? v : 0f; }
+        public static bool GetKeyDown(KeyCode key) { return false; }
+        public static float GetAxis(string axisName) { return 0f; }
 
         /// <summary>The touches of the next frame (they last one frame).</summary>
         public static void SetTouches(params Touch[] t) { frameTouches = t; }
@@ -45,23 +41,16 @@ namespace UnityEngine
             buttons[0] = pressed;
         }
 
-        /// <summary>A key pressed in the next frame.</summary>
-        public static void PressKey(KeyCode key) { keysDown.Add(key); }
-
-        public static void SetAxis(string axisName, float value) { axes[axisName] = value; }
-
         internal static void EndFrame()
         {
             frameTouches = new Touch[0];
             down[0] = down[1] = down[2] = up[0] = up[1] = up[2] = false;
-            keysDown.Clear();
         }
 
         internal static void Clear()
         {
             EndFrame();
             buttons[0] = buttons[1] = buttons[2] = false;
-            axes.Clear();
             mousePosition = Vector3.zero;
         }
     }

@@ -13,13 +13,10 @@ namespace UnityEngine
         public AudioClip clip { get; set; }
         public float volume { get; set; } = 1f;
         public bool loop { get; set; }
-        public bool playOnAwake { get; set; } = true;
         public bool isPlaying { get; private set; }
 
         public void Play() { isPlaying = clip != null; }
         public void Stop() { isPlaying = false; }
-        public void PlayOneShot(AudioClip c) { }
-        public void PlayOneShot(AudioClip c, float volumeScale) { }
     }
 
     public sealed class AnimationClip : Object
@@ -43,7 +40,6 @@ namespace UnityEngine
         float endTime;
 
         public AnimationClip clip { get; set; }
-        public bool playAutomatically { get; set; } = true;
 
         public AnimationState this[string name]
         {
@@ -55,7 +51,6 @@ namespace UnityEngine
         }
 
         public bool isPlaying { get { return playing != null && Time.time < endTime; } }
-        public bool IsPlaying(string name) { return playing == name && isPlaying; }
 
         public bool Play() { return Play(clip != null ? clip.name : ""); }
 
@@ -68,7 +63,6 @@ namespace UnityEngine
 
         public void Stop() { playing = null; }
         public void Stop(string name) { if (playing == name) playing = null; }
-        public void AddClip(AnimationClip c, string newName) { this[newName].length = c.length; }
     }
 
     public sealed class Animator : Behaviour
@@ -77,9 +71,7 @@ namespace UnityEngine
 
         public float speed { get; set; } = 1f;
         public void Play(string stateName) { }
-        public void SetTrigger(string name) { parameters[name] = true; }
         public void SetBool(string name, bool value) { parameters[name] = value; }
-        public bool GetBool(string name) { return parameters.TryGetValue(name, out object v) && v is bool b && b; }
     }
 
     public sealed class ParticleEmitter : Component
@@ -88,7 +80,6 @@ namespace UnityEngine
         public float minEmission { get; set; }
         public float maxEmission { get; set; }
         public float minEnergy { get; set; } = 1f;
-        public float maxEnergy { get; set; } = 1f;
         public int particleCount { get; private set; }
         public void ClearParticles() { particleCount = 0; }
     }

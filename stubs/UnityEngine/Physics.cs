@@ -47,18 +47,9 @@ namespace UnityEngine
         internal override Bounds LocalBounds() { return new Bounds(center, size); }
     }
 
-    public class SphereCollider : Collider
-    {
-        public Vector3 center { get; set; }
-        public float radius { get; set; } = 0.5f;
-
-        internal override Bounds LocalBounds() { return new Bounds(center, Vector3.one * radius * 2f); }
-    }
-
     public class MeshCollider : Collider
     {
         public Mesh sharedMesh { get; set; }
-        public bool convex { get; set; }
 
         internal override Bounds LocalBounds() { return sharedMesh != null ? sharedMesh.bounds : base.LocalBounds(); }
     }
@@ -105,7 +96,6 @@ namespace UnityEngine
 
         public static int NameToLayer(string layerName) { return layers.TryGetValue(layerName, out int l) ? l : -1; }
 
-        public static string LayerToName(int layer) { return layers.FirstOrDefault(p => p.Value == layer).Key ?? ""; }
     }
 
     public static class Physics

@@ -26,7 +26,6 @@ namespace UnityEngine
             return values.TryGetValue(key, out object v) && v is string s ? s : defaultValue;
         }
 
-        public static bool HasKey(string key) { return values.ContainsKey(key); }
         public static void DeleteKey(string key) { values.Remove(key); }
         public static void DeleteAll() { values.Clear(); }
         public static void Save() { }

@@ -27,7 +27,6 @@ namespace UnityEngine
         readonly Dictionary<string, Color> colors = new Dictionary<string, Color>();
         readonly Dictionary<string, Texture> textures = new Dictionary<string, Texture>();
         readonly Dictionary<string, Vector2> offsets = new Dictionary<string, Vector2>();
-        readonly Dictionary<string, Vector2> scales = new Dictionary<string, Vector2>();
 
         public Shader shader { get; set; }
 
@@ -40,7 +39,6 @@ namespace UnityEngine
             colors = new Dictionary<string, Color>(source.colors);
             textures = new Dictionary<string, Texture>(source.textures);
             offsets = new Dictionary<string, Vector2>(source.offsets);
-            scales = new Dictionary<string, Vector2>(source.scales);
         }
 
         internal override Object CloneAsset() { return new Material(this); }
@@ -48,17 +46,13 @@ namespace UnityEngine
         public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
         public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
         public Vector2 mainTextureOffset { get { return GetTextureOffset("_MainTex"); } set { SetTextureOffset("_MainTex", value); } }
-        public Vector2 mainTextureScale { get { return GetTextureScale("_MainTex"); } set { SetTextureScale("_MainTex", value); } }
 
         public void SetColor(string property, Color value) { colors[property] = value; }
         public Color GetColor(string property) { return colors.TryGetValue(property, out Color c) ? c : Color.white; }
-        public bool HasProperty(string property) { return true; }
         public void SetTexture(string property, Texture value) { textures[property] = value; }
         public Texture GetTexture(string property) { return textures.TryGetValue(property, out Texture t) ? t : null; }
         public void SetTextureOffset(string property, Vector2 value) { offsets[property] = value; }
         public Vector2 GetTextureOffset(string property) { return offsets.TryGetValue(property, out Vector2 v) ? v : Vector2.zero; }
-        public void SetTextureScale(string property, Vector2 value) { scales[property] = value; }
-        public Vector2 GetTextureScale(string property) { return scales.TryGetValue(property, out Vector2 v) ? v : Vector2.one; }
     }
 
     public sealed class Mesh : Object
@@ -71,7 +65,6 @@ namespace UnityEngine
         public Color[] colors { get; set; } = new Color[0];
         public Vector3[] normals { get; set; } = new Vector3[0];
         public Bounds bounds { get; set; }
-        public int vertexCount { get { return verts.Length; } }
 
         public void Clear()
         {
@@ -156,11 +149,6 @@ namespace UnityEngine
         bool instanced;
 
         public bool enabled { get; set; } = true;
-        public bool isVisible { get { return enabled && gameObject.activeInHierarchy; } }
-        public int sortingOrder { get; set; }
-
-        public Material sharedMaterial { get { return shared.Length > 0 ? shared[0] : null; } set { shared = new[] { value }; instanced = false; } }
-        public Material[] sharedMaterials { get { return shared; } set { shared = value; instanced = false; } }
 
         /// <summary>The renderer's own copy of its material, made on first use, as the engine does.</summary>
         public Material material
@@ -198,8 +186,6 @@ namespace UnityEngine
 
     public enum TextAnchor { UpperLeft = 0, UpperCenter = 1, UpperRight = 2, MiddleLeft = 3, MiddleCenter = 4, MiddleRight = 5, LowerLeft = 6, LowerCenter = 7, LowerRight = 8 }
 
-    public enum FontStyle { Normal = 0, Bold = 1, Italic = 2, BoldAndItalic = 3 }
-
     public sealed class Font : Object
     {
         public Material material { get; set; } = new Material((Shader)null);
@@ -209,8 +195,6 @@ namespace UnityEngine
     {
         public string text { get; set; } = "";
         public Font font { get; set; }
-        public int fontSize { get; set; }
-        public float characterSize { get; set; } = 1f;
         public float lineSpacing { get; set; } = 1f;
         public float tabSize { get; set; } = 4f;
         public TextAnchor anchor { get; set; }
@@ -232,7 +216,6 @@ namespace UnityEngine
     public sealed class Light : Behaviour
     {
         public Color color { get; set; } = Color.white;
-        public float intensity { get; set; } = 1f;
     }
 
     public sealed class Camera : Behaviour
@@ -244,7 +227,6 @@ namespace UnityEngine
         public float orthographicSize { get; set; } = 5f;
         public float depth { get; set; }
         public int cullingMask { get; set; } = -1;
-        public Color backgroundColor { get; set; }
         /// <summary>The viewport rect, normalized to the screen.</summary>
         public Rect rect { get; set; } = new Rect(0f, 0f, 1f, 1f);
         float? customAspect;
@@ -285,8 +267,6 @@ namespace UnityEngine
             }
             set { customProjection = value; }
         }
-
-        public void ResetProjectionMatrix() { customProjection = null; }
 
         /// <summary>The world-to-camera matrix: the camera looks along its forward, as the engine's view matrix does.</summary>
         public Matrix4x4 worldToCameraMatrix

@@ -67,7 +67,6 @@ namespace UnityEngine.SceneManagement
     public struct Scene
     {
         public string name { get; internal set; }
-        public bool isLoaded { get { return name != null; } }
     }
 
     /// <summary>There are no scene files: a load destroys the scene's objects but those kept across loads, and the

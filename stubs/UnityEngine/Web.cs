@@ -13,7 +13,6 @@ namespace UnityEngine
 
         public static T FromJson<T>(string json) { return JsonSerializer.Deserialize<T>(json, options); }
 
-        public static string ToJson(object obj) { return JsonSerializer.Serialize(obj, obj.GetType(), options); }
     }
 
     /// <summary>A GET through HttpClient; the answer's body, status and transport error once done.</summary>
@@ -98,7 +97,6 @@ namespace UnityEngine.Networking
         public DownloadHandler downloadHandler { get; set; } = new DownloadHandler();
         public bool isDone { get { return fetch != null && fetch.isDone; } }
         public string error { get { return isDone ? fetch.error : null; } }
-        public long responseCode { get { return isDone ? fetch.status : 0; } }
         public bool isNetworkError { get { return isDone && fetch.status == 0; } }
         public bool isHttpError { get { return isDone && fetch.status >= 400; } }
 
