@@ -16,7 +16,6 @@ namespace UnityEngine
         static readonly List<Coroutine> coroutines = new List<Coroutine>();
         static readonly List<InvokeEntry> invokes = new List<InvokeEntry>();
         static readonly List<KeyValuePair<Object, float>> destroys = new List<KeyValuePair<Object, float>>();
-        static readonly List<KeyValuePair<AsyncOperation, Action<AsyncOperation>>> waits = new List<KeyValuePair<AsyncOperation, Action<AsyncOperation>>>();
         static readonly Dictionary<string, MethodInfo[]> methodCache = new Dictionary<string, MethodInfo[]>();
         static readonly List<string[]> nativeMessages = new List<string[]>();
         internal static string pendingScene;
@@ -30,7 +29,6 @@ namespace UnityEngine
             ForEachBehaviour("Update");
             RunInvokes();
             RunCoroutines(false);
-            RunWaits();
             ForEachBehaviour("LateUpdate");
             ForEachBehaviour("OnGUI");
             RunCoroutines(true);
@@ -49,7 +47,7 @@ namespace UnityEngine
         public static void Reset()
         {
             foreach (GameObject go in objects.ToArray()) if (Object.Alive(go) && go.transform.parent == null) DestroyNow(go);
-            objects.Clear(); coroutines.Clear(); invokes.Clear(); destroys.Clear(); waits.Clear(); nativeMessages.Clear();
+            objects.Clear(); coroutines.Clear(); invokes.Clear(); destroys.Clear(); nativeMessages.Clear();
             Native.NativeActivity.Reset();
             pendingScene = null;
             SceneManagement.SceneManager.Reset();
@@ -344,22 +342,6 @@ namespace UnityEngine
                 {
                     co.done = true;
                     coroutines.Remove(co);
-                }
-        }
-
-        internal static void WhenDone(AsyncOperation op, Action<AsyncOperation> action)
-        {
-            if (op.isDone) action(op);
-            else waits.Add(new KeyValuePair<AsyncOperation, Action<AsyncOperation>>(op, action));
-        }
-
-        static void RunWaits()
-        {
-            foreach (var pair in waits.ToArray())
-                if (pair.Key.isDone)
-                {
-                    waits.Remove(pair);
-                    pair.Value(pair.Key);
                 }
         }
 

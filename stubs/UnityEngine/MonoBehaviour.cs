@@ -81,11 +81,5 @@ namespace UnityEngine
     {
         internal Func<bool> doneCheck = () => true;
         public bool isDone { get { return doneCheck(); } }
-        public float progress { get { return isDone ? 1f : 0f; } }
-        public event Action<AsyncOperation> completed
-        {
-            add { Engine.WhenDone(this, value); }
-            remove { }
-        }
     }
 }

@@ -80,9 +80,9 @@ namespace UnityEngine.Networking
         public string text { get { return data != null ? System.Text.Encoding.UTF8.GetString(data) : null; } }
     }
 
+
     public class UnityWebRequestAsyncOperation : AsyncOperation
     {
-        public UnityWebRequest webRequest { get; internal set; }
     }
 
     public class UnityWebRequest : IDisposable
@@ -104,7 +104,7 @@ namespace UnityEngine.Networking
         {
             fetch = new HttpFetch(url);
             downloadHandler.fetch = fetch;
-            var op = new UnityWebRequestAsyncOperation { webRequest = this };
+            var op = new UnityWebRequestAsyncOperation();
             op.doneCheck = () => fetch.isDone;
             return op;
         }
