@@ -207,7 +207,7 @@ public class AbilityStockTests
     public void InAnInternetMatchEachUseSpendsOneFromTheStore()
     {
         PlayerPrefs.SetInt("gameType", (int)PlayerType.Host);
-        Native.NativeActivity.getInstance().OpenSession(0, 2, true, true);
+        Native.NativeActivity.getInstance().OpenSession(0, 2, true, true, 1);
         Native.NativeActivity.getInstance().acquireItem((int)ItemType.AllJump, 2);
         Player rider = MainRider();
 

@@ -73,7 +73,7 @@ public class NetworkTests
     [Fact]
     public void AClientsEntryReachesTheHostWhichStartsTheGameForAllPeers()
     {
-        Device.OpenSession(0, 2, true, true);
+        Device.OpenSession(0, 2, true, true, 4);
         Scenes.Title();
         new GameObject("App").AddComponent<AppUpdater>();
         Engine.Update();
@@ -85,6 +85,8 @@ public class NetworkTests
 
         var starts = Device.sent.Where(s => s.Value).Select(s => GamePacketSerializer.Deserialize(s.Key)).OfType<NotifyGameStartPacket>().ToList();
         NotifyGameStartPacket start = Assert.Single(starts);
+        Assert.Equal(GameMode.DeathMatch, start.GameMode);
+        Assert.Equal(GameStage.Stage2, start.Stage);
         Assert.Equal(new[] { 0, 1 }, start.PlayerConfigs.Select(c => c.PlayerIndex));
         Assert.NotEqual(start.PlayerConfigs[0].PlayerColorIndex, start.PlayerConfigs[1].PlayerColorIndex);
         Assert.Equal(2, App.PlayerConfigs.Length);
@@ -98,7 +100,7 @@ public class NetworkTests
     /// <summary>A client in a match: its riders, the packet pump, and the rival's action indexes seeded.</summary>
     static Player RivalInMatch()
     {
-        Device.OpenSession(0, 4, false, true);
+        Device.OpenSession(0, 4, false, true, 1);
         GamePacket.CurrentPeerIndex = 0;
         App.prepareForSinglePlay();
         Scenes.Riders(App.PlayerConfigs);
@@ -158,7 +160,7 @@ public class NetworkTests
     [Fact]
     public void ADisconnectNoticeForAPeerCountsOnce()
     {
-        Device.OpenSession(0, 4, true, true);
+        Device.OpenSession(0, 4, true, true, 1);
         App.prepareForSinglePlay();
         new GameObject("App").AddComponent<AppUpdater>();
         Engine.Update();

@@ -36,6 +36,7 @@ namespace Native
             instance.owner = true;
             instance.peerIndex = 0;
             instance.memberCount = 2;
+            instance.lobbyId = 1;
             instance.incoming.Clear();
             instance.sent.Clear();
         }
@@ -89,14 +90,16 @@ namespace Native
         bool owner = true;
         int peerIndex;
         int memberCount = 2;
+        int lobbyId = 1;
         readonly Queue<byte[]> incoming = new Queue<byte[]>();
 
         /// <summary>What the game sent in the open session, each with whether it went reliably.</summary>
         public readonly List<KeyValuePair<byte[], bool>> sent = new List<KeyValuePair<byte[], bool>>();
 
-        /// <summary>A test's own call: a game session opens with this device as the given peer.</summary>
-        public void OpenSession(int peer, int members, bool isOwner, bool internet)
+        /// <summary>A test's own call: a game session opens in the given lobby with this device as the given peer.</summary>
+        public void OpenSession(int peer, int members, bool isOwner, bool internet, int lobby)
         {
+            lobbyId = lobby;
             sessionOpen = true;
             peerIndex = peer;
             memberCount = members;
@@ -113,12 +116,18 @@ namespace Native
         public bool isOwner() { return owner; }
         public int getPeerIndex() { return peerIndex; }
         public int getMemberCount() { return memberCount; }
-        public int getLobbyId() { return 1; }
+        public int getLobbyId() { return lobbyId; }
         public float getSessionTime() { return Time.realtimeSinceStartup; }
         public byte[] receiveData() { return incoming.Count > 0 ? incoming.Dequeue() : null; }
         public void sendData(byte[] data) { if (sessionOpen) sent.Add(new KeyValuePair<byte[], bool>(data, false)); }
         public void sendDataReliably(byte[] data) { if (sessionOpen) sent.Add(new KeyValuePair<byte[], bool>(data, true)); }
         public void finishGame(int p0, int p1, int p2, int p3) { }
-        public void endGame() { }
+
+        /// <summary>The session ends: it is no longer open and what was queued for it is dropped.</summary>
+        public void endGame()
+        {
+            sessionOpen = false;
+            incoming.Clear();
+        }
     }
 }

@@ -1,4 +1,4 @@
-// Engine stand-in: UnityEngine.Input. The example and tests set the touches and the mouse; no key is pressed.
+// Engine stand-in: UnityEngine.Input. The example and tests set the touches, the mouse and the keys pressed.
 
 namespace UnityEngine
 {
@@ -18,6 +18,8 @@ namespace UnityEngine
     {
         static Touch[] frameTouches = new Touch[0];
         static readonly bool[] buttons = new bool[3], down = new bool[3], up = new bool[3];
+        static readonly System.Collections.Generic.HashSet<KeyCode> keysDown = new System.Collections.Generic.HashSet<KeyCode>();
+        static Vector3 lastMousePosition;
 
         public static bool multiTouchEnabled { get; set; } = true;
         public static Vector3 mousePosition { get; set; }
@@ -27,8 +29,18 @@ namespace UnityEngine
         public static bool GetMouseButton(int button) { return buttons[button]; }
         public static bool GetMouseButtonDown(int button) { return down[button]; }
         public static bool GetMouseButtonUp(int button) { return up[button]; }
-        public static bool GetKeyDown(KeyCode key) { return false; }
-        public static float GetAxis(string axisName) { return 0f; }
+        public static bool GetKeyDown(KeyCode key) { return keysDown.Contains(key); }
+
+        /// <summary>"Mouse X" and "Mouse Y": the mouse's movement since the last frame; other axes are 0.</summary>
+        public static float GetAxis(string axisName)
+        {
+            if (axisName == "Mouse X") return mousePosition.x - lastMousePosition.x;
+            if (axisName == "Mouse Y") return mousePosition.y - lastMousePosition.y;
+            return 0f;
+        }
+
+        /// <summary>Presses the key for the next frame.</summary>
+        public static void PressKey(KeyCode key) { keysDown.Add(key); }
 
         /// <summary>The touches of the next frame (they last one frame).</summary>
         public static void SetTouches(params Touch[] t) { frameTouches = t; }
@@ -44,6 +56,8 @@ namespace UnityEngine
         internal static void EndFrame()
         {
             frameTouches = new Touch[0];
+            keysDown.Clear();
+            lastMousePosition = mousePosition;
             down[0] = down[1] = down[2] = up[0] = up[1] = up[2] = false;
         }
 
@@ -51,7 +65,7 @@ namespace UnityEngine
         {
             EndFrame();
             buttons[0] = buttons[1] = buttons[2] = false;
-            mousePosition = Vector3.zero;
+            mousePosition = lastMousePosition = Vector3.zero;
         }
     }
 }
