@@ -11,12 +11,10 @@ public class MatchPartsTests
 
     static Player RunningAIRider()
     {
-        Player rider = Scenes.Riders(1)[0];
+        Player rider = Scenes.Riders()[1];
         Engine.Run(0.1f);
-        rider.CurrentControlMode = PlayerControlMode.AIControl;
+        Assert.Equal(PlayerControlMode.AIControl, rider.CurrentControlMode);
         rider.CurrentState = PlayerState.Running;
-        // The engine's physics part: the rider enters the island's terrain trigger.
-        rider.SendMessage("OnTriggerEnter", GameObject.FindWithTag("Terrain").GetComponent<Collider>());
         Engine.Update();
         Assert.True(rider.IsRunning);
         return rider;
@@ -32,7 +30,7 @@ public class MatchPartsTests
     [Fact]
     public void TheMergedBikeGetsItsRendererDisabled()
     {
-        Player rider = Scenes.Riders(1)[0];
+        Player rider = Scenes.Riders()[0];
         Transform bike = rider.transform.Find("Bike");
         Assert.Null(bike.GetComponent<Renderer>());
 
@@ -131,7 +129,7 @@ public class MatchSlipsTests
     [Fact]
     public void BoostWavesSendTheAskedNumberFromTheBeginColorToTheEndColor()
     {
-        Player rider = Scenes.Riders(1)[0];
+        Player rider = Scenes.Riders()[0];
         Engine.Update();
         var red = new Color(1f, 0f, 0f);
         var blue = new Color(0f, 0f, 1f);
@@ -150,7 +148,7 @@ public class MatchSlipsTests
     [Fact]
     public void TheMatchEndsWhenTheAppPausesButNotWhenItStartsOrResumes()
     {
-        Game game = Scenes.Game();
+        Game game = Scenes.Board();
         game.enabled = false;
         Engine.Update();
 
@@ -177,11 +175,10 @@ public class AbilityStockTests
 
     static Player MainRider()
     {
-        Player[] riders = Scenes.Riders(2);
-        Scenes.Set(Game.SharedInstance, "mainPlayer", riders[0]);
-        riders[0].CurrentControlMode = PlayerControlMode.PlayerControl;
+        Player rider = Scenes.Riders()[0];
         Engine.Update();
-        return riders[0];
+        Assert.Same(Game.SharedInstance.MainPlayer, rider);
+        return rider;
     }
 
     [Fact]
@@ -206,10 +203,9 @@ public class AbilityStockTests
     [Fact]
     public void InAnInternetMatchEachUseSpendsOneFromTheStore()
     {
-        PlayerPrefs.SetInt("gameType", (int)PlayerType.Host);
-        Native.NativeActivity.getInstance().OpenSession(0, 2, true, true, 1);
         Native.NativeActivity.getInstance().acquireItem((int)ItemType.AllJump, 2);
-        Player rider = MainRider();
+        Player rider = Scenes.ClientMatch().MainPlayer;
+        Engine.Update();
 
         rider.ConsumeAbility(AbilityType.AllJump);
         Assert.True(rider.HasAvailableAbility(AbilityType.AllJump));

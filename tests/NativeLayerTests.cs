@@ -27,7 +27,7 @@ public class NativeLayerTests
     [Fact]
     public void WinsAndDefeatsPostKillsAndMileageAndUnlockTheirAchievements()
     {
-        Scenes.Game();
+        Scenes.Board();
         AppConfig config = AppConfig.SharedInstance;
         config.ResetOnStart();
         for (int i = 0; i < 30; i++) config.AddKillCount();

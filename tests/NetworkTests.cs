@@ -13,15 +13,9 @@ public class NetworkTests
         Scenes.Defs();
         App.isGameStarted = false;
         App.ResetToStart();
-        ActionsAllowed(false);
     }
 
     static NativeActivity Device { get { return NativeActivity.getInstance(); } }
-
-    static void ActionsAllowed(bool allowed)
-    {
-        typeof(Game).GetField("enableToProceedActionPackets", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, allowed);
-    }
 
     static T Back<T>(GamePacket packet) where T : GamePacket
     {
@@ -97,16 +91,10 @@ public class NetworkTests
         Assert.Equal("SimpleBoard", SceneManager.GetActiveScene().name);
     }
 
-    /// <summary>A client in a match: its riders, the packet pump, and the rival's action indexes seeded.</summary>
+    /// <summary>The host's rider in a client's match, before the round starts.</summary>
     static Player RivalInMatch()
     {
-        Device.OpenSession(0, 4, false, true, 1);
-        GamePacket.CurrentPeerIndex = 0;
-        App.prepareForSinglePlay();
-        Scenes.Riders(App.PlayerConfigs);
-        new GameObject("App").AddComponent<AppUpdater>();
-        App.PlayerConfigs[1].LatestActionIndex = 1000;
-        Engine.Update();
+        Scenes.ClientMatch();
         return App.PlayerConfigs[1].Player;
     }
 
@@ -120,7 +108,7 @@ public class NetworkTests
     public void AnActionFromAnotherPeerIsAppliedOnceAtItsTimeAndAResentCopyIsDropped()
     {
         Player rival = RivalInMatch();
-        ActionsAllowed(true);
+        Scenes.HostLoaded();
         float now = App.SessionTime;
 
         Device.Deliver(GamePacketSerializer.Serialize(Turn(rival, 1001, 1, now + 0.3f)));
@@ -150,7 +138,7 @@ public class NetworkTests
         Engine.Run(0.2f);
         Assert.Equal(0, rival.CurrentDirection);
 
-        ActionsAllowed(true);
+        Scenes.HostLoaded();
         Engine.Run(0.1f);
 
         Assert.Equal(2, rival.CurrentDirection);

@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 
@@ -63,51 +64,216 @@ static class Scenes
         return go.AddComponent<T>();
     }
 
-    /// <summary>What Game.Awake looks up: its cameras and a stage with one island and four respawn points.</summary>
-    public static Game Game()
+    /// <summary>The board's scene ("SimpleBoard") as Game and its HUD look it up: the cameras, the quad GUI with the
+    /// single-play and dual-play HUDs, the messages, the result cards, the text manager, the stages and the rider
+    /// prefab. Placed by a test after the board loads, as the scene's objects are.</summary>
+    public static Game Board()
     {
         var go = Inactive("Game");
         var game = go.AddComponent<Game>();
-        game.UpperCameraBase = new GameObject("UpperCameraBase").AddComponent<CameraBase>();
-        game.LowerCameraBase = new GameObject("LowerCameraBase").AddComponent<CameraBase>();
-        var mainCamera = new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>();
-        Set(game, "mainCamera", mainCamera);
-        game.Stage1Prefab = Stage();
+        game.PlayerPrefab = RiderPrefab();
+        game.Stage1Prefab = game.Stage2Prefab = game.Stage3Prefab = game.Stage4Prefab = Stage();
+        game.UpperCameraBase = CameraBase("UpperCameraBase");
+        game.LowerCameraBase = CameraBase("LowerCameraBase");
+        game.MainCamera = Camera<PlayerCamera>("MainPlayerCamera");
+        game.SubCamera = Camera<PlayerCamera>("SubPlayerCamera");
+        var mainCamera = Camera<UnityStandardAssets.ImageEffects.BloomOptimized>("Main Camera");
+        mainCamera.tag = "MainCamera";
+        Set(game, "mainCamera", mainCamera.GetComponent<Camera>());
+        Set(game, "StartButton", Inactive("StartButton"));
+        Set(game, "PreStart", new GameObject("PreStart"));
+        Set(game, "loadingText", new GameObject("LoadingText").AddComponent<UnityEngine.UI.Text>());
+        game.LoadingSplash = new GameObject("LoadingSplash").AddComponent<TweenPosition>();
+        new GameObject("GUITextMgr").AddComponent<GUITextMgr>();
+        game.UpperGameMessage = new GameObject("UpperGameMessage").AddComponent<GameMessage>();
+        game.LowerGameMessage = new GameObject("LowerGameMessage").AddComponent<GameMessage>();
+        game.LowerGameMessage.Type = GameMessageType.Lower;
+
+        // The GUI lies away from the arena, as its own layer; its camera sees the 480x320 layout. Its parts wake once
+        // it is whole, as a loaded scene's objects do.
+        var gui = Inactive("GUI").AddComponent<GUIQuadMgr>();
+        gui.gameObject.layer = 5;
+        gui.transform.position = new Vector3(0f, -1000f, 0f);
+        gui.gameObject.AddComponent<CrossPlatformGui>().material = new Material(Shader.Find("GUI"));
+        game.gui = gui.gameObject;
+        game.guiCameras = Child<GUICameras>(gui.gameObject, "GUICameras");
+        var guiCamera = Child<Camera>(game.guiCameras.gameObject, "GUI Camera L1");
+        guiCamera.orthographic = true;
+        guiCamera.orthographicSize = 160f;
+        guiCamera.cullingMask = 1 << 5;
+        guiCamera.transform.localPosition = new Vector3(240f, -160f, -10f);
+        game.BlackScreen = Part<SplashScreen>(gui, "BlackScreen", "Splash");
+        game.ResultGui = Part<ResultGui>(gui, "ResultGui");
+
+        var single = game.SinglePlayHud = Child<SinglePlayHud>(gui.gameObject, "SinglePlayHud");
+        single.boost = Boost(single, "Boost", PlayerGuiType.SinglePlay, new Vector2(50f, 270f));
+        single.jump = Jump(single, "Jump", PlayerGuiType.SinglePlay);
+        single.player = Players(single, "Players", PlayerGuiType.SinglePlay);
+        single.main = Part<NewGuiMain>(single, "Main", "ResumeButton", "ExitButton", "Mask", "LeftArrow", "RightArrow", "TimeBack",
+            "TimeSecH", "TimeSecL", "TimeMSecH", "TimeMSecL", "TimePeriod", "NoLimit", "PauseButton");
+        single.map = Part<NewGuiMap>(single, "Map", "MapThumbIcon1", "MapThumbIcon2", "MapThumbIcon3", "MapThumbIcon4", "MapTapAreaL",
+            "MapTapAreaT", "MapTapAreaR", "MapTapAreaB", "MapArrowL", "MapArrowT", "MapArrowR", "MapArrowB", "MapBack", "MapThumbFocus", "MapThumbFrame");
+        single.result = Part<NewGuiResult>(single, "Result");
+        single.abilityGui = Abilities(gui, "AbilityGui", PlayerGuiType.SinglePlay);
+
+        // The dual-play HUD is laid out on the 320x480 portrait design; the second player's copy is turned round.
+        var dual = game.DualPlayHud = Child<DualPlayHud>(gui.gameObject, "DualPlayHud");
+        dual.boost1 = Boost(dual, "Boost1", PlayerGuiType.DualPlayUpright, new Vector2(50f, 430f));
+        dual.boost2 = Boost(dual, "Boost2", PlayerGuiType.DualPlayUpsideDown, new Vector2(50f, 430f));
+        dual.jump1 = Jump(dual, "Jump1", PlayerGuiType.DualPlayUpright);
+        dual.jump2 = Jump(dual, "Jump2", PlayerGuiType.DualPlayUpsideDown);
+        dual.player1 = Players(dual, "Players1", PlayerGuiType.DualPlayUpright);
+        dual.player2 = Players(dual, "Players2", PlayerGuiType.DualPlayUpsideDown);
+        dual.result = Part<NewGuiResult>(dual, "Result");
+        dual.AbilityGui1 = Abilities(gui, "AbilityGui1", PlayerGuiType.DualPlayUpright);
+        dual.AbilityGui2 = Abilities(gui, "AbilityGui2", PlayerGuiType.DualPlayUpsideDown);
+        gui.gameObject.SetActive(true);
         go.SetActive(true);
         return game;
     }
 
-    /// <summary>A match's Game, with its scripts stopped, the single-play HUD that riders report to, and
-    /// riders at the respawn points: what a rider looks up while it runs.</summary>
-    public static Player[] Riders(int count)
+    /// <summary>Runs frames until the condition holds; fails past the given seconds.</summary>
+    public static void Until(System.Func<bool> done, float seconds = 30f)
     {
-        var configs = new PlayerConfig[count];
-        for (int i = 0; i < count; i++)
-            configs[i] = new PlayerConfig { PlayerIndex = i, PlayerColorIndex = (PlayerColorIndex)i, PlayerName = "Player" + i };
-        return Riders(configs);
+        for (float t = 0f; !done(); t += 1f / 30f)
+        {
+            if (t > seconds) throw new System.TimeoutException("Still waiting after " + seconds + " s");
+            Engine.Update();
+        }
     }
 
-    /// <summary>Riders for the given players' configs, as Game.SetupPlayers makes them.</summary>
-    public static Player[] Riders(PlayerConfig[] configs)
+    /// <summary>Places the board and presses its start button once it shows, as a player does.</summary>
+    public static Game StartedBoard()
     {
-        int count = configs.Length;
-        Game game = Game();
-        game.enabled = false;
-        var hud = Inactive("SinglePlayHud").AddComponent<SinglePlayHud>();
-        hud.player = Inactive("PlayerGui").AddComponent<NewGuiPlayer>();
-        hud.jump = Inactive("JumpGui").AddComponent<NewGuiJump>();
-        game.SinglePlayHud = hud;
-        Player prefab = RiderPrefab();
-        GameObject[] respawns = GameObject.FindGameObjectsWithTag("Respawn");
-        var riders = new Player[count];
-        for (int i = 0; i < count; i++)
+        Game game = Board();
+        GameObject startButton = Get<GameObject>(game, "StartButton");
+        Until(() => startButton.activeSelf);
+        game.OnClickStartButton();
+        return game;
+    }
+
+    /// <summary>The riders of an offline match, as the program gets them: the title prepares App's four players, the
+    /// board is placed and started, and Game sets the riders up once it is ready. The first is the device's own.</summary>
+    public static Player[] Riders()
+    {
+        App.prepareForSinglePlay();
+        Game game = StartedBoard();
+        Until(() => game.Players != null);
+        return game.Players;
+    }
+
+    /// <summary>A packet from another peer, for the device's next receive.</summary>
+    public static void Deliver(GamePacket packet, int peer)
+    {
+        packet.PeerIndex = peer;
+        Native.NativeActivity.getInstance().Deliver(GamePacketSerializer.Serialize(packet));
+    }
+
+    /// <summary>A network match with this device as a client at peer 0 and the host at peer 1: the host's start
+    /// packet reaches the title, the board loads and is started, and the host's ready notice lets Game set the riders
+    /// up. It stops while Game waits for the host's loading notice, before actions are allowed.</summary>
+    public static Game ClientMatch()
+    {
+        App.isGameStarted = false;
+        Native.NativeActivity.getInstance().OpenSession(0, 2, false, true, 1);
+        Title();
+        new GameObject("App").AddComponent<AppUpdater>();
+        Engine.Update();
+        App.SessionDidStart();
+        var host = new PlayerConfig { PlayerIndex = 1, PlayerName = "Host", PlayerColorIndex = PlayerColorIndex.Two };
+        Deliver(new NotifyGameStartPacket { GameMode = GameMode.Standard, Stage = GameStage.Stage1, PlayerConfigs = new[] { new PlayerConfig(), host } }, 1);
+        Until(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "SimpleBoard");
+        Game game = StartedBoard();
+        Deliver(new NotifyReady(), 1);
+        Until(() => game.Players != null);
+        return game;
+    }
+
+    /// <summary>The host's loading notice: the round starts and actions are allowed.</summary>
+    public static void HostLoaded()
+    {
+        Deliver(new NotifyLoadingCompleted(), 1);
+        Until(() => Game.EnableToProceedActionPackets);
+    }
+
+    static T Camera<T>(string name) where T : Component
+    {
+        var go = new GameObject(name);
+        go.AddComponent<Camera>();
+        go.AddComponent<Animation>();
+        return go.AddComponent<T>();
+    }
+
+    static CameraBase CameraBase(string name)
+    {
+        var cameraBase = Inactive(name).AddComponent<CameraBase>();
+        Child<Camera>(cameraBase.gameObject, "CutInCamera").gameObject.AddComponent<Animation>();
+        cameraBase.gameObject.SetActive(true);
+        return cameraBase;
+    }
+
+    /// <summary>A touchable quad of the GUI with a button, centered at the location.</summary>
+    public static GUIQuadObj Button(Component parent, string name, Vector2 location = default)
+    {
+        GUIQuadObj quad = Quad(parent, name, location, 40, 40);
+        quad.gameObject.AddComponent<NewGuiButton>();
+        return quad;
+    }
+
+    /// <summary>A HUD part under the GUI: its named quads, and a quad (with the component) for each of its fields that
+    /// is not set; its arrays are empty.</summary>
+    static T Part<T>(Component parent, string name, params string[] quads) where T : Component
+    {
+        var part = Child<T>(parent.gameObject, name);
+        foreach (string quad in quads) Button(part, quad);
+        foreach (FieldInfo f in typeof(T).GetFields())
         {
-            riders[i] = (Player)Object.Instantiate(prefab, respawns[i].transform.position, Quaternion.identity);
-            riders[i].PlayerConfig = configs[i];
-            configs[i].Player = riders[i];
+            if (f.GetValue(part) != null) continue;
+            if (f.FieldType.IsArray) f.SetValue(part, System.Array.CreateInstance(f.FieldType.GetElementType(), 0));
+            else if (f.FieldType == typeof(GUIQuadObj)) f.SetValue(part, Button(part, f.Name));
+            else if (typeof(Component).IsAssignableFrom(f.FieldType)) f.SetValue(part, Button(part, f.Name).gameObject.AddComponent(f.FieldType));
         }
-        Set(game, "players", riders);
-        return riders;
+        return part;
+    }
+
+    static NewGuiBoost Boost(Component hud, string name, PlayerGuiType type, Vector2 button)
+    {
+        var boost = Part<NewGuiBoost>(hud, name, "BoostButton", "BoostFrame", "BoostGauge", "BoostWaitButton", "BoostWhiteGrow", "BoostYellowGrow");
+        boost.guiType = type;
+        Button(boost, "BoostOKButton", button);
+        boost.transform.Find("BoostGauge").gameObject.AddComponent<NewGuiGauge>();
+        return boost;
+    }
+
+    static NewGuiJump Jump(Component hud, string name, PlayerGuiType type)
+    {
+        var jump = Part<NewGuiJump>(hud, name, "JumpButton", "JumpChargeGauge", "JumpFrame", "JumpGauge", "JumpOKButton", "JumpWaitButton",
+            "JumpWhiteGrow", "JumpYellowGrow");
+        jump.guiType = type;
+        jump.transform.Find("JumpGauge").gameObject.AddComponent<NewGuiGauge>();
+        jump.transform.Find("JumpChargeGauge").gameObject.AddComponent<NewGuiGauge>();
+        return jump;
+    }
+
+    static NewGuiPlayer Players(Component hud, string name, PlayerGuiType type)
+    {
+        var quads = new System.Collections.Generic.List<string> { "PlayerBack" };
+        for (int i = 1; i <= 4; i++)
+        {
+            quads.Add("Player" + i + "Icon");
+            quads.Add("Player" + i + "Select");
+            for (int j = 1; j <= 3; j++) quads.Add("Lamp" + i + "_" + j);
+        }
+        var players = Part<NewGuiPlayer>(hud, name, quads.ToArray());
+        players.GUIType = type;
+        return players;
+    }
+
+    static AbilityGui Abilities(Component gui, string name, PlayerGuiType type)
+    {
+        var abilities = Part<AbilityGui>(gui, name);
+        abilities.gameObject.AddComponent<SingleDualGui>().GuiType = type;
+        return abilities;
     }
 
     /// <summary>The rider prefab: the components and the objects that Player's fields name.</summary>
@@ -147,11 +313,13 @@ static class Scenes
         return player;
     }
 
+    /// <summary>A trail prefab; the growing trail carries a kinematic Rigidbody, so that trails meeting it get contacts.</summary>
     static T Trail<T>(string name) where T : Component
     {
         GameObject trail = Engine.NewPrefab(name);
         trail.tag = "Wall";
         trail.AddComponent<BoxCollider>().isTrigger = true;
+        if (typeof(T) == typeof(MutableTrail)) trail.AddComponent<Rigidbody>().isKinematic = true;
         trail.AddComponent<MeshFilter>();
         trail.AddComponent<MeshRenderer>();
         return trail.AddComponent<T>();

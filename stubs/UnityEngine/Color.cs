@@ -93,6 +93,11 @@ namespace UnityEngine
 
         public Vector3 ClosestPoint(Vector3 p) { return Vector3.Min(Vector3.Max(p, min), max); }
 
+        public bool Intersects(Bounds b)
+        {
+            return min.x <= b.max.x && max.x >= b.min.x && min.y <= b.max.y && max.y >= b.min.y && min.z <= b.max.z && max.z >= b.min.z;
+        }
+
         /// <summary>The distance along the ray to the box, or false when it misses (slab test).</summary>
         public bool IntersectRay(Ray ray, out float distance)
         {

@@ -1,4 +1,4 @@
-// Engine stand-in: the frame loop that the engine runs (Awake, OnEnable, Start, Update, coroutines, Invoke,
+// Engine stand-in: the frame loop that the engine runs (Awake, OnEnable, Start, the physics step, Update, coroutines, Invoke,
 // LateUpdate, OnGUI, end of frame, Destroy, scene loads). The example and the tests call Engine.Update.
 using System;
 using System.Collections;
@@ -26,6 +26,7 @@ namespace UnityEngine
             Time.Advance(dt);
             RunNativeMessages();
             RunStarts();
+            Physics.Step();
             ForEachBehaviour("Update");
             RunInvokes();
             RunCoroutines(false);
@@ -51,6 +52,7 @@ namespace UnityEngine
             Native.NativeActivity.Reset();
             pendingScene = null;
             SceneManagement.SceneManager.Reset();
+            Physics.Reset();
             Time.ResetClock();
             PlayerPrefs.DeleteAll();
             Input.Clear();

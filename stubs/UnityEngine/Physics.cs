@@ -1,5 +1,5 @@
-// Engine stand-in: colliders, rigidbodies and raycasts. A ray is tested against each collider's world bounds;
-// there are no dynamics and no trigger or collision messages.
+// Engine stand-in: colliders, rigidbodies, raycasts and the contact messages. A ray is tested against each
+// collider's world bounds; contacts are overlaps of world bounds; there are no dynamics.
 using System.Collections.Generic;
 using System.Linq;
 
@@ -101,6 +101,67 @@ namespace UnityEngine
     public static class Physics
     {
         public const int DefaultRaycastLayers = ~(1 << 2);
+
+        /// <summary>The pairs of colliders that touched in the last step, each with whether it is a trigger contact.</summary>
+        static readonly Dictionary<(Collider, Collider), bool> contacts = new Dictionary<(Collider, Collider), bool>();
+
+        /// <summary>
+        /// The physics step, before Update: each pair of enabled colliders on active objects, at least one with a
+        /// Rigidbody in its parents and not both on the same one, whose world bounds meet now and did not in the last
+        /// step gets OnTriggerEnter(other) on both objects when either collider is a trigger, OnCollisionEnter(Collision)
+        /// otherwise; a pair that stopped meeting gets the Exit message of its kind. A collider that was disabled,
+        /// deactivated or destroyed leaves its pairs without a message, as in the engine.
+        /// </summary>
+        internal static void Step()
+        {
+            Collider[] colliders = Object.FindObjectsOfType<Collider>().Where(c => c.enabled).ToArray();
+            Bounds[] bounds = colliders.Select(c => c.bounds).ToArray();
+            var touching = new HashSet<(Collider, Collider)>();
+            for (int i = 0; i < colliders.Length; i++)
+                for (int j = i + 1; j < colliders.Length; j++)
+                {
+                    Rigidbody a = colliders[i].attachedRigidbody, b = colliders[j].attachedRigidbody;
+                    if ((a != null || b != null) && a != b && bounds[i].Intersects(bounds[j])) touching.Add((colliders[i], colliders[j]));
+                }
+            foreach (var pair in contacts.Keys.ToArray())
+            {
+                if (touching.Contains(pair)) continue;
+                bool trigger = contacts[pair];
+                contacts.Remove(pair);
+                if (Live(pair.Item1) && Live(pair.Item2)) Send(pair, trigger, "Exit");
+            }
+            foreach (var pair in touching)
+            {
+                if (contacts.ContainsKey(pair)) continue;
+                bool trigger = pair.Item1.isTrigger || pair.Item2.isTrigger;
+                contacts[pair] = trigger;
+                Send(pair, trigger, "Enter");
+            }
+        }
+
+        internal static void Reset() { contacts.Clear(); }
+
+        static bool Live(Collider c) { return Object.Alive(c) && c.enabled && c.gameObject.activeInHierarchy; }
+
+        static void Send((Collider, Collider) pair, bool trigger, string phase)
+        {
+            Collider a = pair.Item1, b = pair.Item2;
+            if (trigger)
+            {
+                a.gameObject.Send("OnTrigger" + phase, b);
+                b.gameObject.Send("OnTrigger" + phase, a);
+                return;
+            }
+            Vector3 relative = (a.attachedRigidbody != null ? a.attachedRigidbody.velocity : Vector3.zero) - (b.attachedRigidbody != null ? b.attachedRigidbody.velocity : Vector3.zero);
+            a.gameObject.Send("OnCollision" + phase, Contact(b, a, relative));
+            b.gameObject.Send("OnCollision" + phase, Contact(a, b, -relative));
+        }
+
+        static Collision Contact(Collider other, Collider self, Vector3 relativeVelocity)
+        {
+            Vector3 point = other.ClosestPointOnBounds(self.bounds.center);
+            return new Collision { collider = other, relativeVelocity = relativeVelocity, contacts = new[] { new ContactPoint { point = point, normal = Normal(other.bounds, point) } } };
+        }
 
         internal static Bounds WorldBounds(Transform t, Bounds local)
         {
