@@ -93,7 +93,6 @@ static class Scenes
         // it is whole, as a loaded scene's objects do.
         var gui = Inactive("GUI").AddComponent<GUIQuadMgr>();
         gui.gameObject.layer = 5;
-        gui.transform.position = new Vector3(0f, -1000f, 0f);
         gui.gameObject.AddComponent<CrossPlatformGui>().material = new Material(Shader.Find("GUI"));
         game.gui = gui.gameObject;
         game.guiCameras = Child<GUICameras>(gui.gameObject, "GUICameras");
@@ -107,7 +106,7 @@ static class Scenes
 
         var single = game.SinglePlayHud = Child<SinglePlayHud>(gui.gameObject, "SinglePlayHud");
         single.boost = Boost(single, "Boost", PlayerGuiType.SinglePlay, new Vector2(50f, 270f));
-        single.jump = Jump(single, "Jump", PlayerGuiType.SinglePlay);
+        single.jump = Jump(single, "Jump", PlayerGuiType.SinglePlay, new Vector2(430f, 270f));
         single.player = Players(single, "Players", PlayerGuiType.SinglePlay);
         single.main = Part<NewGuiMain>(single, "Main", "ResumeButton", "ExitButton", "Mask", "LeftArrow", "RightArrow", "TimeBack",
             "TimeSecH", "TimeSecL", "TimeMSecH", "TimeMSecL", "TimePeriod", "NoLimit", "PauseButton");
@@ -120,13 +119,14 @@ static class Scenes
         var dual = game.DualPlayHud = Child<DualPlayHud>(gui.gameObject, "DualPlayHud");
         dual.boost1 = Boost(dual, "Boost1", PlayerGuiType.DualPlayUpright, new Vector2(50f, 430f));
         dual.boost2 = Boost(dual, "Boost2", PlayerGuiType.DualPlayUpsideDown, new Vector2(50f, 430f));
-        dual.jump1 = Jump(dual, "Jump1", PlayerGuiType.DualPlayUpright);
-        dual.jump2 = Jump(dual, "Jump2", PlayerGuiType.DualPlayUpsideDown);
+        dual.jump1 = Jump(dual, "Jump1", PlayerGuiType.DualPlayUpright, new Vector2(270f, 430f));
+        dual.jump2 = Jump(dual, "Jump2", PlayerGuiType.DualPlayUpsideDown, new Vector2(270f, 430f));
         dual.player1 = Players(dual, "Players1", PlayerGuiType.DualPlayUpright);
         dual.player2 = Players(dual, "Players2", PlayerGuiType.DualPlayUpsideDown);
         dual.result = Part<NewGuiResult>(dual, "Result");
         dual.AbilityGui1 = Abilities(gui, "AbilityGui1", PlayerGuiType.DualPlayUpright);
         dual.AbilityGui2 = Abilities(gui, "AbilityGui2", PlayerGuiType.DualPlayUpsideDown);
+        gui.transform.position = new Vector3(0f, -1000f, 0f);
         gui.gameObject.SetActive(true);
         go.SetActive(true);
         return game;
@@ -245,11 +245,12 @@ static class Scenes
         return boost;
     }
 
-    static NewGuiJump Jump(Component hud, string name, PlayerGuiType type)
+    static NewGuiJump Jump(Component hud, string name, PlayerGuiType type, Vector2 button)
     {
-        var jump = Part<NewGuiJump>(hud, name, "JumpButton", "JumpChargeGauge", "JumpFrame", "JumpGauge", "JumpOKButton", "JumpWaitButton",
+        var jump = Part<NewGuiJump>(hud, name, "JumpButton", "JumpChargeGauge", "JumpFrame", "JumpGauge", "JumpWaitButton",
             "JumpWhiteGrow", "JumpYellowGrow");
         jump.guiType = type;
+        Button(jump, "JumpOKButton", button);
         jump.transform.Find("JumpGauge").gameObject.AddComponent<NewGuiGauge>();
         jump.transform.Find("JumpChargeGauge").gameObject.AddComponent<NewGuiGauge>();
         return jump;

@@ -96,8 +96,14 @@ public class TitleAndStoreTests
         Assert.Equal("New Title", SceneManager.GetActiveScene().name);
     }
 
+    static void Touch(float x, float y, TouchPhase phase = TouchPhase.Began)
+    {
+        Input.SetTouches(new Touch { fingerId = 1, position = new Vector2(x, y), phase = phase });
+        Engine.Update();
+    }
+
     [Fact]
-    public void AShortSinglePlayMatchOnAChosenStageIsSetUpAndTheBoardLoads()
+    public void AShortSinglePlayMatchFromTheTitleIsRiddenToItsWinnerAndBackToTheTitle()
     {
         NewTitleSceneManager title = Scenes.Title();
         Engine.Update();
@@ -107,17 +113,44 @@ public class TitleAndStoreTests
         title.SendMessage("OnStandard");
         Assert.Equal(NewTitleSceneManager.State.MatchTypeSelect, title.CurrentState.Value);
         title.StartShortMatch();
-        Engine.Run(1.2f);
+        Scenes.Until(() => SceneManager.GetActiveScene().name == "SimpleBoard");
 
-        Assert.Equal("SimpleBoard", SceneManager.GetActiveScene().name);
         Assert.Equal((int)PlayerType.Single, PlayerPrefs.GetInt("gameType", -1));
         Assert.Equal((int)GameMode.Standard, PlayerPrefs.GetInt("gameMode", -1));
         Assert.Equal(2, PlayerPrefs.GetInt("Stage", -1));
         Assert.Equal(1, PlayerPrefs.GetInt("matchType", -1));
         Assert.Equal(0, PlayerPrefs.GetInt("IsDualPlay", -1));
-        Assert.Equal(4, App.PlayerConfigs.Length);
-        Assert.Same(AppConfig.SharedInstance.PlayerConfig, App.PlayerConfigs[0]);
         Assert.True(PNetHelper.IsBgmStopped);
+
+        Game game = Scenes.StartedBoard();
+        Scenes.Until(() => game.CurrentState == GameState.Playing);
+        Assert.Equal(4, game.Players.Length);
+        Player me = game.MainPlayer, rival = game.Players[1];
+        Assert.Same(AppConfig.SharedInstance.PlayerConfig, me.PlayerConfig);
+        Scenes.Until(() => me.IsRunning && !me.IsFlying, 1f);
+
+        // The halves of the screen turn the rider right and left; the HUD's jump button lifts it off the island.
+        Touch(360f, 160f);
+        Assert.Equal(1, me.CurrentDirection);
+        Engine.Run(0.2f);
+        Touch(120f, 160f);
+        Assert.Equal(0, me.CurrentDirection);
+        Touch(430f, 50f);
+        Touch(430f, 50f, TouchPhase.Ended);
+        Scenes.Until(() => me.IsFlying, 0.5f);
+        Scenes.Until(() => !me.IsFlying, 2f);
+        Assert.True(me.IsRunning);
+
+        // Turned right again, it dies on the trail that the rival on its right leaves.
+        Touch(360f, 160f);
+        Scenes.Until(() => me.IsDead, 2f);
+        Assert.InRange(me.transform.position.x, rival.transform.position.x - 1f, rival.transform.position.x);
+        Assert.True(rival.transform.position.z > me.transform.position.z);
+
+        Scenes.Until(() => game.CurrentState == GameState.GameOver);
+        Assert.Contains(game.Players, p => p.IsWinner && p != me);
+        Scenes.Until(() => SceneManager.GetActiveScene().name == "New Title");
+        Assert.Null(Game.SharedInstance);
     }
 
     /// <summary>Answers every request it gets, as a proxy would, with the cloud data; records the request lines.</summary>

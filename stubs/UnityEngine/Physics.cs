@@ -116,13 +116,12 @@ namespace UnityEngine
         {
             Collider[] colliders = Object.FindObjectsOfType<Collider>().Where(c => c.enabled).ToArray();
             Bounds[] bounds = colliders.Select(c => c.bounds).ToArray();
+            Rigidbody[] bodies = colliders.Select(c => c.attachedRigidbody).ToArray();
             var touching = new HashSet<(Collider, Collider)>();
             for (int i = 0; i < colliders.Length; i++)
                 for (int j = i + 1; j < colliders.Length; j++)
-                {
-                    Rigidbody a = colliders[i].attachedRigidbody, b = colliders[j].attachedRigidbody;
-                    if ((a != null || b != null) && a != b && bounds[i].Intersects(bounds[j])) touching.Add((colliders[i], colliders[j]));
-                }
+                    if ((bodies[i] != null || bodies[j] != null) && bodies[i] != bodies[j] && bounds[i].Intersects(bounds[j]))
+                        touching.Add((colliders[i], colliders[j]));
             foreach (var pair in contacts.Keys.ToArray())
             {
                 if (touching.Contains(pair)) continue;
