@@ -3,7 +3,8 @@ using UnityEngine;
 
 /// <summary>
 /// A pool of screen texts per group. GetGUIText hands out a free text of the group, made on
-/// demand up to textsPerGroup; when the group is used up it answers null.
+/// demand up to textsPerGroup; when the group is used up it answers null. The texts lie beside the
+/// manager, not under it, so a text handed out keeps showing while the manager's object is off.
 /// </summary>
 public class GUITextMgr : MonoBehaviour
 {
@@ -24,7 +25,7 @@ public class GUITextMgr : MonoBehaviour
 				return null;
 			}
 			var go = new GameObject("GUIText" + group);
-			go.transform.parent = transform;
+			go.transform.parent = transform.parent;
 			text = go.AddComponent<GUITextObj>();
 			texts.Add(text);
 		}

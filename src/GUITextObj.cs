@@ -2,49 +2,79 @@ using UnityEngine;
 
 /// <summary>
 /// One screen text of a GUITextMgr's group. It is handed out by GetGUIText and given back by Reset.
+/// It draws through its TextMesh and MeshRenderer, placed in the GUI's space as quads are, and is
+/// shown only while Enabled.
 /// </summary>
+[RequireComponent(typeof(TextMesh), typeof(MeshRenderer))]
 public class GUITextObj : GUIObject
 {
 	Vector2 location;
+	float depth;
 	Material textMaterial;
 
 	internal bool inUse;
 
-	public string Text { get; set; }
+	TextMesh TextMesh {
+		get { return GetComponent<TextMesh>(); }
+	}
 
-	public bool Enabled { get; set; }
+	MeshRenderer Renderer {
+		get { return GetComponent<MeshRenderer>(); }
+	}
 
-	public float GUIDepth { get; set; }
+	void Awake() {
+		Renderer.enabled = false;
+	}
 
-	Font font;
-	TextAlignment alignment;
-	TextAnchor anchor;
-	float lineSpacing;
-	float tabSize;
+	public string Text {
+		get { return TextMesh.text; }
+		set { TextMesh.text = value; }
+	}
+
+	public bool Enabled {
+		get { return Renderer.enabled; }
+		set { Renderer.enabled = value; }
+	}
+
+	public float GUIDepth {
+		get { return depth; }
+		set { depth = value; Place(); }
+	}
 
 	public override Vector2 Location {
 		get { return location; }
-		set { location = value; }
+		set { location = value; Place(); }
 	}
 
 	/// <summary>
 	/// The text's own material; set to null, the text is drawn with its font's material.
 	/// </summary>
 	public Material TextMaterial {
-		get { return textMaterial ?? (font != null ? font.material : null); }
-		set { textMaterial = value; }
+		get { return textMaterial ?? (TextMesh.font != null ? TextMesh.font.material : null); }
+		set { textMaterial = value; Renderer.material = TextMaterial; }
 	}
 
 	/// <summary>
-	/// The font and layout; the text gets its own copy of the font's material.
+	/// The font and layout of the TextMesh; the text gets its own copy of the font's material.
 	/// </summary>
 	public void SetFormat(Font font, TextAlignment alignment, TextAnchor anchor, float lineSpacing, float tabSize) {
-		this.font = font;
-		this.alignment = alignment;
-		this.anchor = anchor;
-		this.lineSpacing = lineSpacing;
-		this.tabSize = tabSize;
-		textMaterial = font != null && font.material != null ? new Material(font.material) : null;
+		TextMesh mesh = TextMesh;
+		mesh.font = font;
+		mesh.alignment = alignment;
+		mesh.anchor = anchor;
+		mesh.lineSpacing = lineSpacing;
+		mesh.tabSize = tabSize;
+		TextMaterial = font != null && font.material != null ? new Material(font.material) : null;
+	}
+
+	/// <summary>
+	/// Puts the text's object at its location and depth in the space of the GUI that it lies in.
+	/// </summary>
+	void Place() {
+		GUIQuadMgr mgr = GetComponentInParent<GUIQuadMgr>();
+		var local = new Vector3(location.x, -location.y, -depth);
+		transform.position = mgr ? mgr.transform.TransformPoint(local) : local;
+		transform.rotation = mgr ? mgr.transform.rotation : Quaternion.identity;
 	}
 
 	/// <summary>

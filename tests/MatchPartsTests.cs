@@ -216,3 +216,43 @@ public class AbilityStockTests
         Assert.Equal(0, PNetHelper.GetQuantityOfItem(ItemType.AllJump));
     }
 }
+
+public class DualPlayTests
+{
+    public DualPlayTests()
+    {
+        Engine.Reset();
+        Scenes.Defs();
+    }
+
+    [Fact]
+    public void EachPlayersBoostButtonLiesInThatPlayersHalfAndBoostsThatPlayersRider()
+    {
+        NewTitleSceneManager title = Scenes.Title();
+        Engine.Update();
+        title.SendMessage("OnTwoPlayers");
+        title.SendMessage("OnStage1");
+        title.SendMessage("OnStandard");
+        title.StartShortMatch();
+        Scenes.Until(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "SimpleBoard");
+        Game game = Scenes.StartedBoard();
+        Scenes.Until(() => game.CurrentState == GameState.Playing && game.MainPlayer.IsRunning && game.SubPlayer.IsRunning);
+        Assert.True(game.IsDualPlay);
+
+        Camera guiCamera = GameObject.Find("GUI Camera L1").GetComponent<Camera>();
+        Vector3 first = guiCamera.WorldToScreenPoint(game.DualPlayHud.boost1.transform.Find("BoostOKButton").position);
+        Vector3 second = guiCamera.WorldToScreenPoint(game.DualPlayHud.boost2.transform.Find("BoostOKButton").position);
+        Assert.InRange(first.x, 0f, 480f);
+        Assert.InRange(first.y, 0f, 160f);
+        Assert.InRange(second.x, 0f, 480f);
+        Assert.InRange(second.y, 160f, 320f);
+
+        Scenes.Touch(second.x, second.y);
+        Assert.True(game.SubPlayer.IsBoosting);
+        Assert.False(game.MainPlayer.IsBoosting);
+        Assert.Equal(0, game.SubPlayer.CurrentDirection);
+        Scenes.Touch(first.x, first.y);
+        Assert.True(game.MainPlayer.IsBoosting);
+        Assert.Equal(0, game.MainPlayer.CurrentDirection);
+    }
+}

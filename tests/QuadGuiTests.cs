@@ -16,7 +16,7 @@ public class QuadGuiTests
     }
 
     [Fact]
-    public void ATouchOnAnEnabledQuadReachesItsButtonAndADisabledQuadTakesNone()
+    public void ATouchOnAnEnabledQuadReachesItsButtonAndADisabledOrHiddenQuadTakesNone()
     {
         GUIQuadMgr gui = Scenes.QuadGui();
         var boost = Scenes.Quad(gui, "BoostOKButton", new Vector2(100f, 50f), 40, 20).gameObject.AddComponent<NewGuiButton>();
@@ -27,6 +27,9 @@ public class QuadGuiTests
         boost.GuiDown += (s, e) => events.Add("boost down");
         boost.GuiUp += (s, e) => events.Add("boost up");
         pause.GuiDown += (s, e) => events.Add("pause down");
+        GUIQuadObj resumeQuad = Scenes.Button(gui, "ResumeButton", new Vector2(200f, 200f));
+        resumeQuad.GetComponent<NewGuiButton>().GuiDown += (s, e) => events.Add("resume down");
+        resumeQuad.Visible = false;
         Engine.Update();
 
         Input.SetTouches(At(new Vector2(110f, 55f), TouchPhase.Began));
@@ -39,6 +42,38 @@ public class QuadGuiTests
         Engine.Update();
 
         Assert.Equal(new[] { "boost down", "boost up" }, events);
+    }
+
+    [Fact]
+    public void TheBatchMeshHoldsEachVisibleQuadsCornersUVsAndTintAndIsRebuiltWhenOneShows()
+    {
+        GUIQuadMgr gui = Scenes.QuadGui();
+        var material = new Material(Shader.Find("GUI")) { mainTexture = new Texture2D(512, 256) };
+        gui.gameObject.AddComponent<CrossPlatformGui>().material = material;
+        GUIQuadObj shown = Scenes.Quad(gui, "Shown", new Vector2(100f, 50f), 40, 20, false);
+        shown.mUV = new Vector2(64f, 32f);
+        shown.mScale = new Vector2(2f, 1f);
+        GUIQuadObj hidden = Scenes.Quad(gui, "Hidden", new Vector2(300f, 200f), 10, 10, false);
+        hidden.mVisible = false;
+        Engine.Update();
+        shown.Tint = Color.red;
+        shown.Rotation = 90f;
+        shown.Depth = 1f;
+        Engine.Update();
+
+        Mesh mesh = gui.GetComponent<MeshFilter>().sharedMesh;
+        Assert.Same(material, gui.GetComponent<MeshRenderer>().material);
+        var corners = new[] { new Vector3(110f, -10f, -1f), new Vector3(110f, -90f, -1f), new Vector3(90f, -90f, -1f), new Vector3(90f, -10f, -1f) };
+        Assert.Equal(4, mesh.vertices.Length);
+        for (int i = 0; i < 4; i++) Assert.True(Vector3.Distance(corners[i], mesh.vertices[i]) < 1e-3f, mesh.vertices[i].ToString());
+        Assert.Equal(new[] { new Vector2(0.125f, 0.875f), new Vector2(0.203125f, 0.875f), new Vector2(0.203125f, 0.796875f), new Vector2(0.125f, 0.796875f) }, mesh.uv);
+        Assert.Equal(new[] { Color.red, Color.red, Color.red, Color.red }, mesh.colors);
+        Assert.Equal(new[] { 0, 1, 2, 0, 2, 3 }, mesh.triangles);
+
+        hidden.Visible = true;
+        Engine.Update();
+        Assert.Equal(8, mesh.vertices.Length);
+        Assert.Equal(new Vector3(295f, -195f, 0f), mesh.vertices[4]);
     }
 
     [Fact]
@@ -111,7 +146,7 @@ public class QuadGuiTests
 
         Assert.True(box.Open(BikePartInfo.GetInfo("BodyD")));
 
-        GUITextObj title = box.textMgr.GetComponentsInChildren<GUITextObj>()[0];
+        GUITextObj title = Object.FindObjectOfType<GUITextObj>();
         Assert.Equal("body-d (LOCKED)", title.Text);
         Assert.True(title.Enabled);
         Assert.True(box.infoLockIcon.Visible);

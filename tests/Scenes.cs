@@ -119,8 +119,8 @@ static class Scenes
         var dual = game.DualPlayHud = Child<DualPlayHud>(gui.gameObject, "DualPlayHud");
         dual.boost1 = Boost(dual, "Boost1", PlayerGuiType.DualPlayUpright, new Vector2(50f, 430f));
         dual.boost2 = Boost(dual, "Boost2", PlayerGuiType.DualPlayUpsideDown, new Vector2(50f, 430f));
-        dual.jump1 = Jump(dual, "Jump1", PlayerGuiType.DualPlayUpright, new Vector2(270f, 430f));
-        dual.jump2 = Jump(dual, "Jump2", PlayerGuiType.DualPlayUpsideDown, new Vector2(270f, 430f));
+        dual.jump1 = Jump(dual, "Jump1", PlayerGuiType.DualPlayUpright, new Vector2(50f, 50f));
+        dual.jump2 = Jump(dual, "Jump2", PlayerGuiType.DualPlayUpsideDown, new Vector2(50f, 50f));
         dual.player1 = Players(dual, "Players1", PlayerGuiType.DualPlayUpright);
         dual.player2 = Players(dual, "Players2", PlayerGuiType.DualPlayUpsideDown);
         dual.result = Part<NewGuiResult>(dual, "Result");
@@ -140,6 +140,13 @@ static class Scenes
             if (t > seconds) throw new System.TimeoutException("Still waiting after " + seconds + " s");
             Engine.Update();
         }
+    }
+
+    /// <summary>A touch of one frame at the screen point.</summary>
+    public static void Touch(float x, float y, TouchPhase phase = TouchPhase.Began)
+    {
+        Input.SetTouches(new Touch { fingerId = 1, position = new Vector2(x, y), phase = phase });
+        Engine.Update();
     }
 
     /// <summary>Places the board and presses its start button once it shows, as a player does.</summary>

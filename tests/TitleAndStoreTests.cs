@@ -96,12 +96,6 @@ public class TitleAndStoreTests
         Assert.Equal("New Title", SceneManager.GetActiveScene().name);
     }
 
-    static void Touch(float x, float y, TouchPhase phase = TouchPhase.Began)
-    {
-        Input.SetTouches(new Touch { fingerId = 1, position = new Vector2(x, y), phase = phase });
-        Engine.Update();
-    }
-
     [Fact]
     public void AShortSinglePlayMatchFromTheTitleIsRiddenToItsWinnerAndBackToTheTitle()
     {
@@ -130,25 +124,33 @@ public class TitleAndStoreTests
         Scenes.Until(() => me.IsRunning && !me.IsFlying, 1f);
 
         // The halves of the screen turn the rider right and left; the HUD's jump button lifts it off the island.
-        Touch(360f, 160f);
+        Scenes.Touch(360f, 160f);
         Assert.Equal(1, me.CurrentDirection);
         Engine.Run(0.2f);
-        Touch(120f, 160f);
+        Scenes.Touch(120f, 160f);
         Assert.Equal(0, me.CurrentDirection);
-        Touch(430f, 50f);
-        Touch(430f, 50f, TouchPhase.Ended);
+        Scenes.Touch(430f, 50f);
+        Scenes.Touch(430f, 50f, TouchPhase.Ended);
         Scenes.Until(() => me.IsFlying, 0.5f);
         Scenes.Until(() => !me.IsFlying, 2f);
         Assert.True(me.IsRunning);
 
         // Turned right again, it dies on the trail that the rival on its right leaves.
-        Touch(360f, 160f);
+        Scenes.Touch(360f, 160f);
         Scenes.Until(() => me.IsDead, 2f);
         Assert.InRange(me.transform.position.x, rival.transform.position.x - 1f, rival.transform.position.x);
         Assert.True(rival.transform.position.z > me.transform.position.z);
 
         Scenes.Until(() => game.CurrentState == GameState.GameOver);
         Assert.Contains(game.Players, p => p.IsWinner && p != me);
+
+        // The defeated player's "Game Over" shows through the engine's text meshes after the HUD and its text manager are off.
+        GUITextObj gameText = null;
+        Scenes.Until(() => (gameText = System.Array.Find(UnityEngine.Object.FindObjectsOfType<GUITextObj>(), t => t.Enabled && t.Text == "Game")) != null);
+        Assert.False(game.TextMgr.gameObject.activeSelf);
+        Assert.Equal("Game", gameText.GetComponent<TextMesh>().text);
+        Assert.True(gameText.GetComponent<MeshRenderer>().enabled);
+        Assert.NotNull(gameText.GetComponent<TextMesh>().font);
         Scenes.Until(() => SceneManager.GetActiveScene().name == "New Title");
         Assert.Null(Game.SharedInstance);
     }
