@@ -45,6 +45,10 @@ public class NewTitleSceneManager : MonoBehaviour {
     /// Exposed read-only through CurrentState so only this class changes menus.
     /// </summary>
     readonly ReactiveProperty<State> currentState = new ReactiveProperty<State>(State.Main);
+    /// <summary>
+    /// The stage state that OnStandard left for the match length panel; back from the panel returns to it.
+    /// </summary>
+    State stageBeforeMatchType;
 
 
 	GameObject backToHomeFromStageSelectButton;
@@ -412,6 +416,7 @@ public class NewTitleSceneManager : MonoBehaviour {
 	    matchType.SetActive(true);
 	    matchType.GetComponent<TweenPosition>().Play(true);
 	    
+	    stageBeforeMatchType = currentState.Value;
 	    currentState.Value = State.MatchTypeSelect;
 	    
 		// Plays both mode buttons' tweens in reverse to move them out.
@@ -476,8 +481,8 @@ public class NewTitleSceneManager : MonoBehaviour {
     }
 
     /// <summary>
-    /// Stage states return to the matching player count; MatchTypeSelect only reverses its tween
-    /// and keeps its state.
+    /// Stage states return to the matching player count; MatchTypeSelect reverses its tween, returns
+    /// to the stage state that OnStandard left and brings the two mode buttons back.
     /// </summary>
     void OnBackToStageSelect() {
         switch (currentState.Value) {
@@ -498,6 +503,9 @@ public class NewTitleSceneManager : MonoBehaviour {
 
             case State.MatchTypeSelect:
                matchType.GetComponent<TweenPosition>().Play(false);
+                currentState.Value = stageBeforeMatchType;
+                standardTween.Play(true);
+                deathMatchTween.Play(true);
                 break;
         }
     }

@@ -97,6 +97,30 @@ public class TitleAndStoreTests
     }
 
     [Fact]
+    public void BackFromTheMatchLengthReturnsToTheStagesModeChoiceWithBothModeButtonsBack()
+    {
+        NewTitleSceneManager title = Scenes.Title();
+        foreach (TweenPosition mode in new[] { title.standardTween, title.deathMatchTween }) mode.to = new Vector3(0f, 100f, 0f);
+        Engine.Update();
+        title.SendMessage("OnOnePlayer");
+        title.SendMessage("OnStage2");
+        title.SendMessage("OnStandard");
+        Engine.Run(1.1f);
+        Assert.Equal(Vector3.zero, title.standardTween.transform.localPosition);
+
+        title.SendMessage("OnBackToStageSelect");
+        Engine.Run(1.1f);
+        Assert.Equal(NewTitleSceneManager.State.OnePlayerStage2, title.CurrentState.Value);
+        Assert.Equal(new Vector3(0f, 100f, 0f), title.standardTween.transform.localPosition);
+        Assert.Equal(new Vector3(0f, 100f, 0f), title.deathMatchTween.transform.localPosition);
+
+        title.SendMessage("OnBackToStageSelect");
+        title.SendMessage("OnStage3");
+        Assert.Equal(NewTitleSceneManager.State.OnePlayerStage3, title.CurrentState.Value);
+        Assert.Equal(2, PlayerPrefs.GetInt("Stage"));
+    }
+
+    [Fact]
     public void AShortSinglePlayMatchFromTheTitleIsRiddenToItsWinnerAndBackToTheTitle()
     {
         NewTitleSceneManager title = Scenes.Title();
