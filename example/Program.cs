@@ -1,6 +1,6 @@
 // The start: does the engine's part at launch and no more. It places the launch scene's script objects,
-// runs the engine's frames in real time, places the title scene's BootChecker when the game loads
-// "New Title", and prints the log.
+// runs the engine's frames in real time, closes the news splash if the data server shows one, places the
+// title scene's BootChecker when the game loads "New Title", and prints the log.
 using System.Linq;
 using System.Threading;
 using Models.Defs;
@@ -31,6 +31,8 @@ static class Program
         for (int i = 0; i < 30 * 15 && !titleLoaded; i++)
         {
             Engine.Update(frame);
+            // With the data server reached, the news splash waits for its close button: pressed as a user would.
+            if (splash && splash.newsSplash.activeSelf) splash.OnCloseButtonClicked();
             Thread.Sleep((int)(frame * 1000));
         }
         Engine.Update(frame);
