@@ -266,6 +266,27 @@ public class CustomizeMenuTests
         AppConfig.ClearSavedData();
     }
 
+    [Fact]
+    public void ASidewaysMouseDragTurnsTheBikeViewerRoundTheBikeAtItsHeightAndDistance()
+    {
+        var viewer = new GameObject("Bike Viewer Camera").AddComponent<BikeViewerCamera>();
+        Input.SetMouse(new Vector3(100f, 100f), false);
+        Engine.Update();
+        Vector3 rest = viewer.transform.position;
+
+        Input.SetMouse(new Vector3(100f, 100f), true);
+        Engine.Update();
+        Input.SetMouse(new Vector3(160f, 100f), true);
+        Engine.Update();
+        Input.SetMouse(new Vector3(160f, 100f), false);
+        Engine.Run(1f);
+
+        Vector3 turned = viewer.transform.position;
+        Assert.True(Vector3.Distance(rest, turned) > 1f);
+        Assert.Equal(rest.y, turned.y, 3);
+        Assert.Equal(viewer.distance, turned.magnitude, 3);
+    }
+
     static CustomizeItemButton Button(GameObject menu, BikePartType part)
     {
         return System.Array.Find(menu.GetComponentsInChildren<CustomizeItemButton>(), b => b.bikePartType == part);

@@ -13,7 +13,7 @@ namespace UniRx
         public static readonly IScheduler MainThread = new MainThreadScheduler();
     }
 
-    sealed class MainThreadScheduler : IScheduler, ISchedulerPeriodic, IStopwatchProvider
+    sealed class MainThreadScheduler : IScheduler
     {
         static readonly DateTimeOffset epoch = new DateTimeOffset(2000, 1, 1, 0, 0, 0, TimeSpan.Zero);
 
@@ -34,31 +34,15 @@ namespace UniRx
         public IDisposable Schedule<TState>(TState state, TimeSpan dueTime, Func<IScheduler, TState, IDisposable> action)
         {
             var inner = new SerialDisposable();
-            var item = MainThreadDispatcher.Instance.Add(UnityEngine.Time.time + Math.Max(0f, Seconds(dueTime)), 0f, () => inner.Disposable = action(this, state));
+            var item = MainThreadDispatcher.Instance.Add(UnityEngine.Time.time + Math.Max(0f, Seconds(dueTime)), () => inner.Disposable = action(this, state));
             return new CompositeDisposable(Disposable.Create(() => item.cancelled = true), inner);
-        }
-
-        public IDisposable SchedulePeriodic<TState>(TState state, TimeSpan period, Func<TState, TState> action)
-        {
-            float seconds = Math.Max(Seconds(period), 1e-4f);
-            var item = MainThreadDispatcher.Instance.Add(UnityEngine.Time.time + seconds, seconds, () => state = action(state));
-            return Disposable.Create(() => item.cancelled = true);
-        }
-
-        public IStopwatch StartStopwatch() { return new Stopwatch(UnityEngine.Time.time); }
-
-        sealed class Stopwatch : IStopwatch
-        {
-            readonly float start;
-            public Stopwatch(float start) { this.start = start; }
-            public TimeSpan Elapsed { get { return TimeSpan.FromSeconds(UnityEngine.Time.time - start); } }
         }
     }
 
     /// <summary>The hidden object whose Update runs the scheduled work.</summary>
     public sealed class MainThreadDispatcher : UnityEngine.MonoBehaviour
     {
-        internal sealed class Item { public float due, period; public Action action; public bool cancelled; }
+        internal sealed class Item { public float due; public Action action; public bool cancelled; }
 
         static MainThreadDispatcher instance;
         readonly List<Item> items = new List<Item>();
@@ -77,9 +61,9 @@ namespace UniRx
             }
         }
 
-        internal Item Add(float due, float period, Action action)
+        internal Item Add(float due, Action action)
         {
-            var item = new Item { due = due, period = period, action = action };
+            var item = new Item { due = due, action = action };
             items.Add(item);
             return item;
         }
@@ -90,8 +74,7 @@ namespace UniRx
             {
                 if (item.cancelled) { items.Remove(item); continue; }
                 if (item.due > UnityEngine.Time.time) continue;
-                if (item.period > 0f) item.due += item.period;
-                else items.Remove(item);
+                items.Remove(item);
                 item.action();
             }
         }

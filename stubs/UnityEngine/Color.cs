@@ -79,10 +79,6 @@ namespace UnityEngine
 
         public void SetMinMax(Vector3 min, Vector3 max) { e = (max - min) * 0.5f; c = min + e; }
 
-        /// <summary>Adds the amount to the size, half on each side.</summary>
-        public void Expand(Vector3 amount) { e += amount * 0.5f; }
-        public void Expand(float amount) { Expand(new Vector3(amount, amount, amount)); }
-
         public void Encapsulate(Vector3 point) { SetMinMax(Vector3.Min(min, point), Vector3.Max(max, point)); }
         public void Encapsulate(Bounds b) { Encapsulate(b.min); Encapsulate(b.max); }
 

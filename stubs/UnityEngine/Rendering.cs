@@ -281,7 +281,7 @@ namespace UnityEngine
 
         public static Camera main
         {
-            get { return allCameras.FirstOrDefault(c => c.CompareTag("MainCamera")); }
+            get { return allCameras.FirstOrDefault(c => c.tag == "MainCamera"); }
         }
 
         public static Camera[] allCameras
