@@ -409,6 +409,12 @@ static class Scenes
         var customize = new GameObject("Customize").AddComponent<Customize>();
         customize.customizeItemInfo = info;
         customize.customizeSecondMenuUpdater = info.customizeSecondMenuUpdater;
+        customize.abilityItemMenuUpdater = info.abilityItemMenuUpdater;
+        customize.customizeFirstMenuUpdater = new GameObject("First Menu").AddComponent<CustomizeFirstMenuUpdater>();
+        customize.customizeFirstMenuUpdater.tireMenu = new GameObject("tireMenu");
+        customize.customizeFirstMenuUpdater.wheelMenu = new GameObject("wheelMenu");
+        customize.dualPlayButtonUpdater = new GameObject("Dual Play").AddComponent<DualPlayButtonUpdater>();
+        customize.dualPlayButtonUpdater.checkbox = new GameObject("Dual Play Key").AddComponent<UICheckbox>();
         customize.lbCoinShop = Scenes.Inactive("LB Coin Shop");
         var coins = new GameObject("LB Coin").AddComponent<LBCoinManager>();
         coins.coinLabel = Label("Coins");
