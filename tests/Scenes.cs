@@ -84,7 +84,6 @@ static class Scenes
         Set(game, "PreStart", new GameObject("PreStart"));
         Set(game, "loadingText", new GameObject("LoadingText").AddComponent<UnityEngine.UI.Text>());
         game.LoadingSplash = new GameObject("LoadingSplash").AddComponent<TweenPosition>();
-        new GameObject("GUITextMgr").AddComponent<GUITextMgr>();
         game.UpperGameMessage = new GameObject("UpperGameMessage").AddComponent<GameMessage>();
         game.LowerGameMessage = new GameObject("LowerGameMessage").AddComponent<GameMessage>();
         game.LowerGameMessage.Type = GameMessageType.Lower;
@@ -101,6 +100,7 @@ static class Scenes
         guiCamera.orthographicSize = 160f;
         guiCamera.cullingMask = 1 << 5;
         guiCamera.transform.localPosition = new Vector3(240f, -160f, -10f);
+        Child<GUITextMgr>(gui.gameObject, "GUITextMgr");
         game.BlackScreen = Part<SplashScreen>(gui, "BlackScreen", "Splash");
         game.ResultGui = Part<ResultGui>(gui, "ResultGui");
 
