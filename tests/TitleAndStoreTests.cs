@@ -120,6 +120,35 @@ public class TitleAndStoreTests
         Assert.Equal(2, PlayerPrefs.GetInt("Stage"));
     }
 
+    /// <summary>Counts the clicks that a back button gets.</summary>
+    sealed class Clicks : MonoBehaviour
+    {
+        public int count;
+        void OnClick() { count++; }
+    }
+
+    [Fact]
+    public void TheBackKeyClicksTheBackButtonOfTheScreenShownForOneFrame()
+    {
+        NewTitleSceneManager title = Scenes.Title();
+        var toHome = GameObject.Find("4. Stage Select/3/3. Back/Tween/Button").AddComponent<Clicks>();
+        var toStages = GameObject.Find("5. Mode Select/3/3. Back/Tween/Button").AddComponent<Clicks>();
+        Engine.Update();
+
+        title.SendMessage("OnOnePlayer");
+        Input.PressKey(KeyCode.Escape);
+        Engine.Update();
+        Assert.Equal(1, toHome.count);
+        Assert.Equal(0, toStages.count);
+
+        title.SendMessage("OnStage1");
+        Input.PressKey(KeyCode.Escape);
+        Engine.Update();
+        Engine.Update();
+        Assert.Equal(1, toStages.count);
+        Assert.Equal(1, toHome.count);
+    }
+
     [Fact]
     public void AShortSinglePlayMatchFromTheTitleIsRiddenToItsWinnerAndBackToTheTitle()
     {
