@@ -30,6 +30,33 @@ public abstract class GUIObject : MonoBehaviour
 
 	public abstract Vector2 Location { get; set; }
 
+	/// <summary>
+	/// A point of the GUI's layout in its manager's space: one unit a pixel, y up, the depth toward
+	/// the camera.
+	/// </summary>
+	internal static Vector3 LayoutPoint(Vector2 location, float depth) {
+		return new Vector3(location.x, -location.y, -depth);
+	}
+
+	/// <summary>
+	/// A turn of the given degrees on the GUI's layout, clockwise as the layout's y runs down.
+	/// </summary>
+	internal static Quaternion LayoutTurn(float degrees) {
+		return Quaternion.Euler(0f, 0f, -degrees);
+	}
+
+	/// <summary>
+	/// Puts this object at the location and depth, turned by the degrees, in the space of the GUI
+	/// manager that it lies under (the world's, under none).
+	/// </summary>
+	protected void PlaceInLayout(Vector2 location, float depth, float degrees) {
+		GUIQuadMgr mgr = GetComponentInParent<GUIQuadMgr>();
+		Transform space = mgr ? mgr.transform : null;
+		Vector3 local = LayoutPoint(location, depth);
+		transform.position = space ? space.TransformPoint(local) : local;
+		transform.rotation = (space ? space.rotation : Quaternion.identity) * LayoutTurn(degrees);
+	}
+
 	public float LocX {
 		get { return Location.x; }
 		set { Location = new Vector2(value, Location.y); }

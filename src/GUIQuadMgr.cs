@@ -93,8 +93,8 @@ public class GUIQuadMgr : MonoBehaviour
 			if (!quad.Visible) {
 				continue;
 			}
-			var center = new Vector3(quad.mLocation.x, -quad.mLocation.y, -quad.Depth);
-			Quaternion turn = Quaternion.Euler(0f, 0f, -quad.Rotation);
+			Vector3 center = GUIObject.LayoutPoint(quad.mLocation, quad.Depth);
+			Quaternion turn = GUIObject.LayoutTurn(quad.Rotation);
 			float halfWidth = quad.mWidth * quad.mScale.x / 2f, halfHeight = quad.mHeight * quad.mScale.y / 2f;
 			float left = quad.mUV.x / textureSize.x, right = (quad.mUV.x + quad.mWidth) / textureSize.x;
 			float top = 1f - quad.mUV.y / textureSize.y, bottom = 1f - (quad.mUV.y + quad.mHeight) / textureSize.y;

@@ -91,11 +91,7 @@ public class GUIQuadObj : GUIObject
 	/// that its collider lies under it for the GUI camera.
 	/// </summary>
 	internal void Place() {
-		GUIQuadMgr mgr = GetComponentInParent<GUIQuadMgr>();
-		Transform space = mgr ? mgr.transform : null;
-		var local = new Vector3(mLocation.x, -mLocation.y, -depth);
-		transform.position = space ? space.TransformPoint(local) : local;
-		transform.rotation = (space ? space.rotation : Quaternion.identity) * Quaternion.Euler(0f, 0f, -rotation);
+		PlaceInLayout(mLocation, depth, rotation);
 		transform.localScale = new Vector3(mScale.x, mScale.y, 1f);
 	}
 }

@@ -38,12 +38,12 @@ public class GUITextObj : GUIObject
 
 	public float GUIDepth {
 		get { return depth; }
-		set { depth = value; Place(); }
+		set { depth = value; PlaceInLayout(location, depth, 0f); }
 	}
 
 	public override Vector2 Location {
 		get { return location; }
-		set { location = value; Place(); }
+		set { location = value; PlaceInLayout(location, depth, 0f); }
 	}
 
 	/// <summary>
@@ -65,16 +65,6 @@ public class GUITextObj : GUIObject
 		mesh.lineSpacing = lineSpacing;
 		mesh.tabSize = tabSize;
 		TextMaterial = font != null && font.material != null ? new Material(font.material) : null;
-	}
-
-	/// <summary>
-	/// Puts the text's object at its location and depth in the space of the GUI that it lies in.
-	/// </summary>
-	void Place() {
-		GUIQuadMgr mgr = GetComponentInParent<GUIQuadMgr>();
-		var local = new Vector3(location.x, -location.y, -depth);
-		transform.position = mgr ? mgr.transform.TransformPoint(local) : local;
-		transform.rotation = mgr ? mgr.transform.rotation : Quaternion.identity;
 	}
 
 	/// <summary>
