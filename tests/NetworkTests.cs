@@ -73,7 +73,7 @@ public class NetworkTests
         Engine.Update();
         App.SessionDidStart();
         var guest = new PlayerConfig { PlayerIndex = 1, PlayerName = "Guest", PlayerColorIndex = AppConfig.SharedInstance.PlayerConfig.PlayerColorIndex };
-        Device.Deliver(GamePacketSerializer.Serialize(new EntryToHostPacket { PeerIndex = 1, PlayerConfig = guest }));
+        Scenes.Deliver(new EntryToHostPacket { PlayerConfig = guest }, 1);
 
         Engine.Update();
 
@@ -111,19 +111,19 @@ public class NetworkTests
         Scenes.HostLoaded();
         float now = App.SessionTime;
 
-        Device.Deliver(GamePacketSerializer.Serialize(Turn(rival, 1001, 1, now + 0.3f)));
+        Scenes.Deliver(Turn(rival, 1001, 1, now + 0.3f), 1);
         Engine.Update();
         Assert.Equal(0, rival.CurrentDirection);
         Engine.Run(0.4f);
         Assert.Equal(1, rival.CurrentDirection);
 
         ActionPacket third = Turn(rival, 1003, 2, App.SessionTime);
-        Device.Deliver(GamePacketSerializer.Serialize(third));
-        Device.Deliver(GamePacketSerializer.Serialize(Turn(rival, 1004, 3, App.SessionTime)));
+        Scenes.Deliver(third, 1);
+        Scenes.Deliver(Turn(rival, 1004, 3, App.SessionTime), 1);
         Engine.Run(0.1f);
         Assert.Equal(3, rival.CurrentDirection);
 
-        Device.Deliver(GamePacketSerializer.Serialize(new FollowPacket { PeerIndex = 1, ReservedTime = App.SessionTime, ActionPackets = new[] { third } }));
+        Scenes.Deliver(new FollowPacket { ReservedTime = App.SessionTime, ActionPackets = new[] { third } }, 1);
         Engine.Run(0.1f);
 
         Assert.Equal(3, rival.CurrentDirection);
@@ -134,7 +134,7 @@ public class NetworkTests
     public void AFollowPacketThatCameBeforeActionsWereAllowedIsAppliedOnceTheyAre()
     {
         Player rival = RivalInMatch();
-        Device.Deliver(GamePacketSerializer.Serialize(new FollowPacket { PeerIndex = 1, ReservedTime = App.SessionTime, ActionPackets = new[] { Turn(rival, 1001, 2, App.SessionTime) } }));
+        Scenes.Deliver(new FollowPacket { ReservedTime = App.SessionTime, ActionPackets = new[] { Turn(rival, 1001, 2, App.SessionTime) } }, 1);
         Engine.Run(0.2f);
         Assert.Equal(0, rival.CurrentDirection);
 
@@ -153,9 +153,9 @@ public class NetworkTests
         new GameObject("App").AddComponent<AppUpdater>();
         Engine.Update();
 
-        var notice = new NotifyDisconnect { PeerIndex = 2 };
-        Device.Deliver(GamePacketSerializer.Serialize(notice));
-        Device.Deliver(GamePacketSerializer.Serialize(notice));
+        var notice = new NotifyDisconnect();
+        Scenes.Deliver(notice, 2);
+        Scenes.Deliver(notice, 2);
         Engine.Update();
 
         Assert.Equal(1, App.DisconnectedPlayerCount);
