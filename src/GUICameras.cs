@@ -2,11 +2,10 @@ using UnityEngine;
 
 /// <summary>
 /// The cameras that draw the GUI, each standing at the center of the 480x320 landscape design.
-/// Turned to portrait, they look at the center of the 320x480 portrait design, which lies 80
-/// pixels left of and 80 below the landscape one's, turned a quarter so that the design's y runs
-/// along the screen's width and its x up the screen's height: dual play's first player, laid out
-/// upright on the design's left, gets the screen's lower half, where its touches and its camera
-/// are, and the second, turned round on the right, the upper half.
+/// Turned to portrait, the screen turns too, and they stand unturned at the center of the 320x480
+/// portrait design, seeing its 480 units of height: dual play's first player, laid out upright
+/// along the design's bottom, gets the screen's lower half, where its touches and its camera are,
+/// and the second, turned round along the top, the upper half.
 /// </summary>
 public class GUICameras : MonoBehaviour
 {
@@ -19,10 +18,13 @@ public class GUICameras : MonoBehaviour
 				return;
 			}
 			verticalOrientation = value;
+			if (value) {
+				Screen.orientation = ScreenOrientation.Portrait;
+			}
 			var toPortraitCenter = new Vector3(-80f, -80f, 0f);
 			foreach (Camera guiCamera in GetComponentsInChildren<Camera>(true)) {
 				guiCamera.transform.localPosition += value ? toPortraitCenter : -toPortraitCenter;
-				guiCamera.transform.localRotation = Quaternion.Euler(0f, 0f, value ? -90f : 0f);
+				guiCamera.orthographicSize *= value ? 1.5f : 1f / 1.5f;
 			}
 		}
 	}

@@ -91,8 +91,11 @@ public static class GuiHelper
 		bool portrait = orientation == GUIOrientation.Portrait;
 		float designWidth = portrait ? 320f : 480f;
 		float designHeight = portrait ? 480f : 320f;
-		float width = portrait ? Screen.height : Screen.width;
-		float height = portrait ? Screen.width : Screen.height;
+		// The screen's sides in the design's orientation, whichever way the screen is turned now.
+		float longer = Mathf.Max(Screen.width, Screen.height);
+		float shorter = Mathf.Min(Screen.width, Screen.height);
+		float width = portrait ? shorter : longer;
+		float height = portrait ? longer : shorter;
 		k = Mathf.Min(width / designWidth, height / designHeight);
 		float extraX = width - designWidth * k;
 		float extraY = height - designHeight * k;

@@ -131,11 +131,14 @@ public class NewGuiAbility : MonoBehaviour
 	// Update is called once per frame
 	void Update () {
 		//ゲーム開始時にボタン表示ON
-		if (Game.SharedInstance && !Game.SharedInstance.IsDualPlay) {
+		if (Game.SharedInstance) {
 			if (Game.SharedInstance.CurrentState != GameState.Ready) {
 				frame.Visible = true;
 				back.Visible = true;
 				next.Visible = true;
+			}
+			if (Game.SharedInstance.IsDualPlay) {
+				return;
 			}
 		
 			//現在有効なカウント取得

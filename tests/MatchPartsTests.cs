@@ -1,4 +1,5 @@
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 public class MatchPartsTests
@@ -225,34 +226,77 @@ public class DualPlayTests
         Scenes.Defs();
     }
 
-    [Fact]
-    public void EachPlayersBoostButtonLiesInThatPlayersHalfAndBoostsThatPlayersRider()
+    /// <summary>The point on the screen where the GUI camera draws the quad.</summary>
+    static Vector3 OnScreen(GUIQuadObj quad)
     {
+        return GameObject.Find("GUI Camera L1").GetComponent<Camera>().WorldToScreenPoint(quad.transform.position);
+    }
+
+    [Fact]
+    public void TheTwoPlayerStartTurnsTheScreenUprightAndGivesEachPlayerItsHalfAndItsOwnControls()
+    {
+        Native.NativeActivity.getInstance().acquireItem((int)ItemType.Protector, 1);
         NewTitleSceneManager title = Scenes.Title();
         Engine.Update();
         title.SendMessage("OnTwoPlayers");
         title.SendMessage("OnStage1");
         title.SendMessage("OnStandard");
         title.StartShortMatch();
-        Scenes.Until(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "SimpleBoard");
+        Scenes.Until(() => SceneManager.GetActiveScene().name == "SimpleBoard");
         Game game = Scenes.StartedBoard();
         Scenes.Until(() => game.CurrentState == GameState.Playing && game.MainPlayer.IsRunning && game.SubPlayer.IsRunning);
+        Player main = game.MainPlayer, sub = game.SubPlayer;
+        Scenes.Until(() => !main.IsFlying && !sub.IsFlying, 1f);
         Assert.True(game.IsDualPlay);
+        Assert.Equal(320, Screen.width);
+        Assert.Equal(480, Screen.height);
 
-        Camera guiCamera = GameObject.Find("GUI Camera L1").GetComponent<Camera>();
-        Vector3 first = guiCamera.WorldToScreenPoint(game.DualPlayHud.boost1.transform.Find("BoostOKButton").position);
-        Vector3 second = guiCamera.WorldToScreenPoint(game.DualPlayHud.boost2.transform.Find("BoostOKButton").position);
-        Assert.InRange(first.x, 0f, 480f);
-        Assert.InRange(first.y, 0f, 160f);
-        Assert.InRange(second.x, 0f, 480f);
-        Assert.InRange(second.y, 160f, 320f);
+        DualPlayHud hud = game.DualPlayHud;
+        var players = new[] {
+            (rider: main, other: sub, boost: hud.boost1, jump: hud.jump1, ability: hud.AbilityGui1, panel: hud.player1, low: 0f),
+            (rider: sub, other: main, boost: hud.boost2, jump: hud.jump2, ability: hud.AbilityGui2, panel: hud.player2, low: 240f) };
+        foreach (var p in players)
+        {
+            Vector3 boost = OnScreen(p.boost.transform.Find("BoostOKButton").GetComponent<GUIQuadObj>());
+            Vector3 jump = OnScreen(p.jump.transform.Find("JumpOKButton").GetComponent<GUIQuadObj>());
+            Vector3 ability = OnScreen(p.ability.Frame);
+            Vector3 panel = OnScreen(p.panel.transform.Find("PlayerBack").GetComponent<GUIQuadObj>());
+            foreach (Vector3 button in new[] { boost, jump, ability, panel })
+            {
+                Assert.InRange(button.x, 0f, 320f);
+                Assert.InRange(button.y, p.low, p.low + 240f);
+            }
+            bool otherBoosting = p.other.IsBoosting, otherProtected = p.other.barrier.IsRunning;
 
-        Scenes.Touch(second.x, second.y);
-        Assert.True(game.SubPlayer.IsBoosting);
-        Assert.False(game.MainPlayer.IsBoosting);
-        Assert.Equal(0, game.SubPlayer.CurrentDirection);
-        Scenes.Touch(first.x, first.y);
-        Assert.True(game.MainPlayer.IsBoosting);
-        Assert.Equal(0, game.MainPlayer.CurrentDirection);
+            Scenes.Touch(boost.x, boost.y);
+            Assert.True(p.rider.IsBoosting);
+            Assert.False(p.rider.barrier.IsRunning);
+            Scenes.Touch(ability.x, ability.y);
+            Assert.True(p.rider.barrier.IsRunning);
+            Scenes.Touch(jump.x, jump.y);
+            Scenes.Touch(jump.x, jump.y, TouchPhase.Ended);
+            Scenes.Until(() => p.rider.IsFlying, 0.5f);
+
+            Assert.Equal(otherBoosting, p.other.IsBoosting);
+            Assert.Equal(otherProtected, p.other.barrier.IsRunning);
+            Assert.False(p.other.IsFlying);
+            Assert.Equal(0, main.CurrentDirection);
+            Assert.Equal(0, sub.CurrentDirection);
+            Scenes.Until(() => !p.rider.IsFlying, 2f);
+        }
+
+        // The lower half's right turns its rider right; the upper half's right is its turned-round rider's left.
+        Scenes.Touch(250f, 150f);
+        Assert.Equal(1, main.CurrentDirection);
+        Assert.Equal(0, sub.CurrentDirection);
+        Scenes.Touch(250f, 330f);
+        Assert.Equal(3, sub.CurrentDirection);
+        Assert.Equal(1, main.CurrentDirection);
+
+        Scenes.Until(() => SceneManager.GetActiveScene().name == "New Title", 120f);
+        Scenes.Title();
+        Engine.Update();
+        Assert.Equal(480, Screen.width);
+        Assert.Equal(320, Screen.height);
     }
 }

@@ -119,13 +119,13 @@ static class Scenes
         var dual = game.DualPlayHud = Child<DualPlayHud>(gui.gameObject, "DualPlayHud");
         dual.boost1 = Boost(dual, "Boost1", PlayerGuiType.DualPlayUpright, new Vector2(50f, 430f));
         dual.boost2 = Boost(dual, "Boost2", PlayerGuiType.DualPlayUpsideDown, new Vector2(50f, 430f));
-        dual.jump1 = Jump(dual, "Jump1", PlayerGuiType.DualPlayUpright, new Vector2(50f, 50f));
-        dual.jump2 = Jump(dual, "Jump2", PlayerGuiType.DualPlayUpsideDown, new Vector2(50f, 50f));
+        dual.jump1 = Jump(dual, "Jump1", PlayerGuiType.DualPlayUpright, new Vector2(270f, 430f));
+        dual.jump2 = Jump(dual, "Jump2", PlayerGuiType.DualPlayUpsideDown, new Vector2(270f, 430f));
         dual.player1 = Players(dual, "Players1", PlayerGuiType.DualPlayUpright);
         dual.player2 = Players(dual, "Players2", PlayerGuiType.DualPlayUpsideDown);
         dual.result = Part<NewGuiResult>(dual, "Result");
-        dual.AbilityGui1 = Abilities(gui, "AbilityGui1", PlayerGuiType.DualPlayUpright);
-        dual.AbilityGui2 = Abilities(gui, "AbilityGui2", PlayerGuiType.DualPlayUpsideDown);
+        dual.AbilityGui1 = Abilities(gui, "AbilityGui1", PlayerGuiType.DualPlayUpright, new Vector2(160f, 430f), 0f);
+        dual.AbilityGui2 = Abilities(gui, "AbilityGui2", PlayerGuiType.DualPlayUpsideDown, new Vector2(160f, 50f), 180f);
         gui.transform.position = new Vector3(0f, -1000f, 0f);
         gui.gameObject.SetActive(true);
         go.SetActive(true);
@@ -274,13 +274,29 @@ static class Scenes
         }
         var players = Part<NewGuiPlayer>(hud, name, quads.ToArray());
         players.GUIType = type;
+        players.transform.Find("PlayerBack").GetComponent<GUIQuadObj>().mLocation = new Vector2(60f, 30f);
         return players;
     }
 
-    static AbilityGui Abilities(Component gui, string name, PlayerGuiType type)
+    /// <summary>An ability slot with its picker: the frame at the location, back and next beside it, turned by the degrees.</summary>
+    static AbilityGui Abilities(Component gui, string name, PlayerGuiType type, Vector2 frame = default, float degrees = 0f)
     {
         var abilities = Part<AbilityGui>(gui, name);
         abilities.gameObject.AddComponent<SingleDualGui>().GuiType = type;
+        var picker = abilities.gameObject.AddComponent<NewGuiAbility>();
+        picker.abilityGui = abilities;
+        picker.frame = abilities.Frame;
+        picker.back = abilities.Back;
+        picker.next = abilities.Next;
+        picker.frameYellowGrow = abilities.FrameYellowGrow;
+        foreach (string quad in new[] { "countH", "countM", "countL", "backYellowGrow", "nextYellowGrow" })
+            Set(picker, quad, Button(abilities, quad));
+        Vector2 side = new Vector2(degrees == 0f ? 50f : -50f, 0f);
+        foreach (var (quad, at) in new[] { (abilities.Frame, frame), (abilities.Back, frame - side), (abilities.Next, frame + side) })
+        {
+            quad.mLocation = at;
+            quad.Rotation = degrees;
+        }
         return abilities;
     }
 
@@ -375,6 +391,7 @@ static class Scenes
         title.deathMatchTween = new GameObject("Death Match").AddComponent<TweenPosition>();
         title.tweens = new UITweener[0];
         title.bootChecker = new GameObject("BootChecker").AddComponent<BootChecker>();
+        new GameObject("Screen Rotation").AddComponent<ScreenRotation>();
         var matchType = new GameObject("Match Type");
         matchType.AddComponent<TweenPosition>();
         matchType.SetActive(false);

@@ -27,7 +27,20 @@ namespace UnityEngine
     {
         public static int width { get; private set; } = 480;
         public static int height { get; private set; } = 320;
-        public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
+        static ScreenOrientation current = ScreenOrientation.LandscapeLeft;
+
+        /// <summary>A portrait value turns the screen's sides upright (480x320 becomes 320x480), a landscape one turns them back.</summary>
+        public static ScreenOrientation orientation
+        {
+            get { return current; }
+            set
+            {
+                current = value;
+                int longer = Math.Max(width, height), shorter = Math.Min(width, height);
+                if (value == ScreenOrientation.Portrait || value == ScreenOrientation.PortraitUpsideDown) { width = shorter; height = longer; }
+                else if (value == ScreenOrientation.LandscapeLeft || value == ScreenOrientation.LandscapeRight) { width = longer; height = shorter; }
+            }
+        }
 
         public static void SetResolution(int w, int h, bool full) { width = w; height = h; }
     }

@@ -57,6 +57,7 @@ namespace UnityEngine
             PlayerPrefs.DeleteAll();
             Input.Clear();
             Screen.SetResolution(480, 320, true);
+            Screen.orientation = ScreenOrientation.LandscapeLeft;
         }
 
         /// <summary>The native layer's message to a scene object by name, delivered at the start of the next frame.</summary>
