@@ -16,12 +16,13 @@ public class MutableTrail : Trail
         }
 
         // Touching a fixed trail kills this owner. The exception is the owner's own segments with
-        // an index above TrailIndex - 2: with TrailIndex 10, segments 9 and up.
+        // an index above TrailIndex - 2: with TrailIndex 10, segments 9 and up. Here and below, a
+        // rider whose barrier is running is not made to die, as Player.NotifyHitWall ignores its hits.
         if (! otherTrail.IsMutable) {
             if ((otherTrail.OwnerPlayer == OwnerPlayer) && (OwnerPlayer.TrailIndex - 2 < otherTrail.TrailIndex)) {
                 return;
             }
-            OwnerPlayer.CommandToDieIfNotRemote();
+            if (!OwnerPlayer.Barrier.IsRunning) OwnerPlayer.CommandToDieIfNotRemote();
         }
         else {
             Vector3 playerPos = OwnerPlayer.transform.position;
@@ -37,21 +38,21 @@ public class MutableTrail : Trail
             float otherDistance = (playerPointFromOther - otherPos).sqrMagnitude;
             
             if (playerDistance < otherDistance) {
-                OwnerPlayer.CommandToDieIfNotRemote();
+                if (!OwnerPlayer.Barrier.IsRunning) OwnerPlayer.CommandToDieIfNotRemote();
 
                 const float threshold = 3.0f;
 
                 if (otherDistance < threshold * threshold) {
-                    otherTrail.OwnerPlayer.CommandToDieIfNotRemote();
+                    if (!otherTrail.OwnerPlayer.Barrier.IsRunning) otherTrail.OwnerPlayer.CommandToDieIfNotRemote();
                 }
             }
             else {
-                otherTrail.OwnerPlayer.CommandToDieIfNotRemote();
+                if (!otherTrail.OwnerPlayer.Barrier.IsRunning) otherTrail.OwnerPlayer.CommandToDieIfNotRemote();
 
                 const float threshold = 3.0f;
 
                 if (playerDistance < threshold * threshold) {
-                    OwnerPlayer.CommandToDieIfNotRemote();
+                    if (!OwnerPlayer.Barrier.IsRunning) OwnerPlayer.CommandToDieIfNotRemote();
                 }                
             } 
         }

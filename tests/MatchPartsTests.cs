@@ -232,10 +232,9 @@ public class DualPlayTests
         return GameObject.Find("GUI Camera L1").GetComponent<Camera>().WorldToScreenPoint(quad.transform.position);
     }
 
-    [Fact]
-    public void TheTwoPlayerStartTurnsTheScreenUprightAndGivesEachPlayerItsHalfAndItsOwnControls()
+    /// <summary>A short two-player match from the title's start, once both riders run on the ground.</summary>
+    static Game DualMatch()
     {
-        Native.NativeActivity.getInstance().acquireItem((int)ItemType.Protector, 1);
         NewTitleSceneManager title = Scenes.Title();
         Engine.Update();
         title.SendMessage("OnTwoPlayers");
@@ -245,8 +244,16 @@ public class DualPlayTests
         Scenes.Until(() => SceneManager.GetActiveScene().name == "SimpleBoard");
         Game game = Scenes.StartedBoard();
         Scenes.Until(() => game.CurrentState == GameState.Playing && game.MainPlayer.IsRunning && game.SubPlayer.IsRunning);
+        Scenes.Until(() => !game.MainPlayer.IsFlying && !game.SubPlayer.IsFlying, 1f);
+        return game;
+    }
+
+    [Fact]
+    public void TheTwoPlayerStartTurnsTheScreenUprightAndGivesEachPlayerItsHalfAndItsOwnControls()
+    {
+        Native.NativeActivity.getInstance().acquireItem((int)ItemType.Protector, 1);
+        Game game = DualMatch();
         Player main = game.MainPlayer, sub = game.SubPlayer;
-        Scenes.Until(() => !main.IsFlying && !sub.IsFlying, 1f);
         Assert.True(game.IsDualPlay);
         Assert.Equal(320, Screen.width);
         Assert.Equal(480, Screen.height);
@@ -298,5 +305,37 @@ public class DualPlayTests
         Engine.Update();
         Assert.Equal(480, Screen.width);
         Assert.Equal(320, Screen.height);
+    }
+
+    [Fact]
+    public void UnderProtectorTheRiderCrossesARivalsFixedTrailAndWithoutItDiesOnIt()
+    {
+        Native.NativeActivity.getInstance().acquireItem((int)ItemType.Protector, 1);
+        Game game = DualMatch();
+        Player main = game.MainPlayer, sub = game.SubPlayer;
+        float lane = sub.transform.position.x;
+
+        // The second player boosts ahead and turns off its lane, which leaves the trail along the lane fixed.
+        Vector3 boost = OnScreen(game.DualPlayHud.boost2.transform.Find("BoostOKButton").GetComponent<GUIQuadObj>());
+        Scenes.Touch(boost.x, boost.y);
+        Engine.Run(1f);
+        Scenes.Touch(100f, 330f);
+        Assert.Equal(1, sub.CurrentDirection);
+
+        // Under Protector the first player turns right across that trail and lives.
+        Vector3 ability = OnScreen(game.DualPlayHud.AbilityGui1.Frame);
+        Scenes.Touch(ability.x, ability.y);
+        Assert.True(main.Barrier.IsRunning);
+        Scenes.Touch(250f, 150f);
+        Scenes.Until(() => main.IsDead || main.transform.position.x > lane + 4f, 2f);
+        Assert.False(main.IsDead);
+
+        // Turned back once the barrier is down, it crosses the trail again and dies on it.
+        Scenes.Touch(250f, 150f);
+        Scenes.Until(() => !main.Barrier.IsRunning, 2f);
+        Scenes.Touch(280f, 150f);
+        Assert.Equal(3, main.CurrentDirection);
+        Scenes.Until(() => main.IsDead, 1f);
+        Assert.InRange(main.transform.position.x, lane, lane + 1f);
     }
 }
