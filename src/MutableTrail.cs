@@ -16,13 +16,12 @@ public class MutableTrail : Trail
         }
 
         // Touching a fixed trail kills this owner. The exception is the owner's own segments with
-        // an index above TrailIndex - 2: with TrailIndex 10, segments 9 and up. Here and below, a
-        // rider whose barrier is running is not made to die, as Player.NotifyHitWall ignores its hits.
+        // an index above TrailIndex - 2: with TrailIndex 10, segments 9 and up.
         if (! otherTrail.IsMutable) {
             if ((otherTrail.OwnerPlayer == OwnerPlayer) && (OwnerPlayer.TrailIndex - 2 < otherTrail.TrailIndex)) {
                 return;
             }
-            if (!OwnerPlayer.Barrier.IsRunning) OwnerPlayer.CommandToDieIfNotRemote();
+            Die(OwnerPlayer);
         }
         else {
             Vector3 playerPos = OwnerPlayer.transform.position;
@@ -38,23 +37,31 @@ public class MutableTrail : Trail
             float otherDistance = (playerPointFromOther - otherPos).sqrMagnitude;
             
             if (playerDistance < otherDistance) {
-                if (!OwnerPlayer.Barrier.IsRunning) OwnerPlayer.CommandToDieIfNotRemote();
+                Die(OwnerPlayer);
 
                 const float threshold = 3.0f;
 
                 if (otherDistance < threshold * threshold) {
-                    if (!otherTrail.OwnerPlayer.Barrier.IsRunning) otherTrail.OwnerPlayer.CommandToDieIfNotRemote();
+                    Die(otherTrail.OwnerPlayer);
                 }
             }
             else {
-                if (!otherTrail.OwnerPlayer.Barrier.IsRunning) otherTrail.OwnerPlayer.CommandToDieIfNotRemote();
+                Die(otherTrail.OwnerPlayer);
 
                 const float threshold = 3.0f;
 
                 if (playerDistance < threshold * threshold) {
-                    if (!OwnerPlayer.Barrier.IsRunning) OwnerPlayer.CommandToDieIfNotRemote();
+                    Die(OwnerPlayer);
                 }                
             } 
         }
+    }
+
+    /// <summary>
+    /// Makes the rider die, unless its barrier is running: Player.NotifyHitWall ignores hits then too.
+    /// </summary>
+    static void Die(Player rider)
+    {
+        if (!rider.Barrier.IsRunning) rider.CommandToDieIfNotRemote();
     }
 }
