@@ -227,7 +227,7 @@ public class DualPlayTests
     }
 
     /// <summary>The point on the screen where the GUI camera draws the quad.</summary>
-    static Vector3 OnScreen(GUIQuadObj quad)
+    static Vector3 OnScreen(Component quad)
     {
         return GameObject.Find("GUI Camera L1").GetComponent<Camera>().WorldToScreenPoint(quad.transform.position);
     }
@@ -264,10 +264,10 @@ public class DualPlayTests
             (rider: sub, other: main, boost: hud.boost2, jump: hud.jump2, ability: hud.AbilityGui2, panel: hud.player2, low: 240f) };
         foreach (var p in players)
         {
-            Vector3 boost = OnScreen(p.boost.transform.Find("BoostOKButton").GetComponent<GUIQuadObj>());
-            Vector3 jump = OnScreen(p.jump.transform.Find("JumpOKButton").GetComponent<GUIQuadObj>());
+            Vector3 boost = OnScreen(p.boost.transform.Find("BoostOKButton"));
+            Vector3 jump = OnScreen(p.jump.transform.Find("JumpOKButton"));
             Vector3 ability = OnScreen(p.ability.Frame);
-            Vector3 panel = OnScreen(p.panel.transform.Find("PlayerBack").GetComponent<GUIQuadObj>());
+            Vector3 panel = OnScreen(p.panel.transform.Find("PlayerBack"));
             foreach (Vector3 button in new[] { boost, jump, ability, panel })
             {
                 Assert.InRange(button.x, 0f, 320f);
@@ -316,7 +316,7 @@ public class DualPlayTests
         float lane = sub.transform.position.x;
 
         // The second player boosts ahead and turns off its lane, which leaves the trail along the lane fixed.
-        Vector3 boost = OnScreen(game.DualPlayHud.boost2.transform.Find("BoostOKButton").GetComponent<GUIQuadObj>());
+        Vector3 boost = OnScreen(game.DualPlayHud.boost2.transform.Find("BoostOKButton"));
         Scenes.Touch(boost.x, boost.y);
         Engine.Run(1f);
         Scenes.Touch(100f, 330f);
