@@ -115,6 +115,8 @@ public class AIWallSource : MonoBehaviour
 	{
 		GameObject gameObject = new GameObject(name);
 		AIWallSource aiwallSource = gameObject.AddComponent<AIWallSource>();
+		aiwallSource.rightLength = right;
+		aiwallSource.leftLength = left;
 		aiwallSource.anchor = anchor;
 		return gameObject;
 	}

@@ -33,10 +33,9 @@ public class Island : MonoBehaviour
     public static GameObject Create(string name)
     {
         GameObject island = new GameObject(name);
-        
-        island.AddComponent<Island>();
 
-        // These child names match the keys Awake looks up.
+        // These child names match the keys Awake looks up, so the children come before the
+        // component, whose Awake runs as it is added.
         GameObject aiWalls = new GameObject("AIWalls");
         aiWalls.transform.parent = island.transform;
 
@@ -45,6 +44,8 @@ public class Island : MonoBehaviour
         
         GameObject plane = new GameObject("Plane");
         plane.transform.parent = island.transform;
+
+        island.AddComponent<Island>();
         
         return island;
     }

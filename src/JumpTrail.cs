@@ -269,14 +269,15 @@ public class JumpTrail : MonoBehaviour
         Matrix4x4 toLocal = transform.worldToLocalMatrix;
 
         // After addSection the arrays are new and empty, so every section and quad is rewritten.
-        // Otherwise only the last section moved, and only it and the last quad are rebuilt.
+        // Otherwise only the last section moved, and only it and the last quad are rebuilt; with
+        // two sections the first one's directions follow it too, so both are rewritten.
         if (this.isVertDirty) {
             section0 = (JumpTrailSection)sections[sections.Count - 2];
         }
 
         Vector3 posWall;
 
-        for (int n = (isVertDirty ? 0 : sections.Count - 1); n < sections.Count; n++) {
+        for (int n = (isVertDirty || sections.Count == 2 ? 0 : sections.Count - 1); n < sections.Count; n++) {
             section0 = sections[n] as JumpTrailSection;
 
             Vector3 up = section0.upDir;

@@ -207,6 +207,7 @@ public class NewGuiMain : MonoBehaviour, INewGui {
 				vol = Mathf.Max(vol, 0.0f);
 				PNetHelper.SetBgmVolume(vol);
 				if (exitTimer <= 0.0f) {
+					exited = true;
 					PNetHelper.StopBgm();
 					Game.SharedInstance.ExitGame();
 				}

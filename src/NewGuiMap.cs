@@ -235,8 +235,8 @@ public class NewGuiMap : MonoBehaviour, INewGui
 				    }
 				    // T
 				    if (tapY <= tapAreaSize / 2f) {
-					    // Tのクロス判定
-					    if (tapY <= tapX && tapX < tapAreaSize - tapY) {
+					    // Tのクロス判定: the diagonal tapX == tapY belongs to L alone.
+					    if (tapY < tapX && tapX < tapAreaSize - tapY) {
 						    if (selectedArea == 0) {
 							    selectedArea = 3;
 							    selectedAreaChanged = true;

@@ -38,12 +38,13 @@ public class PlaneSource : MonoBehaviour
 
 	public void AddDefaultWalls()
 	{
+		// Each default wall spans its whole edge, from -1 to 1.
 		List<GameObject> list = new List<GameObject>
 		{
-			AIWallSource.Create("wall", 1f, 1f, AIWallSource.Anchor.FORWARD),
-			AIWallSource.Create("wall", 1f, 1f, AIWallSource.Anchor.BACK),
-			AIWallSource.Create("wall", 1f, 1f, AIWallSource.Anchor.LEFT),
-			AIWallSource.Create("wall", 1f, 1f, AIWallSource.Anchor.RIGHT)
+			AIWallSource.Create("wall", -1f, 1f, AIWallSource.Anchor.FORWARD),
+			AIWallSource.Create("wall", -1f, 1f, AIWallSource.Anchor.BACK),
+			AIWallSource.Create("wall", -1f, 1f, AIWallSource.Anchor.LEFT),
+			AIWallSource.Create("wall", -1f, 1f, AIWallSource.Anchor.RIGHT)
 		};
 		// Each anchor was set before parenting, so Relocate runs again once the wall is parented.
 		foreach (GameObject current in list)

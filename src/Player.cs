@@ -160,7 +160,7 @@ public class Player : MonoBehaviour {
 
     /// <summary>
     /// Counts are spent only in internet matches for the main player. In nearby and offline play,
-    /// each ability is simply marked as used once.
+    /// each ability is simply marked as used until Reset, at the next round or respawn.
     /// </summary>
     public void ConsumeAbility( AbilityType abilityType )
     {
@@ -1480,6 +1480,8 @@ public class Player : MonoBehaviour {
         killerWall = null;
         jumpCountInRound = 0;
         boostCountInRound = 0;
+        // Outside internet matches each ability is usable once a round, so the marks are cleared.
+        foreach (AbilityType abilityType in new List<AbilityType>(isAbilityUsed.Keys)) isAbilityUsed[abilityType] = false;
         lastSessionTime = App.SessionTime;
 
         trailIndex = 0;

@@ -207,7 +207,8 @@ public class PlayerCamera : MonoBehaviour
             if (this.targetPlayer != null)
             {
                 // 対戦相手を振り返って見る(ミサイルの使用者に振り返って見るのではないので注意
-                Vector3 newTargetPos = this.targetPlayer.transform.position - this.missileTargetPlayer.transform.position;
+                // Without a missile target the camera stays on its own side of the target.
+                Vector3 newTargetPos = this.missileTargetPlayer != null ? this.targetPlayer.transform.position - this.missileTargetPlayer.transform.position : this.transform.position - this.targetPlayer.transform.position;
                 newTargetPos.y = 0;
                 newTargetPos.Normalize();
                 // A non-winner is viewed from twice the distance, which is 6 units with the
@@ -393,16 +394,17 @@ public class PlayerCamera : MonoBehaviour
     {
         if (this.targetPlayer != winner)
         {
-            this.targetPlayer = winner;
             float distance;
             distance = winner.transform.position.y - this.transform.position.y;
             // If the winner is no higher than 1 unit below the camera, the camera cuts straight to
-            // WinnerView; only a winner well below the camera gets the rising look-at shot.
+            // WinnerView, which takes the new target itself and teleports above it; only a winner
+            // well below the camera gets the rising look-at shot.
             if (distance > -1.0f)
             {
                 this.winnerViewCamera(winner);
                 return;
             }
+            this.targetPlayer = winner;
             this.ChangeState(PlayerCameraState.LookAtWinnerView);
             return;
         }

@@ -61,6 +61,58 @@ public class MatchPartsTests
         Assert.Equal(1, rider.CurrentDirection);
         Assert.True(rider.IsRunning);
     }
+
+    [Fact]
+    public void AnIslandBuiltOnAStageStretchesTheMapDownwardAndItsWallsSpanWhatTheyAreGiven()
+    {
+        GameObject stage = Stage.Create("Authored");
+        stage.GetComponent<Stage>().CreateIsland("Island2");
+        Transform authored = stage.transform.Find("AllIslands/Island2");
+        Assert.NotNull(authored.GetComponent<Island>());
+        Assert.NotNull(authored.Find("MapCamera"));
+        var mesh = authored.Find("Plane").gameObject.AddComponent<MeshCollider>();
+        mesh.sharedMesh = new Mesh { bounds = new Bounds(Vector3.zero, new Vector3(100f, 2f, 100f)) };
+        authored.gameObject.tag = "Island";
+        Object.Instantiate(authored.gameObject).transform.position = new Vector3(0f, 0f, 300f);
+        stage.SetActive(false);
+
+        Game game = Scenes.Board();
+        Assert.Equal(-1f - 30f - 10f, game.MapBounds.min.y, 3);
+        Assert.Equal(350f, game.MapBounds.max.z, 3);
+
+        var plane = PlaneSource.Create("Plane").GetComponent<PlaneSource>();
+        plane.size = new Vector2(100f, 60f);
+        plane.AddDefaultWalls();
+        Assert.Equal(new Vector3(100f, 4f, 0.2f), plane.GetComponentInChildren<AIWallSource>().size);
+        var half = AIWallSource.Create("wall", 0f, 1f, AIWallSource.Anchor.FORWARD).GetComponent<AIWallSource>();
+        half.transform.parent = plane.transform;
+        Assert.Equal(new Vector3(50f, 4f, 0.2f), half.size);
+        Assert.Equal(new Vector3(25f, 2f, 30f), half.pos);
+    }
+
+    [Fact]
+    public void TheMissileViewWithoutAMissileTargetStillFollowsItsTarget()
+    {
+        Player rival = Scenes.Riders()[1];
+        Engine.Update();
+        PlayerCamera camera = Game.SharedInstance.MainCamera;
+        var errors = new System.Collections.Generic.List<string>();
+        LogCallback record = (message, stack, type) => { if (type == LogType.Exception) errors.Add(message); };
+        Application.logMessageReceived += record;
+        try
+        {
+            camera.TargetPlayer = rival;
+            camera.MissileViewCamera(null);
+            Vector3 before = camera.transform.position;
+            Engine.Update();
+            Assert.Empty(errors);
+            Assert.NotEqual(before, camera.transform.position);
+        }
+        finally
+        {
+            Application.logMessageReceived -= record;
+        }
+    }
 }
 
 public class ResultGuiTests
@@ -183,7 +235,7 @@ public class AbilityStockTests
     }
 
     [Fact]
-    public void OfflineAnAbilityInStockIsUsedOncePerMatchWithoutSpendingIt()
+    public void OfflineAnAbilityInStockIsUsedOncePerRoundWithoutSpendingIt()
     {
         Native.NativeActivity.getInstance().acquireItem((int)ItemType.Protector, 2);
         Player rider = MainRider();
@@ -199,6 +251,10 @@ public class AbilityStockTests
         Assert.False(rider.HasAvailableAbility(AbilityType.Protector));
         Assert.Equal(2, PNetHelper.GetQuantityOfItem(ItemType.Protector));
         Assert.True(PNetHelper.IsAchievementUnlocked(AchievementType.FirstAbility));
+
+        // Each new round revives the riders.
+        rider.Revive();
+        Assert.True(rider.HasAvailableAbility(AbilityType.Protector));
     }
 
     [Fact]
