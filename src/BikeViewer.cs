@@ -77,8 +77,8 @@ public class BikeViewer : MonoBehaviour
 
 	// current selected special bike
 	public BikeViewerBike currentSpecialBike {
-		// Not clamped, unlike the other parts, so a stored index past the end throws here.
-		get { return specialBikes[ specialBikeIndex ]; }
+		// Clamped like the other parts.
+		get { return specialBikes[ Mathf.Clamp( specialBikeIndex, 0, specialBikes.Count - 1 ) ]; }
 	}
 
 

@@ -72,20 +72,18 @@ public class ConfigWindow : MonoBehaviour
 		{
 			//make system specs based auto config
 			SetGraphicsBySystemSpecs();
-			// Saving here also loads "New Title". It runs before the volume is read, so it stores
-			// the slider's current value.
-			OnSaveButtonClicked();
+			// The detected setting is stored at once and shown on its toggle below; the window stays
+			// open, and the volume is stored on save.
+			PlayerPrefs.SetInt(GRAPHICS_SETTINGS_KEY, graphicsSettings);
 		}
-		else
-		{
-			// A stored value outside 0 to 2 leaves every toggle untouched.
-			if (graphicsSettings == HIGH_GRAPHICS)
-				graphicsHigh.isOn = true;
-			else if (graphicsSettings == MID_GRAPHICS)
-				graphicsMid.isOn = true;
-			else if (graphicsSettings == LOW_GRAPHICS)
-				graphicsLow.isOn = true;
-		}
+
+		// A stored value outside 0 to 2 leaves every toggle untouched.
+		if (graphicsSettings == HIGH_GRAPHICS)
+			graphicsHigh.isOn = true;
+		else if (graphicsSettings == MID_GRAPHICS)
+			graphicsMid.isOn = true;
+		else if (graphicsSettings == LOW_GRAPHICS)
+			graphicsLow.isOn = true;
 
         bgmVolSettings = PlayerPrefs.GetFloat(BGM_SETTINGS_KEY, 1.0f);
         bgmVolSlider.value = bgmVolSettings;

@@ -202,10 +202,12 @@ public class CustomizeMenu : MonoBehaviour {
 		// velocity with the right sign.
 		moveDirection = Vector3.Normalize(worldX - worldZero);
 		
+		// As in SelectBikePart, a special body shows no tire or wheel as selected.
 		foreach (var x in menuItems) {
 			x.ApplySelectStatus(x.BikePartType == BikeHelper.ToPart(sampleBike.CurrentBodyType) ||
-			                    x.BikePartType == BikeHelper.ToPart(sampleBike.CurrentTireType) ||
-			                    x.BikePartType == BikeHelper.ToPart(sampleBike.CurrentWheelType));
+			                    !BikeHelper.IsSpecialBody(BikeHelper.ToPart(sampleBike.CurrentBodyType)) &&
+			                    (x.BikePartType == BikeHelper.ToPart(sampleBike.CurrentTireType) ||
+			                    x.BikePartType == BikeHelper.ToPart(sampleBike.CurrentWheelType)));
 		}
 		
 		// Start scrolled so the strip's left edge lines up with the left edge of the 480-wide
@@ -269,12 +271,12 @@ public class CustomizeMenu : MonoBehaviour {
 					if (width <= screenWidth) {
 						float right_dest = info.Left + screenWidth / 2 + (screenWidth - width);
 						float left_dest = info.Right - screenWidth / 2 + (screenWidth - width);
-						if (left_dest < -tmp.x) {
+						if (right_dest < -tmp.x) {
 							// Outside the bounds, velocity is replaced by 15% of the overshoot
 							// each frame, giving a spring-like return instead of a hard clamp.
-							velocityX = Mathf.Abs(-tmp.x - left_dest) * 0.15f;
-						} else if (-tmp.x < right_dest) {
-							velocityX = -Mathf.Abs(right_dest - -tmp.x) * 0.15f;
+							velocityX = Mathf.Abs(-tmp.x - right_dest) * 0.15f;
+						} else if (-tmp.x < left_dest) {
+							velocityX = -Mathf.Abs(left_dest - -tmp.x) * 0.15f;
 						} else {
 							// Inside the bounds, friction decays velocity by xFrictionRatio per
 							// second, frame-rate independent through deltaTime.

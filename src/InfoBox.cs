@@ -88,6 +88,7 @@ public class InfoBox : MonoBehaviour
         // alpha stays.
         mask.Tint = new Color(1f,1f,1f,maxMaskAlpha);
 		infoLockIcon.Visible = false;
+		notCustomizable.Visible = false;
 		infoReturn.Visible = false;
 		infoPurchaseOff.Visible = infoPurchaseOff.Enabled = false;
 		infoPurchaseOn.Visible = infoPurchaseOn.Enabled = false;

@@ -81,8 +81,8 @@ public class MenuButton : MonoBehaviour
 	/// </summary>
 	public void fadeOut()
 	{
-		// Alpha mode leaves the button Enabled at tint 0, so it can still receive touches. Only
-		// Move mode disables it, through hideButton.
+		// Both modes disable the button through hideButton once it has faded or slid out, so it
+		// takes no touches while unseen.
 		if (fadeMode == ButtonFadeMode.Alpha)
 		{
 			this.thisObj.Tint = new Color (1f, 1f, 1f, 1f);
@@ -92,7 +92,7 @@ public class MenuButton : MonoBehaviour
 				"easing",
 				Ani.AnimationEasingType.LinearEasing
 			});
-			this.thisObj.StartAnimation (Ani.Animate.OneShot, null, null, null);
+			this.thisObj.StartAnimation (Ani.Animate.OneShot, this.gameObject, "hideButton", this.thisObj);
 		}
 		else if (fadeMode == ButtonFadeMode.Move)
 		{

@@ -69,8 +69,9 @@ public class MenuTextWindowGui : MonoBehaviour
     }
 
     /// <summary>
-    /// Init runs only once, so re-enabling the window does not replay the slide-in. IsModal still
-    /// toggles on each enable and disable.
+    /// Init runs only once, so re-enabling the window does not replay a finished slide-in; one cut
+    /// short by a disable goes on from where it stopped. IsModal still toggles on each enable and
+    /// disable.
     /// </summary>
     void OnEnable()
     {
@@ -79,6 +80,7 @@ public class MenuTextWindowGui : MonoBehaviour
     }
     void OnDisable()
     {
+        if (_State == States.fadein) _State = States.beginfadein;
         MenuManager.SharedInstance.IsModal = false;
     }
 

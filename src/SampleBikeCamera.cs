@@ -51,7 +51,7 @@ public class SampleBikeCamera : MonoBehaviour {
 		if(mode != "autoview") {
 			mode = "autoview";
 			// Coroutines are started by name so they can be stopped by name; restarting keeps two
-			// fades from both writing whiteMask.
+			// fades from both writing whiteMask, and the other modes stop the autoview's flash.
 			StopCoroutine("FadeOut");
 			StartCoroutine("FadeOut", 2.0f);
 			StopCoroutine("PlayNextAnimation");
@@ -66,6 +66,7 @@ public class SampleBikeCamera : MonoBehaviour {
 			StopCoroutine("FadeOut");
 			StartCoroutine("FadeOut", 1.0f);
 			StopCoroutine("PlayNextAnimation");
+			StopCoroutine("Flash");
 			this.GetComponent<Animation>().Stop();
 		}
 	}
@@ -76,6 +77,7 @@ public class SampleBikeCamera : MonoBehaviour {
 			StopCoroutine("FadeOut");
 			StartCoroutine("FadeOut", 1.0f);
 			StopCoroutine("PlayNextAnimation");
+			StopCoroutine("Flash");
 			this.GetComponent<Animation>().Stop();
 		}
 	}

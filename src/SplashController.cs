@@ -37,19 +37,16 @@ public class SplashController : MonoBehaviour
                     // the splash. The same type as last time skips straight to the title.
                     if( PlayerPrefs.GetString("SplashType", " ") != datajson)
                     {
-                        LoadSplash();
+                        LoadSplash(datajson);
                     }
                     else{
                         this.OnCloseButtonClicked();
                     }
-                    // Saved after the decision, so only a change of type shows the splash again.
-                    PlayerPrefs.SetString("SplashType", datajson);
-                    PlayerPrefs.Save();
                 })
             .AddTo(this);
     }
     
-    private void LoadSplash()
+    private void LoadSplash(string splashType)
     {
         // LoadImageIntoTexture replaces this texture's size and contents with the downloaded
         // image's, so these dimensions are only a starting point.
@@ -75,6 +72,10 @@ public class SplashController : MonoBehaviour
                         w.LoadImageIntoTexture(tex);
                         splashImg.texture = tex;
                         newsSplash.SetActive(true);
+                        // Saved once shown, so only a change of type shows the splash again, and a
+                        // splash that failed to load is tried on the next launch.
+                        PlayerPrefs.SetString("SplashType", splashType);
+                        PlayerPrefs.Save();
                     }
                     else
                     {

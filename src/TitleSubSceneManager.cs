@@ -75,8 +75,7 @@ public class TitleSubSceneManager : MonoBehaviour {
     }
 
     private void Awake() {
-		// The handler is registered on every Awake and never removed, so each new title instance
-		// adds another subscription.
+		// The handler is registered on every Awake and removed in OnDestroy.
 		UnityEngine.SceneManagement.SceneManager.sceneLoaded += SceneLoaded;
 
 		if (titleDebugMenu){
@@ -701,6 +700,10 @@ public class TitleSubSceneManager : MonoBehaviour {
 			}
 		}
 	}
+
+    private void OnDestroy() {
+        UnityEngine.SceneManagement.SceneManager.sceneLoaded -= SceneLoaded;
+    }
 
     void OnApplicationPause(bool pause) {
         if(pause) {

@@ -109,6 +109,12 @@ public class QuadGuiTests
         Engine.Run(0.6f);
         Assert.Equal(100f, quad.Location.y, 3);
         Assert.True(quad.Enabled);
+
+        button.fadeMode = ButtonFadeMode.Alpha;
+        button.fadeOut();
+        Engine.Run(0.6f);
+        Assert.Equal(0f, quad.Tint.a, 3);
+        Assert.False(quad.Enabled);
     }
 
     [Fact]

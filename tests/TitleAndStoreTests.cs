@@ -66,11 +66,8 @@ public class TitleAndStoreTests
         Assert.False(DialogManager.Instance.dialog.activeSelf);
     }
 
-    [Fact]
-    public void TheSettingsWindowSavesGraphicsAndVolumeAndTheVolumeReachesTheDevice()
+    static ConfigWindow OpenConfigWindow()
     {
-        PlayerPrefs.SetInt("graphicsSettings", 1);
-        PlayerPrefs.SetFloat("bgmVolSettings", 0.8f);
         var go = Scenes.Inactive("Config Window");
         var window = go.AddComponent<ConfigWindow>();
         window.graphicsHigh = new GameObject("High").AddComponent<Toggle>();
@@ -79,6 +76,23 @@ public class TitleAndStoreTests
         window.bgmVolSlider = new GameObject("Volume").AddComponent<Slider>();
         window.blur = go.AddComponent<UnityStandardAssets.ImageEffects.BlurOptimized>();
         go.SetActive(true);
+        return window;
+    }
+
+    [Fact]
+    public void TheSettingsWindowSavesGraphicsAndVolumeAndTheVolumeReachesTheDevice()
+    {
+        // Opened first with nothing stored: the detected setting is stored and shown, and the window stays.
+        ConfigWindow first = OpenConfigWindow();
+        Engine.Update();
+        Assert.True(first.graphicsHigh.isOn);
+        Assert.Equal(0, PlayerPrefs.GetInt("graphicsSettings", -1));
+        Assert.Equal(-1f, PlayerPrefs.GetFloat("bgmVolSettings", -1f));
+        Assert.NotEqual("New Title", SceneManager.GetActiveScene().name);
+
+        PlayerPrefs.SetInt("graphicsSettings", 1);
+        PlayerPrefs.SetFloat("bgmVolSettings", 0.8f);
+        ConfigWindow window = OpenConfigWindow();
         Assert.True(window.graphicsMid.isOn);
         Assert.Equal(0.8f, window.bgmVolSlider.value);
 
@@ -94,6 +108,37 @@ public class TitleAndStoreTests
         Assert.Equal(0, PlayerPrefs.GetInt("graphicsSettings"));
         Assert.Equal(0.3f, PlayerPrefs.GetFloat("bgmVolSettings"));
         Assert.Equal("New Title", SceneManager.GetActiveScene().name);
+    }
+
+    [Fact]
+    public void TheOlderTitlesStageButtonLoadsTheBoard()
+    {
+        var mainCamera = new GameObject("Main Camera") { tag = "MainCamera" };
+        mainCamera.AddComponent<Camera>();
+        mainCamera.AddComponent<AudioSource>();
+        GUIQuadMgr gui = Scenes.QuadGui();
+        var page = Scenes.Path(null, "Scenes/title");
+        var go = Scenes.Inactive("Title Sub Scene Manager");
+        go.tag = "TitleSubSceneManager";
+        var title = go.AddComponent<TitleSubSceneManager>();
+        title.infoBox = Scenes.Inactive("InfoBox").AddComponent<InfoBox>();
+        title.telsatixLogo = Scenes.Quad(gui, "Logo 1", Vector2.zero, 10, 10);
+        title.valtaraLogo = Scenes.Quad(gui, "Logo 2", Vector2.zero, 10, 10);
+        title.dualPlay = title.dualPlayLocked = title.dualPlayIcon = Scenes.Quad(gui, "Dual Play", Vector2.zero, 10, 10);
+        title.blackMask = new GameObject("Black Mask");
+        title.sampleBikeCamera = new GameObject("Sample Bike Camera");
+        title.customizeSubScene = Scenes.Inactive("Customize");
+        title.guiCameraL1 = GameObject.Find("GUI Camera L1").GetComponent<Camera>();
+        Scenes.Quad(page.transform, "logo", new Vector2(240f, 100f), 80, 30).gameObject.AddComponent<MenuButton>();
+        go.SetActive(true);
+        Scenes.Until(() => title.blackMask.activeSelf == false, 5f);
+        Engine.Run(1f);
+
+        title.onButtonDown("singlePlayStage1Standard");
+        Scenes.Until(() => SceneManager.GetActiveScene().name == "SimpleBoard", 3f);
+
+        Assert.Equal((int)GameMode.Standard, PlayerPrefs.GetInt("gameMode"));
+        Assert.Equal(0, PlayerPrefs.GetInt("IsDualPlay"));
     }
 
     [Fact]
@@ -350,5 +395,60 @@ public class CustomizeMenuTests
         Assert.Equal(BikeWheelType.WheelA, AppConfig.SharedInstance.PlayerConfig.BikeConfig.WheelType);
         Assert.Equal("Wheel G", creator.customizeItemInfo.nameLabel.text);
         Assert.Equal("50 coin", creator.customizeItemInfo.bikePartPriceLabel.text);
+    }
+
+    /// <summary>A part image of the older title's strip: a quad of the width, with its collider.</summary>
+    static Texture3D PartImage(GameObject parent, string name, float width)
+    {
+        var image = Scenes.Inactive(name).AddComponent<Texture3D>();
+        image.gameObject.AddComponent<MeshCollider>();
+        image._UvRect = new Rect(0f, 0f, width, 60f);
+        image.transform.parent = parent != null ? parent.transform : null;
+        image.gameObject.SetActive(true);
+        return image;
+    }
+
+    [Fact]
+    public void AFlickInsideANarrowGroupOfTheOlderTitlesPartStripRestsWithinTheGroupsSlack()
+    {
+        new GameObject("Menu Manager").AddComponent(typeof(CustomizeMenu).Assembly.GetType("MenuManager"));
+        var guiCamera = new GameObject("GUI Camera").AddComponent<Camera>();
+        guiCamera.orthographic = true;
+        guiCamera.orthographicSize = 160f;
+        guiCamera.transform.position = new Vector3(0f, 0f, -10f);
+        var go = Scenes.Inactive("Customize Menu");
+        go.AddComponent<BoxCollider>();
+        var strip = go.AddComponent<CustomizeMenu>();
+        strip.guiCamera = guiCamera;
+        strip.sampleBike = new GameObject("SampleBike").AddComponent<SampleBike>();
+        strip.infoBox = Scenes.Inactive("InfoBox").AddComponent<InfoBox>();
+        strip.partEffect = PartImage(null, "Part Effect", 100f);
+        GameObject icon = Engine.NewPrefab("Icon");
+        PartImage(icon, "Image", 20f);
+        strip._LockPartPrefab = strip._InfoPartPrefab = strip._NewPartPrefab = icon.transform.Find("Image").gameObject;
+        // One part in each of the three groups, each 100 wide: a group narrower than the 480-wide view.
+        foreach (BikePartType part in new[] { BikePartType.BodyA, BikePartType.TireA, BikePartType.WheelA })
+        {
+            var item = Scenes.Child<CustomizeMenuItem>(go, part.ToString());
+            item.BikePartType = part;
+            PartImage(item.gameObject, "Image", 100f);
+        }
+        go.SetActive(true);
+        Engine.Update();
+        float start = go.transform.position.x;
+
+        // The finger drags the strip 100 to the left, holds still and lifts.
+        Input.SetMouse(new Vector3(300f, 160f), true);
+        Engine.Update();
+        for (float x = 280f; x >= 200f; x -= 20f)
+        {
+            Input.SetMouse(new Vector3(x, 160f), true);
+            Engine.Update();
+        }
+        Engine.Run(0.5f);
+        Input.SetMouse(new Vector3(200f, 160f), false);
+        Engine.Run(2f);
+
+        Assert.Equal(start - 100f, go.transform.position.x, 0);
     }
 }
