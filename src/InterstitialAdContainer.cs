@@ -59,7 +59,7 @@ public class InterstitialAdContainer : MonoBehaviour, IReusableInterstitialAd
             Debug.Log(string.Format("{0} showing...", x));
             // The error is captured instead of thrown, so a failed network falls through to the
             // next one.
-            yield return x.ShowAndWaitCloseAsync().StartAsCoroutine(e => error = e);
+            yield return x.ShowAndWaitCloseAsync().StartAsCoroutine(_ => { }, e => error = e);
             if (error == null)
             {
                 Debug.Log(string.Format("{0} closed", x));

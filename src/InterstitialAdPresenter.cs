@@ -28,8 +28,10 @@ public class InterstitialAdPresenter : MonoBehaviour
 					// Defer sets the flag only when the ad sequence is subscribed, not when the
 					// trigger arrives.
 					visible.Value = true;
+					// A failure ends only this ad's sequence, so later triggers still show ads.
 					return InterstitialAdContainer.Instance.ShowAndWaitCloseAsync()
-						.Do(Unit => visible.Value = false);
+						.Do(Unit => visible.Value = false)
+						.Catch((Exception e) => { Debug.LogWarning("interstitial failed: " + e); return Observable.Empty<Unit>(); });
 					}))
 			.SwitchFirst ()
 			.Subscribe(_ => {}, e => Debug.LogWarning("interstitial failed: " + e))

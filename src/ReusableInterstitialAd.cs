@@ -26,6 +26,8 @@ public class ReusableInterstitialAd<T> : IReusableInterstitialAd, IDisposable wh
 	/// once it is ready and finishes on close.
 	/// </summary>
 	public IObservable<Unit> ShowAndWaitCloseAsync() {
+		// The ad shown last time is done with, so it is released before the next takes its place.
+		if (current != null) current.Dispose();
 		current = next;
 		next = factory();
 		var c = current;

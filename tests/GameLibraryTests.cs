@@ -61,6 +61,20 @@ public class GameLibraryTests
     }
 
     [Fact]
+    public void ObservableValuesOfANumberAnEnumAndADateComeBackFromParsedJson()
+    {
+        var date = new DateTime(2026, 12, 14, 5, 0, 0, DateTimeKind.Utc);
+        var saved = new List<object> { serializer.Serialize(new ObservableValue<int> { value = 5 }),
+            serializer.Serialize(new ObservableValue<DayOfWeek> { value = DayOfWeek.Friday }),
+            serializer.Serialize(new ObservableValue<DateTime> { value = date }) };
+        var parsed = Json(MiniJSON.Json.Serialize(saved));
+
+        Assert.Equal(5, ((ObservableValue<int>)serializer.Deserialize(parsed[0], typeof(ObservableValue<int>))).value);
+        Assert.Equal(DayOfWeek.Friday, ((ObservableValue<DayOfWeek>)serializer.Deserialize(parsed[1], typeof(ObservableValue<DayOfWeek>))).value);
+        Assert.Equal(date, ((ObservableValue<DateTime>)serializer.Deserialize(parsed[2], typeof(ObservableValue<DateTime>))).value);
+    }
+
+    [Fact]
     public void AnActivityAchievementIsAchievedOnceAtItsValueAndSurvivesSaveAndLoad()
     {
         AchievementDef.Unload();
@@ -143,6 +157,11 @@ public class GameLibraryTests
             Save second = null;
             Save.Load(s => second = s);
             Assert.Equal(42, second.root.gold);
+
+            // An exception from the caller's own callback reaches it, after one call with the saved data.
+            var roots = new List<int>();
+            Assert.Throws<InvalidOperationException>(() => Save.Load(s => { roots.Add(s.root.gold); throw new InvalidOperationException(); }));
+            Assert.Equal(new[] { 42 }, roots);
         }
         finally
         {
@@ -171,6 +190,15 @@ public class GameLibraryTests
         action.Invoke(2);
 
         Assert.Equal(new[] { 1 }, seen);
+
+        action.Add(subscriber, Record);
+        action.Invoke(3);
+        Assert.True(action.Remove(subscriber, Record));
+        action.Invoke(4);
+        Assert.Equal(new[] { 3 }, recorded);
         GC.KeepAlive(subscriber);
     }
+
+    static readonly List<int> recorded = new List<int>();
+    static void Record(int x) { recorded.Add(x); }
 }

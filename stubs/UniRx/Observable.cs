@@ -56,6 +56,7 @@ namespace UniRx
         public static IObservable<T> Scan<T>(this IObservable<T> source, Func<T, T, T> accumulator) { return Rx.Scan(source, accumulator); }
         public static IObservable<Unit> AsUnitObservable<T>(this IObservable<T> source) { return Rx.Select(source, _ => Unit.Default); }
         public static IObservable<T> Timeout<T>(this IObservable<T> source, TimeSpan dueTime) { return Rx.Timeout(source, dueTime, Scheduler.MainThread); }
+        public static IObservable<T> Catch<T, TException>(this IObservable<T> source, Func<TException, IObservable<T>> errorHandler) where TException : Exception { return Rx.Catch(source, errorHandler); }
 
         // ---- UniRx's own ----
 
@@ -88,11 +89,6 @@ namespace UniRx
         public static UnityEngine.Coroutine StartAsCoroutine<T>(this IObservable<T> source, Action<T> onResult)
         {
             return StartAsCoroutine(source, onResult, e => throw e);
-        }
-
-        public static UnityEngine.Coroutine StartAsCoroutine<T>(this IObservable<T> source, Action<Exception> onError)
-        {
-            return StartAsCoroutine(source, _ => { }, onError);
         }
 
         public static UnityEngine.Coroutine StartAsCoroutine<T>(this IObservable<T> source, Action<T> onResult, Action<Exception> onError)

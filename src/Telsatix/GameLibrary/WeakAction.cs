@@ -17,8 +17,8 @@ namespace Telsatix.GameLibrary {
 		}
 
 		/// <summary>
-		/// Entries match only when they call the same method on the same live target; the
-		/// subscriber is not compared, and a collected target never matches.
+		/// Entries match only when they call the same static method, or the same method on the same
+		/// live target; the subscriber is not compared, and a collected target never matches.
 		/// </summary>
 		public override bool Equals(object other) {
 			var rhs = other as EntryBase;
@@ -28,9 +28,10 @@ namespace Telsatix.GameLibrary {
 
 			return
 				this.method == rhs.method &&
+				(this.method.IsStatic || (
 				this.target.IsAlive &&
 				rhs.target.IsAlive &&
-				this.target.Target == rhs.target.Target
+				this.target.Target == rhs.target.Target))
 				;
 		}
 

@@ -250,8 +250,9 @@ namespace Telsatix.GameLibrary.Models {
 
 		public void Deserialize(ISerializer serializer, object obj)
 		{
-			// obj must already be a T, because no conversion is done. Observers are not notified.
-			_value = (T)obj;
+			// The serializer converts the parsed value, e.g. a long into an int or a name into an
+			// enum. Observers are not notified.
+			_value = (T)serializer.Deserialize(obj, typeof(T));
 		}
 	}
 
@@ -281,6 +282,7 @@ namespace Telsatix.GameLibrary.Models {
 		public RefRoot(string id, T val)
 		{
 			this.id = id;
+			this.cachedValue = val;
 		}
 
 		/// <summary>
@@ -342,14 +344,14 @@ namespace Telsatix.GameLibrary.Models {
 			Stream stream = null;
 			bool loaded = false;
 			// A save file that fails to parse, or whose LoadRoot throws, is logged and falls
-			// through to the default root.
+			// through to the default root. An exception from the callback reaches the caller.
 			if ((stream = instance.streamFinder.FindInputStream(fileName)) != null) {
 				try {
 					DERIVED obj = (DERIVED)serializer.Deserialize(Utils.GetJsonFromStream(stream), typeof(DERIVED));
 					obj.LoadRoot();
-					callback(obj);
 					loaded = true;
-				} catch (System.Exception e) {
+					callback(obj);
+				} catch (System.Exception e) when (!loaded) {
 					Logging.GetLogger("root.game_library.save_data").LogDebug(e.ToString());
 				}
 			}
@@ -465,7 +467,6 @@ namespace Telsatix.GameLibrary.Models {
 
 		void ICollection.CopyTo(Array array, int count) {
 			((ICollection)this.internalObj).CopyTo(array, count);
-			OnChangeValue();
 		}
 
 		object ICollection.SyncRoot { get { return ((ICollection)this.internalObj).SyncRoot; } }
@@ -474,13 +475,14 @@ namespace Telsatix.GameLibrary.Models {
 		IEnumerator<KeyValuePair<TKey, TValue>> IEnumerable<KeyValuePair<TKey, TValue>>.GetEnumerator() { return ((IEnumerable<KeyValuePair<TKey, TValue>>)this.internalObj).GetEnumerator(); }
 		void ICollection<KeyValuePair<TKey, TValue>>.CopyTo(KeyValuePair<TKey, TValue>[] array, int cnt) {
 			((ICollection<KeyValuePair<TKey, TValue>>)this.internalObj).CopyTo(array, cnt);
-			OnChangeValue();
 		}
 
 		bool ICollection<KeyValuePair<TKey, TValue>>.Remove(KeyValuePair<TKey, TValue> obj) {
 			var ret = ((ICollection<KeyValuePair<TKey, TValue>>)this.internalObj).Remove(obj);
-			OnChangeValue();
-			OnChangeValueOnKey(obj.Key, default(TValue));
+			if (ret) {
+				OnChangeValue();
+				OnChangeValueOnKey(obj.Key, default(TValue));
+			}
 			return ret;
 		}
 
@@ -532,7 +534,7 @@ namespace Telsatix.GameLibrary.Models {
 
 		/// <summary>
 		/// Every mutator calls this even when nothing changed, e.g. adding an item that is already
-		/// present.
+		/// present; only Remove of an absent item does not.
 		/// </summary>
 		protected virtual void OnChangeValue() {}
 		object ISerializable.Serialize(ISerializer serializer)
@@ -563,7 +565,7 @@ namespace Telsatix.GameLibrary.Models {
 
 		public bool Remove(T item) {
 			var ret = internalObj.Remove(item);
-			OnChangeValue();
+			if (ret) OnChangeValue();
 			return ret;
 		}
 
@@ -580,12 +582,10 @@ namespace Telsatix.GameLibrary.Models {
 
 		public void CopyTo(T[] array, int arrayIndex, int count) {
 			internalObj.CopyTo(array, arrayIndex, count);
-			OnChangeValue();
 		}
 
 		public void CopyTo(T[] array, int arrayIndex) {
 			internalObj.CopyTo(array, arrayIndex);
-			OnChangeValue();
 		}
 
 		public bool Contains(T item) { return internalObj.Contains(item); }

@@ -70,7 +70,8 @@ namespace Telsatix.GameLibrary.Models {
 		}
 
 		/// <summary>
-		/// Hook run after each mutating member; subclasses override it to react to changes.
+		/// Hook run after each mutating member that changed the list; subclasses override it to react
+		/// to changes.
 		/// Deserialize fills the list directly and does not call it.
 		/// </summary>
 		protected virtual void OnChangeValue() {
@@ -82,7 +83,6 @@ namespace Telsatix.GameLibrary.Models {
 
 		public void CopyTo(T[] array, int arrayIndex) {
 			this.internalObj.CopyTo(array, arrayIndex);
-			this.OnChangeValue();
 		}
 
 		System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() {
@@ -104,7 +104,7 @@ namespace Telsatix.GameLibrary.Models {
 
 		public bool Remove(T item) {
 			bool result = this.internalObj.Remove(item);
-			this.OnChangeValue();
+			if (result) this.OnChangeValue();
 			return result;
 		}
 
