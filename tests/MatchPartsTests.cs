@@ -91,6 +91,26 @@ public class MatchPartsTests
     }
 
     [Fact]
+    public void ATapOnARivalsIconTurnsTheCameraOntoThatRivalWhenTheDevicesRowComesFirst()
+    {
+        Game game = Scenes.ClientMatch(1);
+        Scenes.HostLoaded();
+        Scenes.Until(() => game.MainPlayer.IsRunning && !game.MainPlayer.IsFlying);
+        Player host = game.Players[0];
+        Assert.NotSame(host, game.MainPlayer);
+
+        // The device's own row is shown first, so the host's icon is the second.
+        Transform icon = game.SinglePlayHud.Player.transform.Find("Player2Icon");
+        Vector3 at = GameObject.Find("GUI Camera L1").GetComponent<Camera>().WorldToScreenPoint(icon.position);
+        // The device reports the held touch as mouse button 0 too.
+        Input.SetMouse(at, true);
+        Scenes.Touch(at.x, at.y);
+
+        Assert.Equal(PlayerCameraState.MissileView, game.MainCamera.CurrentState);
+        Assert.Same(host, Scenes.Get<Player>(game.MainCamera, "missileTargetPlayer"));
+    }
+
+    [Fact]
     public void TheMissileViewWithoutAMissileTargetStillFollowsItsTarget()
     {
         Player rival = Scenes.Riders()[1];

@@ -176,30 +176,34 @@ static class Scenes
         Native.NativeActivity.getInstance().Deliver(GamePacketSerializer.Serialize(packet));
     }
 
-    /// <summary>A network match with this device as a client at peer 0 and the host at peer 1: the host's start
+    /// <summary>A network match with this device as a client at the peer (0 unless given) and the host at the other: the host's start
     /// packet reaches the title, the board loads and is started, and the host's ready notice lets Game set the riders
     /// up. It stops while Game waits for the host's loading notice, before actions are allowed.</summary>
-    public static Game ClientMatch()
+    public static Game ClientMatch(int peer = 0)
     {
+        hostPeer = 1 - peer;
         App.isGameStarted = false;
-        Native.NativeActivity.getInstance().OpenSession(0, 2, false, true, 1);
+        Native.NativeActivity.getInstance().OpenSession(peer, 2, false, true, 1);
         Title();
         new GameObject("App").AddComponent<AppUpdater>();
         Engine.Update();
         App.SessionDidStart();
-        var host = new PlayerConfig { PlayerIndex = 1, PlayerName = "Host", PlayerColorIndex = PlayerColorIndex.Two };
-        Deliver(new NotifyGameStartPacket { GameMode = GameMode.Standard, Stage = GameStage.Stage1, PlayerConfigs = new[] { new PlayerConfig(), host } }, 1);
+        var host = new PlayerConfig { PlayerIndex = hostPeer, PlayerName = "Host", PlayerColorIndex = PlayerColorIndex.Two };
+        var device = new PlayerConfig { PlayerIndex = peer };
+        Deliver(new NotifyGameStartPacket { GameMode = GameMode.Standard, Stage = GameStage.Stage1, PlayerConfigs = peer == 0 ? new[] { device, host } : new[] { host, device } }, hostPeer);
         Until(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "SimpleBoard");
         Game game = StartedBoard();
-        Deliver(new NotifyReady(), 1);
+        Deliver(new NotifyReady(), hostPeer);
         Until(() => game.Players != null);
         return game;
     }
 
+    static int hostPeer;
+
     /// <summary>The host's loading notice: the round starts and actions are allowed.</summary>
     public static void HostLoaded()
     {
-        Deliver(new NotifyLoadingCompleted(), 1);
+        Deliver(new NotifyLoadingCompleted(), hostPeer);
         Until(() => Game.EnableToProceedActionPackets);
     }
 
@@ -275,6 +279,10 @@ static class Scenes
         var players = Part<NewGuiPlayer>(hud, name, quads.ToArray());
         players.GUIType = type;
         players.transform.Find("PlayerBack").GetComponent<GUIQuadObj>().mLocation = new Vector2(60f, 30f);
+        // The single-play rows stand one under the other down the left side, each icon with its select mark.
+        for (int i = 1; i <= 4 && type == PlayerGuiType.SinglePlay; i++)
+            foreach (string quad in new[] { "Icon", "Select" })
+                players.transform.Find("Player" + i + quad).GetComponent<GUIQuadObj>().mLocation = new Vector2(20f, 80f + 30f * i);
         return players;
     }
 
