@@ -70,8 +70,8 @@ namespace Telsatix.GameLibrary.Models {
 		}
 
 		/// <summary>
-		/// Hook run after each mutating member that changed the list; subclasses override it to react
-		/// to changes.
+		/// Hook run after each mutating member, after Remove only when an item was removed;
+		/// subclasses override it to react to changes.
 		/// Deserialize fills the list directly and does not call it.
 		/// </summary>
 		protected virtual void OnChangeValue() {
