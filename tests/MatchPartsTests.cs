@@ -101,7 +101,7 @@ public class MatchPartsTests
 
         // The device's own row is shown first, so the host's icon is the second.
         Transform icon = game.SinglePlayHud.Player.transform.Find("Player2Icon");
-        Vector3 at = GameObject.Find("GUI Camera L1").GetComponent<Camera>().WorldToScreenPoint(icon.position);
+        Vector3 at = Scenes.OnScreen(icon);
         // The device reports the held touch as mouse button 0 too.
         Input.SetMouse(at, true);
         Scenes.Touch(at.x, at.y);
@@ -302,12 +302,6 @@ public class DualPlayTests
         Scenes.Defs();
     }
 
-    /// <summary>The point on the screen where the GUI camera draws the quad.</summary>
-    static Vector3 OnScreen(Component quad)
-    {
-        return GameObject.Find("GUI Camera L1").GetComponent<Camera>().WorldToScreenPoint(quad.transform.position);
-    }
-
     /// <summary>A short two-player match from the title's start, once both riders run on the ground.</summary>
     static Game DualMatch()
     {
@@ -340,10 +334,10 @@ public class DualPlayTests
             (rider: sub, other: main, boost: hud.boost2, jump: hud.jump2, ability: hud.AbilityGui2, panel: hud.player2, low: 240f) };
         foreach (var p in players)
         {
-            Vector3 boost = OnScreen(p.boost.transform.Find("BoostOKButton"));
-            Vector3 jump = OnScreen(p.jump.transform.Find("JumpOKButton"));
-            Vector3 ability = OnScreen(p.ability.Frame);
-            Vector3 panel = OnScreen(p.panel.transform.Find("PlayerBack"));
+            Vector3 boost = Scenes.OnScreen(p.boost.transform.Find("BoostOKButton"));
+            Vector3 jump = Scenes.OnScreen(p.jump.transform.Find("JumpOKButton"));
+            Vector3 ability = Scenes.OnScreen(p.ability.Frame);
+            Vector3 panel = Scenes.OnScreen(p.panel.transform.Find("PlayerBack"));
             foreach (Vector3 button in new[] { boost, jump, ability, panel })
             {
                 Assert.InRange(button.x, 0f, 320f);
@@ -392,14 +386,14 @@ public class DualPlayTests
         float lane = sub.transform.position.x;
 
         // The second player boosts ahead and turns off its lane, which leaves the trail along the lane fixed.
-        Vector3 boost = OnScreen(game.DualPlayHud.boost2.transform.Find("BoostOKButton"));
+        Vector3 boost = Scenes.OnScreen(game.DualPlayHud.boost2.transform.Find("BoostOKButton"));
         Scenes.Touch(boost.x, boost.y);
         Engine.Run(1f);
         Scenes.Touch(100f, 330f);
         Assert.Equal(1, sub.CurrentDirection);
 
         // Under Protector the first player turns right across that trail and lives.
-        Vector3 ability = OnScreen(game.DualPlayHud.AbilityGui1.Frame);
+        Vector3 ability = Scenes.OnScreen(game.DualPlayHud.AbilityGui1.Frame);
         Scenes.Touch(ability.x, ability.y);
         Assert.True(main.Barrier.IsRunning);
         Scenes.Touch(250f, 150f);

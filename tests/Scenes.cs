@@ -142,6 +142,12 @@ static class Scenes
         }
     }
 
+    /// <summary>The point on the screen where the GUI camera draws the quad.</summary>
+    public static Vector3 OnScreen(Component quad)
+    {
+        return GameObject.Find("GUI Camera L1").GetComponent<Camera>().WorldToScreenPoint(quad.transform.position);
+    }
+
     /// <summary>A touch of one frame at the screen point.</summary>
     public static void Touch(float x, float y, TouchPhase phase = TouchPhase.Began)
     {

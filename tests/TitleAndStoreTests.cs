@@ -250,7 +250,7 @@ public class TitleAndStoreTests
         Assert.True(gameText.GetComponent<MeshRenderer>().enabled);
         Assert.NotNull(gameText.GetComponent<TextMesh>().font);
         Engine.Run(1.5f);
-        Vector3 onScreen = GameObject.Find("GUI Camera L1").GetComponent<Camera>().WorldToScreenPoint(gameText.transform.position);
+        Vector3 onScreen = Scenes.OnScreen(gameText);
         Assert.InRange(onScreen.x, 0f, 480f);
         Assert.InRange(onScreen.y, 0f, 320f);
         Scenes.Until(() => SceneManager.GetActiveScene().name == "New Title");
