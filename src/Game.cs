@@ -96,7 +96,7 @@ public class Game : MonoBehaviour
 
 	Bounds mapBounds = new Bounds();
 
-	public bool AllPlayer
+	public bool AllPlayersAlive
 	{
 		get
 		{
@@ -258,7 +258,7 @@ public class Game : MonoBehaviour
 	/// </summary>
 	public void StartExterminator()
 	{
-		if (AllPlayer)
+		if (AllPlayersAlive)
 		{
 			exterminatedCount = 0;
 			isExterminating = true;
@@ -1234,7 +1234,7 @@ public class Game : MonoBehaviour
 			int activeCount = 0;
 			// Rider ii always spawns at respawn point ii, so respawn points are sorted by name to
 			// keep that mapping stable.
-			for (int ii = 0; ii < 4 && linearIndex < players.Length; ii++)
+			for (int ii = 0; ii < MaxPlayerCount && linearIndex < players.Length; ii++)
 			{
 				if (!App.PlayerConfigs[ii].IsDisconnected)
 				{
@@ -1417,7 +1417,7 @@ public class Game : MonoBehaviour
 		{
 			if (gameMode == GameMode.Standard)
 			{
-				for (int ii = 0; ii < 4; ii++)
+				for (int ii = 0; ii < MaxPlayerCount; ii++)
 				{
 					foreach (var playerHud in hud.Players)
 					{
@@ -1430,7 +1430,7 @@ public class Game : MonoBehaviour
 			}
 			else if (gameMode == GameMode.DeathMatch)
 			{
-				for (int ii = 0; ii < 4; ii++)
+				for (int ii = 0; ii < MaxPlayerCount; ii++)
 				{
 					foreach (var playerHud in hud.Players)
 					{
@@ -2112,7 +2112,7 @@ public class Game : MonoBehaviour
 			if(IsHostOrClient && PNetHelper.IsGameSessionOpen)
 			{
 				// Assumes at most four player configs, matching the fixed four-slot score array.
-				int[] pointsForRank = new int[4];
+				int[] pointsForRank = new int[MaxPlayerCount];
 				for(int ii = 0; ii < App.PlayerConfigs.Length; ii++)
 				{
 					pointsForRank[ii] = App.PlayerConfigs[ii].PointForRank;
