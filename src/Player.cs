@@ -487,7 +487,7 @@ public class Player : MonoBehaviour {
         {
             currentBoostSpeedScale = Player.turboBoostSpeedScale;
             barrier.Run(1.9345f);
-            boostWaves.Emit(0.2f, 2, 8f, Player.turboBoostWaveBeginColor, Player.turboBoostWaveEndColor);
+            boostWaves.Emit(Player.turboBoostChargeWaveInterval, Player.turboBoostChargeWaveCount, Player.turboBoostWaveMaxScale, Player.turboBoostWaveBeginColor, Player.turboBoostWaveEndColor);
             // Turbo boost does not start the boost timer here. The charge timer's stop handler in
             // Awake starts the 0.5 s turbo phase.
             turboBoostChargeTimer.StartTimer(turboBoostChargeDuration);
@@ -497,7 +497,7 @@ public class Player : MonoBehaviour {
         else if (boostType == BoostType.RocketJump)
         {
             currentBoostSpeedScale = Player.rocketJumpSpeedScale;
-            boostWaves.Emit(0.2f, 8, 8f, Player.rocketJumpWaveBeginColor, Player.rocketJumpWaveEndColor);
+            boostWaves.Emit(Player.rocketJumpWaveInterval, Player.rocketJumpWaveCount, Player.rocketJumpWaveMaxScale, Player.rocketJumpWaveBeginColor, Player.rocketJumpWaveEndColor);
             boostTimer.StartTimer(Player.rocketJumpDuration);
 
             ConsumeAbility(AbilityType.RocketJump);
@@ -1667,7 +1667,7 @@ public class Player : MonoBehaviour {
                 // position, both raised 0.2. This catches walls passed through between frames.
                 // Only the first hit is handled, and its entry is removed.
                 if (0 < wallToPoints.Count) {
-                    Collider sonzai = null;
+                    Collider hitCollider = null;
                     foreach  (var pair in wallToPoints ) {
                         GameObject wall = pair.Key;
                         Vector3 wallPos = pair.Value;
@@ -1681,12 +1681,12 @@ public class Player : MonoBehaviour {
                         RaycastHit hit;
                         if (wall.GetComponent<Collider>().Raycast( new Ray( lastPos, dir ), out hit, distance ) ) {
                             NotifyHitWall(wall);
-                            sonzai = wall.GetComponent<Collider>();
+                            hitCollider = wall.GetComponent<Collider>();
                             break;
                         }
                     }
-                    if (sonzai != null) {
-                        wallToPoints.Remove(sonzai.gameObject);
+                    if (hitCollider != null) {
+                        wallToPoints.Remove(hitCollider.gameObject);
                     }
                 }
                 // Walls that have been left are dropped only after the sweep, so a wall crossed
@@ -1916,7 +1916,6 @@ public class Player : MonoBehaviour {
             {
                 // The mutable trail comes back with a new index, which the own-wall rule in
                 // OnTriggerEnter relies on.
-                currentMutableTrail.gameObject.SetActive(true);
                 currentMutableTrail.gameObject.SetActive(true);
                 currentMutableTrail.TrailIndex = ++trailIndex;
 
