@@ -16,8 +16,7 @@ public class PlaneSource : MonoBehaviour
 	{
 		get
 		{
-			Vector3 localPosition = base.transform.localPosition;
-			return new Vector3(localPosition.x, base.transform.localPosition.z);
+			return new Vector2(base.transform.localPosition.x, base.transform.localPosition.z);
 		}
 		set
 		{
