@@ -5,12 +5,12 @@ using UnityEngine;
 
 public class GameMessage : MonoBehaviour
 {
-    private struct Obj
+    private struct QueuedMessage
     {
         public string Message;
         public float Duration;
 
-        public Obj(string message, float duration)
+        public QueuedMessage(string message, float duration)
         {
             Message = message;
             Duration = duration;
@@ -21,7 +21,7 @@ public class GameMessage : MonoBehaviour
 
     Font font;
 
-    Queue<Obj> queue = new Queue<Obj>();
+    Queue<QueuedMessage> queue = new Queue<QueuedMessage>();
 
     void Awake()
     {
@@ -41,17 +41,17 @@ public class GameMessage : MonoBehaviour
 
     public void ShowMessage(string message, float duration)
     {
-        queue.Enqueue(new Obj(message, duration));
+        queue.Enqueue(new QueuedMessage(message, duration));
     }
 
     void Next()
     {
         if (0 < queue.Count) {
-            Obj obj = queue.Dequeue();
-            ShowMessageImmediately(obj.Message, obj.Duration);
+            QueuedMessage queued = queue.Dequeue();
+            ShowMessageImmediately(queued.Message, queued.Duration);
             // Wait 0.6 + 1.6 * duration, which is the 0.3 slide-in, the 1.6 * duration hold and
             // the 0.3 slide-out. A duration of 1 gives 2.2 s.
-            Invoke("Next", 0.6f + obj.Duration * 1.6f);
+            Invoke("Next", 0.6f + queued.Duration * 1.6f);
         }
     }
 

@@ -64,7 +64,7 @@ public static class GuiScope {
     public struct ColorDisposable : IDisposable {
         Color oldValue;
         public ColorDisposable(Color oldValue) { this.oldValue = oldValue; }
-        public void Dispose() { GUI.color = oldValue;; }
+        public void Dispose() { GUI.color = oldValue; }
     }
 
     public struct HorizontalDisposable : IDisposable {

@@ -57,14 +57,14 @@ public class NewGuiBoost : MonoBehaviour, INewGui
 		boostGaugeGauge                     = (NewGuiGauge)quads["BoostGauge"].GetComponent(typeof(NewGuiGauge));
 
 		//独自のイベントでリッスンする
-		((NewGuiButton)frame.GetComponent<NewGuiButton>()).GuiDown += FrameButtonDown;
-		((NewGuiButton)boostOKButtonQuad.GetComponent<NewGuiButton>()).GuiDown += BoostOKButtonDown;
+		frame.GetComponent<NewGuiButton>().GuiDown += FrameButtonDown;
+		boostOKButtonQuad.GetComponent<NewGuiButton>().GuiDown += BoostOKButtonDown;
 
 		//画面に表示しない
-		foreach (GUIQuadObj mono in GetComponentsInChildren(typeof(GUIQuadObj))) {
+		foreach (GUIQuadObj quad in GetComponentsInChildren(typeof(GUIQuadObj))) {
 			// Everything starts hidden. Show makes the buttons visible, while the glow quads are
 			// switched on by state changes.
-			mono.mVisible = false;
+			quad.mVisible = false;
 		}
 	}
 
