@@ -135,10 +135,10 @@ public class AbilityGui : MonoBehaviour
 		{
 			// iPad layout shift. Single play moves icons 19 right. Dual play moves them 24 right
 			// and 7 down and scales them by 1.33. Labels only move horizontally.
-			float onePlayPad = !Game.SharedInstance.IsDualPlay ? 19f : 24f;
-			float onePlayPad2X = !Game.SharedInstance.IsDualPlay ? 0f : 7f;
+			float padOffsetX = !Game.SharedInstance.IsDualPlay ? 19f : 24f;
+			float padOffsetY = !Game.SharedInstance.IsDualPlay ? 0f : 7f;
 			
-			EmptyIcon.Location += new Vector2(onePlayPad, onePlayPad2X);
+			EmptyIcon.Location += new Vector2(padOffsetX, padOffsetY);
 			
 			if(Game.SharedInstance.IsDualPlay)
 			{
@@ -147,7 +147,7 @@ public class AbilityGui : MonoBehaviour
 
 			foreach(var p in icons)
 			{
-				p.Value.Location += new Vector2(onePlayPad, onePlayPad2X);
+				p.Value.Location += new Vector2(padOffsetX, padOffsetY);
 				if(Game.SharedInstance.IsDualPlay)
 				{
 					p.Value.Scale *= 1.33f;
@@ -156,7 +156,7 @@ public class AbilityGui : MonoBehaviour
 			
 			foreach(var p in labels)
 			{
-				p.Value.Location += new Vector2(onePlayPad, 0f);
+				p.Value.Location += new Vector2(padOffsetX, 0f);
 				if(Game.SharedInstance.IsDualPlay)
 				{
 					p.Value.Scale *= 1.33f;

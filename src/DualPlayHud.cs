@@ -150,40 +150,40 @@ public class DualPlayHud : MonoBehaviour, IHud
         // gauge start is shifted the same way so it stays aligned.
         if (GuiHelper.IsIPad)
         {
-            foreach (GUIQuadObj go in this.boost1.GetComponentsInChildren(typeof(GUIQuadObj)))
+            foreach (GUIQuadObj quad in this.boost1.GetComponentsInChildren(typeof(GUIQuadObj)))
             {
-                go.mLocation += new Vector2(-50f, 15f);
-                NewGuiGauge gauge = go.GetComponent<NewGuiGauge>();
+                quad.mLocation += new Vector2(-50f, 15f);
+                NewGuiGauge gauge = quad.GetComponent<NewGuiGauge>();
                 if (gauge)
                 {
                     gauge.initialLocation += new Vector2(-50f, 15f);
                 }
             }
 
-            foreach (GUIQuadObj go in this.boost2.GetComponentsInChildren(typeof(GUIQuadObj)))
+            foreach (GUIQuadObj quad in this.boost2.GetComponentsInChildren(typeof(GUIQuadObj)))
             {
-                go.mLocation += new Vector2(-50f, 15f);
-                NewGuiGauge gauge = go.GetComponent<NewGuiGauge>();
+                quad.mLocation += new Vector2(-50f, 15f);
+                NewGuiGauge gauge = quad.GetComponent<NewGuiGauge>();
                 if (gauge)
                 {
                     gauge.initialLocation += new Vector2(-50f, 15f);
                 }
             }
             
-            foreach (GUIQuadObj go in this.jump1.GetComponentsInChildren(typeof(GUIQuadObj)))
+            foreach (GUIQuadObj quad in this.jump1.GetComponentsInChildren(typeof(GUIQuadObj)))
             {
-                go.mLocation += new Vector2(50f, 15f);
-                NewGuiGauge gauge = go.GetComponent<NewGuiGauge>();
+                quad.mLocation += new Vector2(50f, 15f);
+                NewGuiGauge gauge = quad.GetComponent<NewGuiGauge>();
                 if (gauge)
                 {
                     gauge.initialLocation += new Vector2(50f, 15f);
                 }
             }
 
-            foreach (GUIQuadObj go in this.jump2.GetComponentsInChildren(typeof(GUIQuadObj)))
+            foreach (GUIQuadObj quad in this.jump2.GetComponentsInChildren(typeof(GUIQuadObj)))
             {
-                go.mLocation += new Vector2(50f, 15f);
-                NewGuiGauge gauge = go.GetComponent<NewGuiGauge>();
+                quad.mLocation += new Vector2(50f, 15f);
+                NewGuiGauge gauge = quad.GetComponent<NewGuiGauge>();
                 if (gauge)
                 {
                     gauge.initialLocation += new Vector2(50f, 15f);
@@ -191,14 +191,14 @@ public class DualPlayHud : MonoBehaviour, IHud
             }
 
             // Player panels shift by (-45, 5), with no gauge adjustment.
-            foreach (GUIQuadObj go in this.player1.GetComponentsInChildren(typeof(GUIQuadObj)))
+            foreach (GUIQuadObj quad in this.player1.GetComponentsInChildren(typeof(GUIQuadObj)))
             {
-                go.mLocation += new Vector2(-45f, 5);
+                quad.mLocation += new Vector2(-45f, 5);
             }
 
-            foreach (GUIQuadObj go in this.player2.GetComponentsInChildren(typeof(GUIQuadObj)))
+            foreach (GUIQuadObj quad in this.player2.GetComponentsInChildren(typeof(GUIQuadObj)))
             {
-                go.mLocation += new Vector2(-45f, 5);
+                quad.mLocation += new Vector2(-45f, 5);
             }
         }
         else if (!GuiHelper.IsIPhone4)

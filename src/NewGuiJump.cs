@@ -105,9 +105,9 @@ public class NewGuiJump : MonoBehaviour, INewGui {
 		jumpGauge.orientation = orientation;
 		
 		foreach (GUIQuadObj q in gameObject.GetComponentsInChildren(typeof(GUIQuadObj))) {
-			// Rotation pivots around (160, 240), the centre of a 320x480 layout, before alignment
+			// Rotation pivots around the centre of the 320x480 portrait layout, before alignment
 			// and scaling are applied.
-			GuiHelper.RotateQuad(q, angle, (new Vector2(160.0f,240.0f)));
+			GuiHelper.RotateQuad(q, angle, GuiHelper.IPhonePortraitCenter);
 			GuiHelper.AdjustQuad(q, alignment, orientation, scale);
 			if (Game.SharedInstance.IsDualPlay) {
 				if (GuiHelper.IsIPhone5) {
@@ -206,14 +206,14 @@ public class NewGuiJump : MonoBehaviour, INewGui {
 			// Release is detected by polling rather than by an up event. The state stays Charging
 			// for as long as any unfinished touch, or the held mouse button, is over the OK
 			// button's collider.
-			Camera gZone = GameObject.Find("GUI Camera L1").GetComponent<Camera>();
+			Camera guiCamera = GameObject.Find("GUI Camera L1").GetComponent<Camera>();
 			bool jumpOKButtonPushed = false;
 			if (0 < Input.touchCount) {
 				foreach (Touch t in Input.touches) {
 					if (t.phase == TouchPhase.Ended) {
 						continue;
 					}
-					Ray ray = gZone.ScreenPointToRay(t.position);
+					Ray ray = guiCamera.ScreenPointToRay(t.position);
 					RaycastHit hit;
 					if (jumpOKButtonQuad.GetComponent<Collider>().Raycast(ray, out hit, Mathf.Infinity)) {
 						jumpOKButtonPushed = true;
@@ -222,7 +222,7 @@ public class NewGuiJump : MonoBehaviour, INewGui {
 				}
 			}
 			if (!jumpOKButtonPushed && Input.GetMouseButton(0)) {
-				Ray ray = gZone.ScreenPointToRay(Input.mousePosition);
+				Ray ray = guiCamera.ScreenPointToRay(Input.mousePosition);
 				RaycastHit hit;
 				if (jumpOKButtonQuad.GetComponent<Collider>().Raycast(ray, out hit, Mathf.Infinity)) {
 					jumpOKButtonPushed = true;

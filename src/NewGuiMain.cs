@@ -263,8 +263,7 @@ public class NewGuiMain : MonoBehaviour, INewGui {
 		}
 
 		// 秒を求める
-		int num;
-		num = (int)(limit / 10f % 10f);
+		int high = (int)(limit / 10f % 10f);
 		int low = (int)(limit % 10f);
 		// Both UV tables put the glyph for digit d at index d-1, with digit 0 in the last slot
 		// (index 9). So every digit is decremented and -1 wraps to 9. Example: 12.34 gives seconds
@@ -273,25 +272,25 @@ public class NewGuiMain : MonoBehaviour, INewGui {
 		if (low < 0) {
 			low = 9;
 		}
-		num--;
-		if (num < 0) {
-			num = 9;
+		high--;
+		if (high < 0) {
+			high = 9;
 		}
-		timeSecHQuad.UV = secUVs[num];
+		timeSecHQuad.UV = secUVs[high];
 		timeSecLQuad.UV = secUVs[low];
 
 		// ミリ秒を求める
-		num = (int)(limit * 10f % 10f);
+		high = (int)(limit * 10f % 10f);
 		low = (int)(limit * 100f % 10f);
 		low--;
 		if (low < 0) {
 			low = 9;
 		}
-		num--;
-		if (num < 0) {
-			num = 9;
+		high--;
+		if (high < 0) {
+			high = 9;
 		}
-		timeMSecHQuad.UV = msecUVs[num];
+		timeMSecHQuad.UV = msecUVs[high];
 		timeMSecLQuad.UV = msecUVs[low];
 	}
 

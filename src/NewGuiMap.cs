@@ -178,7 +178,7 @@ public class NewGuiMap : MonoBehaviour, INewGui
         }
 
         // タップ情報の取得
-        bool flag = false;
+        bool tapped = false;
         Vector2 tapPos = Vector2.zero;
         // Only the first touch that began this frame counts; the mouse is used only when no touch
         // began.
@@ -186,21 +186,21 @@ public class NewGuiMap : MonoBehaviour, INewGui
             for (int i = 0; i < Input.touchCount; ++i) {
                 Touch touch = Input.GetTouch (i);
                 if (touch.phase == TouchPhase.Began) {
-                    flag = true;
+                    tapped = true;
                     tapPos = touch.position;
                     break;
                 }
             }
         }
-        if (!flag && Input.GetMouseButtonDown(0)) {
+        if (!tapped && Input.GetMouseButtonDown(0)) {
             tapPos = (Vector2)(Input.mousePosition);
-            flag = true;
+            tapped = true;
         }
 
    	    // Arrow taps only switch the view while the main player is running; positions and the
    	    // focus below still refresh every frame.
    	    if (Game.SharedInstance.MainPlayer.IsRunning) {
-		    if (flag) {
+		    if (tapped) {
 			    float tapX = tapPos.x - tapAreaLeft;
 			    float tapY = tapAreaTop - tapPos.y;
                 // タップ領域内

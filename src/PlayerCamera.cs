@@ -457,13 +457,13 @@ public class PlayerCamera : MonoBehaviour
     private void ApplyPositionDamping(Vector3 newTargetPos, float smoothLag, float maxSpeed)
     {
         Vector3 currentPos = this.transform.position;
-        Vector3 currentVelocity;
+        Vector3 dampedPos;
         // All three axes share the single velocity field, so a state change without a velocity
         // reset carries the old momentum into the new motion.
-        currentVelocity.x = Mathf.SmoothDamp(currentPos.x, newTargetPos.x, ref this.velocity.x, smoothLag, maxSpeed);
-        currentVelocity.z = Mathf.SmoothDamp(currentPos.z, newTargetPos.z, ref this.velocity.z, smoothLag, maxSpeed);
-        currentVelocity.y = Mathf.SmoothDamp(currentPos.y, newTargetPos.y, ref this.velocity.y, smoothLag, maxSpeed);
-        this.transform.position = currentVelocity;
+        dampedPos.x = Mathf.SmoothDamp(currentPos.x, newTargetPos.x, ref this.velocity.x, smoothLag, maxSpeed);
+        dampedPos.z = Mathf.SmoothDamp(currentPos.z, newTargetPos.z, ref this.velocity.z, smoothLag, maxSpeed);
+        dampedPos.y = Mathf.SmoothDamp(currentPos.y, newTargetPos.y, ref this.velocity.y, smoothLag, maxSpeed);
+        this.transform.position = dampedPos;
     }
 
     /// <summary>
