@@ -842,7 +842,7 @@ public class Game : MonoBehaviour
 		{
 			guiCameras.VerticalOrientation = true;
 			BlackScreen.Quad.Rotation = 270.0f;
-			BlackScreen.Quad.Location = new Vector2(160, 240);
+			BlackScreen.Quad.Location = GuiHelper.IPhonePortraitCenter;
 		}
 		else if(GuiHelper.IsIPad)
 		{

@@ -100,19 +100,19 @@ public class NewGuiPlayer : MonoBehaviour, INewGui {
 			dict.Add(child.name, child);	
 		}
 		
-		this.iconQuads = new GUIQuadObj[4];
+		this.iconQuads = new GUIQuadObj[Game.MaxPlayerCount];
 		this.iconQuads[0] = (GUIQuadObj)dict["Player1Icon"].GetComponent(typeof(GUIQuadObj));
 		this.iconQuads[1] = (GUIQuadObj)dict["Player2Icon"].GetComponent(typeof(GUIQuadObj));
 		this.iconQuads[2] = (GUIQuadObj)dict["Player3Icon"].GetComponent(typeof(GUIQuadObj));
 		this.iconQuads[3] = (GUIQuadObj)dict["Player4Icon"].GetComponent(typeof(GUIQuadObj));
 		
-		this.selectQuads = new GUIQuadObj[4];
+		this.selectQuads = new GUIQuadObj[Game.MaxPlayerCount];
 		this.selectQuads[0] = (GUIQuadObj)dict["Player1Select"].GetComponent(typeof(GUIQuadObj));
 		this.selectQuads[1] = (GUIQuadObj)dict["Player2Select"].GetComponent(typeof(GUIQuadObj));
 		this.selectQuads[2] = (GUIQuadObj)dict["Player3Select"].GetComponent(typeof(GUIQuadObj));
 		this.selectQuads[3] = (GUIQuadObj)dict["Player4Select"].GetComponent(typeof(GUIQuadObj));
 		
-		this.lampQuads = new GUIQuadObj[4, 3];
+		this.lampQuads = new GUIQuadObj[Game.MaxPlayerCount, lampCountPerPlayer];
 		this.lampQuads[0,0] = (GUIQuadObj)dict["Lamp1_1"].GetComponent(typeof(GUIQuadObj));
 		this.lampQuads[0,1] = (GUIQuadObj)dict["Lamp1_2"].GetComponent(typeof(GUIQuadObj));
 		this.lampQuads[0,2] = (GUIQuadObj)dict["Lamp1_3"].GetComponent(typeof(GUIQuadObj));
@@ -127,7 +127,7 @@ public class NewGuiPlayer : MonoBehaviour, INewGui {
 		this.lampQuads[3,2] = (GUIQuadObj)dict["Lamp4_3"].GetComponent(typeof(GUIQuadObj));
 		this.backQuad = (GUIQuadObj)dict["PlayerBack"].GetComponent(typeof(GUIQuadObj));
 		
-		this.playerDeathFlags = new bool[4];
+		this.playerDeathFlags = new bool[Game.MaxPlayerCount];
 		
 		// すべてのヘックスを非表示にする。（途中でHideAllComponentsはよびだされない）
 		foreach(GUIQuadObj quad in this.GetComponentsInChildren(typeof(GUIQuadObj)))
@@ -221,7 +221,7 @@ public class NewGuiPlayer : MonoBehaviour, INewGui {
 		}
 		
 		// プレイヤ名をセットアップ
-		this.names = new GUITextObj[4];
+		this.names = new GUITextObj[Game.MaxPlayerCount];
 		Font font = LB2Resources.PlayerNameFont;
 		for (int i = 0; i < this.names.Length; i++) {
 			this.names[i] = Game.SharedInstance.TextMgr.GetGUIText (GUITextGroups.LvCardRight);
@@ -232,7 +232,7 @@ public class NewGuiPlayer : MonoBehaviour, INewGui {
 	
 	// プレイヤアイコンなどを表示します。（UIをリセットしたり前起動時点では表示しない）。
 	public void Show() {
-		for (int i = 0; i < 4; i++) {
+		for (int i = 0; i < Game.MaxPlayerCount; i++) {
 			if( i < Game.SharedInstance.Players.Length ) {
 				this.iconQuads[i].Visible = true;
 				for (int j = 0; j < lampCountPerPlayer; j++) {
@@ -788,14 +788,14 @@ public class NewGuiPlayer : MonoBehaviour, INewGui {
 	
 	// 星を消す
 	public void TurnOffAllLamps(int playerIndex) {
-		for (int i = 0; i < 3; i++) {
+		for (int i = 0; i < lampCountPerPlayer; i++) {
 			this.TurnOffLamp(playerIndex, i);
 		}
 	}
 	
 	// 星をつける
 	public void TurnOnAllLamps(int playerIndex) {
-		for (int i = 0; i < 3; i++) {
+		for (int i = 0; i < lampCountPerPlayer; i++) {
 			this.TurnOnLamp(playerIndex, i);
 		}
 	}
@@ -820,14 +820,14 @@ public class NewGuiPlayer : MonoBehaviour, INewGui {
 	
 	// リザルトなどのために星を「いつの間にか」消す
 	public void HideAllLamps(int playerIndex) {
-		for (int i = 0; i < 3; i++) {
+		for (int i = 0; i < lampCountPerPlayer; i++) {
 			this.lampQuads[playerIndex, i].Visible = false;
 		}
 	}
 	
 	// リザルトなどのためにヘックスをすべて「いつの間にか」消す
 	public void HideAllPlayerHexes() {
-		for (int i = 0; i < 4; i++) {
+		for (int i = 0; i < Game.MaxPlayerCount; i++) {
 			GUIQuadObj[] hexes = GetHexes(i);
 			foreach (GUIQuadObj hex in hexes) {
 				hex.Visible = false;
