@@ -115,45 +115,45 @@ public class NewTitleSceneManager : MonoBehaviour {
     /// unless shader level is 30 or more, e.g. level 35 gives 0.
     /// </summary>
     public int SetGraphicsBySystemSpecs() {
-        int genpakushonLevel = 2;
+        int graphicsLevel = 2;
 
         switch (SystemInfo.graphicsDeviceType) {
         case UnityEngine.Rendering.GraphicsDeviceType.OpenGLES2:
-            genpakushonLevel = 2;
+            graphicsLevel = 2;
             break;      
 
         case UnityEngine.Rendering.GraphicsDeviceType.OpenGLES3:
         case UnityEngine.Rendering.GraphicsDeviceType.Metal:
-            genpakushonLevel = 1;
+            graphicsLevel = 1;
             break;  
 
         //else        
         default:
-            genpakushonLevel = 1;
+            graphicsLevel = 1;
             break;
         }
 
-        if (genpakushonLevel == 1) {
+        if (graphicsLevel == 1) {
             int graphicsShaderLevel = SystemInfo.graphicsShaderLevel;
             if (graphicsShaderLevel >= 30) {
-                genpakushonLevel = 0; //High graphics
+                graphicsLevel = 0; //High graphics
             }        
         }       
-        return genpakushonLevel;
+        return graphicsLevel;
     }    
 
     void LoadAndApplySettings() {
         //画質関連
 
-        int graphicsSettingsKey = PlayerPrefs.GetInt("graphicsSettings", -1);
+        int graphicsSettings = PlayerPrefs.GetInt("graphicsSettings", -1);
 
         // A missing or negative stored value means no choice yet, so pick from hardware.
-        if (graphicsSettingsKey < 0) {
-            graphicsSettingsKey = SetGraphicsBySystemSpecs();
+        if (graphicsSettings < 0) {
+            graphicsSettings = SetGraphicsBySystemSpecs();
         }
      
         // Middle keeps bloom and drops blur; low and any value above 1 drop both.
-        switch (graphicsSettingsKey) {  
+        switch (graphicsSettings) {  
         //High
         case 0:
             break;
@@ -243,39 +243,39 @@ public class NewTitleSceneManager : MonoBehaviour {
 	/// null reference. Stage and mode select use the third child by index.
 	/// </summary>
 	private void FindButtons() {
-		var GameObject0 = GameObject.Find("4. Stage Select");
-		Transform tweenTrans0 = GameObject0.transform.GetChild(2);
+		var stageSelect0 = GameObject.Find("4. Stage Select");
+		Transform tweenTrans0 = stageSelect0.transform.GetChild(2);
 		
 		Transform anchor0 = tweenTrans0.gameObject.transform.FindChild("3. Back");
 		Transform tween0 = anchor0.gameObject.transform.FindChild("Tween");
-		Transform panel0 = tween0.gameObject.transform.FindChild("Button");
+		Transform button0 = tween0.gameObject.transform.FindChild("Button");
 		
-		backToHomeFromStageSelectButton = panel0.gameObject;
+		backToHomeFromStageSelectButton = button0.gameObject;
 
 
-		var GameObject3 = GameObject.Find("6. Customize");
-		Transform tweenTrans3 = GameObject3.transform.FindChild("Back Button");
+		var customize3 = GameObject.Find("6. Customize");
+		Transform back3 = customize3.transform.FindChild("Back Button");
 		
-		Transform anchor3 = tweenTrans3.gameObject.transform.FindChild("Anchor");
+		Transform anchor3 = back3.gameObject.transform.FindChild("Anchor");
 		Transform tween3 = anchor3.gameObject.transform.FindChild("Tween");
-		Transform panel3 = tween3.gameObject.transform.FindChild("Button");
+		Transform button3 = tween3.gameObject.transform.FindChild("Button");
 		
-		backToHomeFromCustomizeButton = panel3.gameObject;
+		backToHomeFromCustomizeButton = button3.gameObject;
 
 
-		var GameObject4 = GameObject.Find("5. Mode Select");
-		Transform tweenTrans4 = GameObject4.transform.GetChild(2);
+		var modeSelect4 = GameObject.Find("5. Mode Select");
+		Transform tweenTrans4 = modeSelect4.transform.GetChild(2);
 		
 		Transform anchor4 = tweenTrans4.gameObject.transform.FindChild("3. Back");
 		Transform tween4 = anchor4.gameObject.transform.FindChild("Tween");
-		Transform panel4 = tween4.gameObject.transform.FindChild("Button");
+		Transform button4 = tween4.gameObject.transform.FindChild("Button");
 		
-		backToStageSelectButton = panel4.gameObject;
+		backToStageSelectButton = button4.gameObject;
 
 		
 		// Each customize submenu back button sits at the same depth under its numbered submenu.
-		var GameObject5 = GameObject.Find("6. Customize");
-		Transform menus5 = GameObject5.transform.FindChild("Menues");
+		var customize5 = GameObject.Find("6. Customize");
+		Transform menus5 = customize5.transform.FindChild("Menues");
 		Transform anchor5 = menus5.gameObject.transform.FindChild("Anchor");
 		Transform secondMenu5 = anchor5.gameObject.transform.FindChild("Second Menues");
 		Transform bodyCustomize5 = secondMenu5.gameObject.transform.FindChild("1. Body");
@@ -288,8 +288,8 @@ public class NewTitleSceneManager : MonoBehaviour {
 		backToCustomizeFromBodyCustomizeButton = button5.gameObject;
 
 
-		var GameObject6 = GameObject.Find("6. Customize");
-		Transform menus6 = GameObject6.transform.FindChild("Menues");
+		var customize6 = GameObject.Find("6. Customize");
+		Transform menus6 = customize6.transform.FindChild("Menues");
 		Transform anchor6 = menus6.gameObject.transform.FindChild("Anchor");
 		Transform secondMenu6 = anchor6.gameObject.transform.FindChild("Second Menues");
 		Transform tireCustomize6 = secondMenu6.gameObject.transform.FindChild("2. Tire");
@@ -302,8 +302,8 @@ public class NewTitleSceneManager : MonoBehaviour {
 		backToCustomizeFromTireCustomizeButton = button6.gameObject;
 
 
-		var GameObject7 = GameObject.Find("6. Customize");
-		Transform menus7 = GameObject7.transform.FindChild("Menues");
+		var customize7 = GameObject.Find("6. Customize");
+		Transform menus7 = customize7.transform.FindChild("Menues");
 		Transform anchor7 = menus7.gameObject.transform.FindChild("Anchor");
 		Transform secondMenu7 = anchor7.gameObject.transform.FindChild("Second Menues");
 		Transform wheelCustomize7 = secondMenu7.gameObject.transform.FindChild("3. Wheel");
@@ -316,8 +316,8 @@ public class NewTitleSceneManager : MonoBehaviour {
 		backToCustomizeFromWheelCustomizeButton = button7.gameObject;
 
 
-		var GameObject8 = GameObject.Find("6. Customize");
-		Transform menus8 = GameObject8.transform.FindChild("Menues");
+		var customize8 = GameObject.Find("6. Customize");
+		Transform menus8 = customize8.transform.FindChild("Menues");
 		Transform anchor8 = menus8.gameObject.transform.FindChild("Anchor");
 		Transform secondMenu8 = anchor8.gameObject.transform.FindChild("Second Menues");
 		Transform colorCustomize8 = secondMenu8.gameObject.transform.FindChild("4. Color");
@@ -330,12 +330,12 @@ public class NewTitleSceneManager : MonoBehaviour {
 		backToCustomizeFromColorCustomizeButton = button8.gameObject;
 
 
-		var GameObject9 = GameObject.Find("6. Customize");
-		Transform menus9 = GameObject9.transform.FindChild("Menues");
+		var customize9 = GameObject.Find("6. Customize");
+		Transform menus9 = customize9.transform.FindChild("Menues");
 		Transform anchor9 = menus9.gameObject.transform.FindChild("Anchor");
 		Transform secondMenu9 = anchor9.gameObject.transform.FindChild("Second Menues");
-		Transform AbilityList9 = secondMenu9.gameObject.transform.FindChild("5. Abilities");
-		Transform offset9 = AbilityList9.gameObject.transform.FindChild("Offset");
+		Transform abilityList9 = secondMenu9.gameObject.transform.FindChild("5. Abilities");
+		Transform offset9 = abilityList9.gameObject.transform.FindChild("Offset");
 		Transform tween9 = offset9.gameObject.transform.FindChild("Tween");
 		Transform panel9 = tween9.gameObject.transform.FindChild("Panel");
 		Transform offset92 = panel9.gameObject.transform.FindChild("Offset");
@@ -344,12 +344,12 @@ public class NewTitleSceneManager : MonoBehaviour {
 		backToCustomizeFromAbilityListButton = button9.gameObject;
 
 
-		var GameObject10 = GameObject.Find("6. Customize");
-		Transform menus10 = GameObject10.transform.FindChild("Menues");
+		var customize10 = GameObject.Find("6. Customize");
+		Transform menus10 = customize10.transform.FindChild("Menues");
 		Transform anchor10 = menus10.gameObject.transform.FindChild("Anchor");
 		Transform secondMenu10 = anchor10.gameObject.transform.FindChild("Second Menues");
-		Transform AuraList10 = secondMenu10.gameObject.transform.FindChild("6. Auras");
-		Transform offset10 = AuraList10.gameObject.transform.FindChild("Offset");
+		Transform auraList10 = secondMenu10.gameObject.transform.FindChild("6. Auras");
+		Transform offset10 = auraList10.gameObject.transform.FindChild("Offset");
 		Transform tween10 = offset10.gameObject.transform.FindChild("Tween");
 		Transform panel10 = tween10.gameObject.transform.FindChild("Panel");
 		Transform offset102 = panel10.gameObject.transform.FindChild("Offset");
