@@ -8,7 +8,7 @@ public class AbilityItemMenuUpdater : MonoBehaviour
 	/// <summary>
 	/// Re-reads the owned quantity for every ability button under the grid and rewrites its labels.
 	/// </summary>
-	public void RefreshAbiliityItemCounts()
+	public void RefreshAbilityItemCounts()
 	{
         var abilityItemButtons = abilityMenu.GetComponentsInChildren<AbilityItemButton>();
 		foreach(var button in abilityItemButtons)

@@ -50,9 +50,9 @@ public class CrossPlatformGui : MonoBehaviour {
 	/// </summary>
 	void PostInitQuadMgr() {
 		if (GuiHelper.Is2X) {
-			foreach (var colider in GetComponentsInChildren<BoxCollider>(true)) {
-				if (colider) {
-					colider.size *= 2.0f;
+			foreach (var boxCollider in GetComponentsInChildren<BoxCollider>(true)) {
+				if (boxCollider) {
+					boxCollider.size *= 2.0f;
 				}
 			}
 		}

@@ -24,7 +24,7 @@ public class Customize : MonoBehaviour
 	IEnumerator Start()
 	{
 		customizeFirstMenuUpdater.RefreshTireAndWheelMenuEnablement();
-		abilityItemMenuUpdater.RefreshAbiliityItemCounts();
+		abilityItemMenuUpdater.RefreshAbilityItemCounts();
 		dualPlayButtonUpdater.RefreshDualPlayUnlockState();
 
 		if (!Application.isEditor)
@@ -43,7 +43,7 @@ public class Customize : MonoBehaviour
 	{
 		customizeFirstMenuUpdater.RefreshTireAndWheelMenuEnablement();
 		customizeSecondMenuUpdater.RefreshBikePartUnlockStates();
-		abilityItemMenuUpdater.RefreshAbiliityItemCounts();
+		abilityItemMenuUpdater.RefreshAbilityItemCounts();
 		dualPlayButtonUpdater.RefreshDualPlayUnlockState();
 	}
 
@@ -102,7 +102,7 @@ public class Customize : MonoBehaviour
 
 	void OnAbility()
 	{
-		abilityItemMenuUpdater.RefreshAbiliityItemCounts();
+		abilityItemMenuUpdater.RefreshAbilityItemCounts();
 		// The ability tab always opens on the Turbo Boost info, whichever ability is owned.
 		customizeItemInfo.ShowItemInfo("ability-turboboost", true, false, false);
         LBCoinManager.Current.UpdateLBCoinNum();

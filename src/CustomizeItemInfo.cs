@@ -476,7 +476,7 @@ public class CustomizeItemInfo : MonoBehaviour {
 		// Refreshes lock states before selection, then ability counts and the coin label.
 		customizeSecondMenuUpdater.RefreshBikePartUnlockStates();
 		customizeSecondMenuUpdater.SelectCurrentBikeParts();
-		abilityItemMenuUpdater.RefreshAbiliityItemCounts();
+		abilityItemMenuUpdater.RefreshAbilityItemCounts();
 		
 		LBCoinManager lbCoinManager = Object.FindObjectOfType(typeof(LBCoinManager)) as LBCoinManager;
 		lbCoinManager.UpdateLBCoinNum();
