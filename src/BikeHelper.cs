@@ -167,23 +167,23 @@ public static class BikeHelper
     public static bool IsBody(this BikePartType part)
     {
         // Also true for zero and negative values, so Unknown or bad ids count as bodies.
-        return (int) part < 1001;
+        return part < BikePartType.TireA;
     }
 
     public static bool IsTire(this BikePartType part)
     {
-        return 1001 <= (int) part && (int) part < 2001;
+        return BikePartType.TireA <= part && part < BikePartType.WheelA;
     }
 
     public static bool IsWheel(this BikePartType part)
     {
-        return 2001 <= (int) part && (int) part < 3001;
+        return BikePartType.WheelA <= part && part < BikePartType.AuraNone;
     }
 
     public static bool IsAura(this BikePartType part)
     {
         // Has no upper bound; every value from 3001 up counts as an aura.
-        return 3001 <= (int) part;
+        return BikePartType.AuraNone <= part;
     }
 
     public static ItemType ToItemType(BikePartType partType)

@@ -59,7 +59,7 @@ public class CustomizeMenuCreator : MonoBehaviour {
 		// positive orders.
 		var bikePartTypes = ((BikeBodyType[])Enum.GetValues(typeof(BikeBodyType))).OrderBy(x =>
 			{
-				var def = DefRoot<CustomizeDef>.Get((x).ToString()).value;
+				var def = DefRoot<CustomizeDef>.Get(x.ToString()).value;
 				if (def != null) {
 					return def.order;
 				} else {

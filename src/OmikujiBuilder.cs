@@ -38,11 +38,7 @@ public class OmikujiBuilder {
             list.Add(p);
             sum -= p;
         }
-        {
-            var list2 = list;
-            int i = list.Count - 1;
-            list2[i] = list[i] + sum;
-        }
+        list[list.Count - 1] += sum;
         return new Omikuji(list.ToArray(), n);
     }
 }
