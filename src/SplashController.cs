@@ -32,12 +32,12 @@ public class SplashController : MonoBehaviour
                 })
             .Subscribe((data) =>
                 {
-                    string datajson = data.GetSplashType();
+                    string splashType = data.GetSplashType();
                     // The default " " differs from any stored type, so the first run always loads
                     // the splash. The same type as last time skips straight to the title.
-                    if( PlayerPrefs.GetString("SplashType", " ") != datajson)
+                    if( PlayerPrefs.GetString("SplashType", " ") != splashType)
                     {
-                        LoadSplash(datajson);
+                        LoadSplash(splashType);
                     }
                     else{
                         this.OnCloseButtonClicked();
