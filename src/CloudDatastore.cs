@@ -149,7 +149,7 @@ public class CloudDatastore : MonoBehaviour
     void Start()
     {
         Observable
-            .Using(() => UnityWebRequest.Get(GetDataUrl()), req => ObseravbleWebRequest.SendAsync(req, false))
+            .Using(() => UnityWebRequest.Get(GetDataUrl()), req => ObservableWebRequest.SendAsync(req, false))
             .Select(req => req.downloadHandler.text)
             .Do(json =>
             {
@@ -162,10 +162,10 @@ public class CloudDatastore : MonoBehaviour
             .Subscribe(json =>
             {
                 // 戻り値をデシリアライズ
-                var res = JsonUtility.FromJson<RawData>(json);
+                var rawData = JsonUtility.FromJson<RawData>(json);
                 // A failure to deserialize surfaces in the error handler, so subscribers just
                 // never receive data.
-                dataSubject.OnNext(res.ToData());
+                dataSubject.OnNext(rawData.ToData());
             }, e =>
             {
                 Debug.LogWarning("cloud datastore failed: " + e, this);

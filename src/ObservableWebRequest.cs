@@ -7,7 +7,7 @@ using UnityEngine.Networking;
 /// Sends a web request as a sequence: the same request once it is done, then the end. A transport
 /// failure is an error; an HTTP error status is one too when throwHttpError is set.
 /// </summary>
-public static class ObseravbleWebRequest
+public static class ObservableWebRequest
 {
     public static IObservable<UnityWebRequest> SendAsync(UnityWebRequest request, bool throwHttpError)
     {
