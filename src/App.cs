@@ -5,7 +5,7 @@ using System.Collections.Generic;
 public static class App {
 	
 	public static bool isGameStarted = false;
-	public static bool isEnableCheetAchivement = false;
+	public static bool isEnableCheatAchievement = false;
 	
 	public static PlayerColorIndex InitialPlayerColorIndex = PlayerColorIndex.One;
 	
@@ -34,7 +34,7 @@ public static class App {
 			InsertDummyPlayers();
 		}
 		
-		PNetHelper.GetUnlockedAchivements ();
+		PNetHelper.GetUnlockedAchievements ();
 	}
 	
 	public static void Load() { }
@@ -588,12 +588,12 @@ public static class App {
 	private static void InsertDummyPlayers() {
 		// Four slots, with the local player always at index 0 and given colour index equal to slot
 		// number.
-		playerConfigs = new PlayerConfig[4];
+		playerConfigs = new PlayerConfig[Game.MaxPlayerCount];
 		
         playerConfigs[0] = AppConfig.SharedInstance.PlayerConfig;
         playerConfigs[0].Setup(0);
 
-        for (int index = 1; index < 4; ++index) {
+        for (int index = 1; index < Game.MaxPlayerCount; ++index) {
             playerConfigs[index] = new PlayerConfig();
             playerConfigs[index].PlayerName = "Player" + index;
             playerConfigs[index].PlayerIndex = index;

@@ -145,7 +145,7 @@ public class AppConfig {
 	
 	public void AddTotalDistance(float dist) {
 		
-		if (App.isEnableCheetAchivement) {
+		if (App.isEnableCheatAchievement) {
 			// With the cheat flag set, distance is credited 300 times faster than the normal rate
 			// of a third.
 			totalDistance += dist * 100;
@@ -158,16 +158,16 @@ public class AppConfig {
 	{
 		PNetHelper.AddScoreToLeaderboard (ScoreType.Mileage, (int) totalDistance);
 		
-		long accmulatedTotalDistance = 0L;
-		PNetHelper.GetScoreFromLeaderboard (ScoreType.Mileage, ref accmulatedTotalDistance);
+		long accumulatedTotalDistance = 0L;
+		PNetHelper.GetScoreFromLeaderboard (ScoreType.Mileage, ref accumulatedTotalDistance);
 		
 		// Because of the else-if chain, at most one mileage achievement unlocks per post. Higher
 		// tiers unlock only after the lower ones already are unlocked.
-		if (!PNetHelper.IsAchievementUnlocked (AchievementType.MoonRunner) && 10000L < accmulatedTotalDistance)
+		if (!PNetHelper.IsAchievementUnlocked (AchievementType.MoonRunner) && 10000L < accumulatedTotalDistance)
 			PNetHelper.UnlockAchievement (AchievementType.MoonRunner);
-		else if (!PNetHelper.IsAchievementUnlocked (AchievementType.MarsRunner) && 100000L < accmulatedTotalDistance)
+		else if (!PNetHelper.IsAchievementUnlocked (AchievementType.MarsRunner) && 100000L < accumulatedTotalDistance)
 			PNetHelper.UnlockAchievement (AchievementType.MarsRunner);
-		else if (!PNetHelper.IsAchievementUnlocked (AchievementType.JupiterRunner) && 1000000L < accmulatedTotalDistance)
+		else if (!PNetHelper.IsAchievementUnlocked (AchievementType.JupiterRunner) && 1000000L < accumulatedTotalDistance)
 			PNetHelper.UnlockAchievement (AchievementType.JupiterRunner);
 	}
 	

@@ -185,7 +185,7 @@ public class PNetHelper {
 		}
 	}
 	
-	public static void GetUnlockedAchivements() {
+	public static void GetUnlockedAchievements() {
 	}
 	
 	public static string HandleName {

@@ -294,8 +294,8 @@ public class TitleSubSceneManager : MonoBehaviour {
                 PlayerPrefs.SetInt("dummyPlayer", 1 - PlayerPrefs.GetInt("dummyPlayer", 0));
             }
 
-            if (GUI.Button(new Rect(Screen.width - 210, 90f, 200f, 30f), (App.isEnableCheetAchivement == false ? "cheet ach on >off" : "cheet ach >on off"))) {
-                App.isEnableCheetAchivement = !App.isEnableCheetAchivement;
+            if (GUI.Button(new Rect(Screen.width - 210, 90f, 200f, 30f), (App.isEnableCheatAchievement == false ? "cheet ach on >off" : "cheet ach >on off"))) {
+                App.isEnableCheatAchievement = !App.isEnableCheatAchievement;
             }
 
 			keyLight.GetComponent<Light>().enabled = GUI.Toggle(new Rect(Screen.width - 210, 130f, 200f, 30f), keyLight.GetComponent<Light>().enabled, "key light");
