@@ -150,8 +150,7 @@ public class AdManager : MonoBehaviour
         if (!coinsAcquired)
         {
 			coinsAcquired = true;
-			// Uses a literal 5 that matches the dialog text rather than AddCoinNum.
-			PNetHelper.AcquireItem(ItemType.LBCOIN, 5);
+			PNetHelper.AcquireItem(ItemType.LBCOIN, AddCoinNum);
 			var lbcoin = FindObjectOfType<LBCoinManager>();
             lbcoin.UpdateLBCoinNum();
         }

@@ -5,7 +5,6 @@ using UnityEngine;
 public class BootChecker : MonoBehaviour 
 {
     Boot boot;
-    static System.Action lp;
 
     void Awake()
     {

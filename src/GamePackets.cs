@@ -103,7 +103,7 @@ public class NotifyGameStartPacket : GamePacket
         writer.Write((int)this.Stage);
 
         // A null PlayerConfigs array throws here; an empty array writes a count of 0.
-        writer.Write((int)this.PlayerConfigs.Length);
+        writer.Write(this.PlayerConfigs.Length);
         for (int i = 0; i < this.PlayerConfigs.Length; i++)
         {
             this.PlayerConfigs[i].Write(writer);

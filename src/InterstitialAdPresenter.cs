@@ -30,7 +30,7 @@ public class InterstitialAdPresenter : MonoBehaviour
 					visible.Value = true;
 					// A failure ends only this ad's sequence, so later triggers still show ads.
 					return InterstitialAdContainer.Instance.ShowAndWaitCloseAsync()
-						.Do(Unit => visible.Value = false)
+						.Do(_ => visible.Value = false)
 						.Catch((Exception e) => { Debug.LogWarning("interstitial failed: " + e); return Observable.Empty<Unit>(); });
 					}))
 			.SwitchFirst ()
