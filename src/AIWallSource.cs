@@ -114,10 +114,10 @@ public class AIWallSource : MonoBehaviour
 	public static GameObject Create(string name, float right, float left, AIWallSource.Anchor anchor)
 	{
 		GameObject gameObject = new GameObject(name);
-		AIWallSource aiwallSource = gameObject.AddComponent<AIWallSource>();
-		aiwallSource.rightLength = right;
-		aiwallSource.leftLength = left;
-		aiwallSource.anchor = anchor;
+		AIWallSource wallSource = gameObject.AddComponent<AIWallSource>();
+		wallSource.rightLength = right;
+		wallSource.leftLength = left;
+		wallSource.anchor = anchor;
 		return gameObject;
 	}
 

@@ -4,10 +4,10 @@ public class IslandSource : MonoBehaviour
 {
 	public void CreatePlane(string name)
 	{
-		GameObject gameObject = PlaneSource.Create(name);
+		GameObject plane = PlaneSource.Create(name);
 		// Parenting keeps world pose, so the local position is zero only if the island has an
 		// identity transform.
-		gameObject.transform.parent = base.transform;
+		plane.transform.parent = base.transform;
 	}
 
 	public static GameObject Create(string name)

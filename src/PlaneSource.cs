@@ -46,13 +46,13 @@ public class PlaneSource : MonoBehaviour
 			AIWallSource.Create("wall", -1f, 1f, AIWallSource.Anchor.RIGHT)
 		};
 		// Each anchor was set before parenting, so Relocate runs again once the wall is parented.
-		foreach (GameObject current in list)
+		foreach (GameObject wall in list)
 		{
-			current.transform.parent = base.transform;
+			wall.transform.parent = base.transform;
 			// Parenting keeps world pose. Zeroing puts each wall at the plane origin, because wall
 			// pos is relative to the plane.
-			current.transform.localPosition = new Vector3(0f, 0f, 0f);
-			current.GetComponent<AIWallSource>().Relocate();
+			wall.transform.localPosition = new Vector3(0f, 0f, 0f);
+			wall.GetComponent<AIWallSource>().Relocate();
 		}
 	}
 

@@ -4,16 +4,16 @@ public class StageSource : MonoBehaviour
 {
 	public void CreateIsland(string name)
 	{
-		GameObject gameObject = IslandSource.Create(name);
+		GameObject island = IslandSource.Create(name);
 		// The new island starts at world origin and keeps its world pose, so under a moved stage
 		// its local position is not zero.
-		gameObject.transform.parent = base.transform;
+		island.transform.parent = base.transform;
 	}
 
 	public void CreateRespawn(string name)
 	{
-		GameObject gameObject = RespawnSource.Create(name);
-		gameObject.transform.parent = base.transform;
+		GameObject respawn = RespawnSource.Create(name);
+		respawn.transform.parent = base.transform;
 	}
 
 	public static GameObject Create(string name)
