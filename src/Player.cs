@@ -1346,15 +1346,15 @@ public class Player : MonoBehaviour {
     /// </summary>
     private void FillFixedTrailPool()
     {
-        int num;
+        int fillCount;
         if (fixedTrailPool == null) {
             fixedTrailPool = new List<GameObject>();
-            num = 10;
+            fillCount = 10;
         } else {
-            num = 5;
+            fillCount = 5;
         }
         if (fixedTrailPool.Count <= 0) {
-            for (int i = 0; i < num; i++) {
+            for (int i = 0; i < fillCount; i++) {
                 Trail trail = (Trail)Instantiate(FixedTrailPrefab, transform.position, transform.rotation);
                 trail.gameObject.SetActive(false);
                 fixedTrailPool.Add(trail.gameObject);
