@@ -465,16 +465,16 @@ namespace Telsatix.GameLibrary.Models {
 			OnChangeValueOnKey((TKey)key, default(TValue));
 		}
 
-		void ICollection.CopyTo(Array array, int count) {
-			((ICollection)this.internalObj).CopyTo(array, count);
+		void ICollection.CopyTo(Array array, int index) {
+			((ICollection)this.internalObj).CopyTo(array, index);
 		}
 
 		object ICollection.SyncRoot { get { return ((ICollection)this.internalObj).SyncRoot; } }
 		bool ICollection.IsSynchronized { get { return ((ICollection)this.internalObj).IsSynchronized; } }
 
 		IEnumerator<KeyValuePair<TKey, TValue>> IEnumerable<KeyValuePair<TKey, TValue>>.GetEnumerator() { return ((IEnumerable<KeyValuePair<TKey, TValue>>)this.internalObj).GetEnumerator(); }
-		void ICollection<KeyValuePair<TKey, TValue>>.CopyTo(KeyValuePair<TKey, TValue>[] array, int cnt) {
-			((ICollection<KeyValuePair<TKey, TValue>>)this.internalObj).CopyTo(array, cnt);
+		void ICollection<KeyValuePair<TKey, TValue>>.CopyTo(KeyValuePair<TKey, TValue>[] array, int arrayIndex) {
+			((ICollection<KeyValuePair<TKey, TValue>>)this.internalObj).CopyTo(array, arrayIndex);
 		}
 
 		bool ICollection<KeyValuePair<TKey, TValue>>.Remove(KeyValuePair<TKey, TValue> obj) {
